@@ -1,0 +1,50 @@
+using RestSharp;
+using Newtonsoft.Json.Linq;
+using Newtonsoft.Json;
+namespace belritro
+{
+    /// <summary>
+    /// The slots are fixed: cobro runs 1 to 4 and liq runs 1 to 3. Adding slots needs new
+    /// properties.
+    /// </summary>
+    class OtrosText
+    {
+        /// <summary>
+        /// Every value is a string, sent as JSON text with no numeric or date checking.
+        /// </summary>
+        public string texto1 { get; set; }
+        public string texto2 { get; set; }
+        public string textopct_rte_ica { get; set; }
+        public string vr_rte_iva { get; set; }
+        public string pct_rte_iva { get; set; }
+        public string vr_rte_fuente { get; set; }
+        public string pct_rte_fuente { get; set; }
+        public string concepto_cobro1 { get; set; }
+        public string fecha_cobro1 { get; set; }
+        public string monto_cobro1 { get; set; }
+        public string concepto_cobro2 { get; set; }
+        public string fecha_cobro2 { get; set; }
+        public string monto_cobro2 { get; set; }
+        public string concepto_cobro3 { get; set; }
+        public string fecha_cobro3 { get; set; }
+        public string monto_cobro3 { get; set; }
+        public string concepto_cobro4 { get; set; }
+        public string fecha_cobro4 { get; set; }
+        public string monto_cobro4 { get; set; }
+        public string liqdesc1 { get; set; }
+        public string liqbas1 { get; set; }
+        public string liqporc1 { get; set; }
+        public string liqvalor1 { get; set; }
+        public string liqdesc2 { get; set; }
+        public string liqbas2 { get; set; }
+        public string liqporc2 { get; set; }
+        public string liqvalor2 { get; set; }
+        public string liqdesc3 { get; set; }
+        public string liqbas3 { get; set; }
+        public string liqporc3 { get; set; }
+        public string liqvalor3 { get; set; }
+
+
+
+    }
+}
