@@ -13,7 +13,7 @@ using Gma.QrCodeNet.Encoding.Windows.Render;
 
 namespace belritro
 {
-    public class Program
+    public partial class Program
     {
         /// <summary>
         /// Builds one pipe-separated line from the acknowledgement reply, or returns an empty

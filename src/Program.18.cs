@@ -10,7 +10,6 @@ using Newtonsoft.Json;
 using iTextSharp.text;
 using RestSharp;
 using System.Windows.Forms;
-using iTextSharp.text.pdf.qrcode;
 using System.Drawing.Imaging;
 using Gma.QrCodeNet.Encoding;
 using Gma.QrCodeNet.Encoding.Windows.Render;

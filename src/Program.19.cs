@@ -9,7 +9,7 @@ using System.IO;
 
 namespace belritro
 {
-    public class Program
+    public partial class Program
     {
 
         public string procesar_json(string urlp, string token,string documento_obligado,string archivo)

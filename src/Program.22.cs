@@ -2738,7 +2738,7 @@ namespace belritro
                                         // succeeds under the current culture. For example, with
                                         // "," as the separator, "2.5" becomes "2,5" and parses as
                                         // 2.5.
-                                        x.facturas[0].detalle_factura[j].cantidad = decimal.Parse(subpartes2detalle_factura[1].Replace(".", this.SeparadorDecimal));
+                                        x.facturas[0].detalle_factura[j].cantidad = decimal.Parse(subpartes2detalle_factura[1].Replace(".", SeparadorDecimal));
 
                                     }
                                     catch (Exception ex)

@@ -152,6 +152,7 @@ namespace belritro {
                     string[] imagen_pdf = imagen.Split('|');
                     string[] dix = ix.Split('|');
                     string[] diy = iy.Split('|');
+                    cb.AddTemplate(page, 0, 0);
                     if (texto!="N/A"){
                         cb.BeginText();
 
@@ -172,7 +173,6 @@ namespace belritro {
                         }
 
                         cb.EndText();
-                        cb.AddTemplate(page, 0, 0);
 
                     }
 

@@ -12,7 +12,7 @@ using System.Windows.Forms;
 
 namespace belritro
 {
-	public class Program
+	public partial class Program
 	{
         /// <summary>
         /// Queries the datos_obligado endpoint under urlp for the given tax ID and flattens the
