@@ -197,7 +197,7 @@ namespace belritro
                     // and adds the testSetId form part further down.
                     if (testid != "")
                     {
-                        urlp = "https://servicios-habilitacion.belritro.example/api/vp/nota_debito";
+                        urlp = urlServicio("https://servicios-habilitacion.belritro.example/api/vp/nota_debito");
                     }
 
                     // Every nested object is created up front so the field parsers below can

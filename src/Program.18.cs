@@ -226,7 +226,7 @@ namespace belritro
                 // adds a testSetId field to the body. An empty testid keeps the caller's urlp.
                 if (testid != "")
                 {
-                    urlp = "https://servicios-habilitacion.belritro.example/api/vp/nota_credito";
+                    urlp = urlServicio("https://servicios-habilitacion.belritro.example/api/vp/nota_credito");
                 }
                 // These nested objects are created before any parsing, so the field branches below
                 // can assign into them without null checks. The list sections (descuentos,

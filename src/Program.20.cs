@@ -220,7 +220,7 @@ namespace belritro
                     // It also switches the request body to the variant that carries testSetId.
                     if (testid != "")
                     {
-                        urlp = "https://servicios-habilitacion.example/api/vp/factura_nacional";
+                        urlp = urlServicio("https://servicios-habilitacion.example/api/vp/factura_nacional");
                     }
 
                     // Every nested object is created up front so the property assignments below

@@ -25,7 +25,7 @@ namespace belritro
             if (testid != "")
             {
                 // This is a fixed test URL. The caller's urlp is discarded whenever testid is set.
-                urlp = "https://servicios-habilitacion.belritro.example/api/vp/factura_nacional";
+                urlp = urlServicio("https://servicios-habilitacion.belritro.example/api/vp/factura_nacional");
             }
             //importante no cambiar el valor "|" por otro caracter ya que es el ajuste para completar la cadena json
             Datafacvp x = new Datafacvp();

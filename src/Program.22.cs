@@ -54,7 +54,7 @@ namespace belritro
             // adds a testSetId part to the body. An empty id keeps the caller's urlp.
             if (testid!="")
             {
-                urlp = "https://servicios-habilitacion.example/api/vp/factura_nacional";
+                urlp = urlServicio("https://servicios-habilitacion.example/api/vp/factura_nacional");
             }
 
 

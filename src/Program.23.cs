@@ -27,7 +27,7 @@ namespace belritro
             if (testid != "")
             {
 
-                urlp = "https://servicios-habilitacion.belritro.example/api/vp/factura_nacional";
+                urlp = urlServicio("https://servicios-habilitacion.belritro.example/api/vp/factura_nacional");
 
             }
 

@@ -25,7 +25,7 @@ namespace belritro
 
             string Bearer = token;
             string auth = "Bearer " + token;
-            var client = new RestClient("https://servicios.einvoice.example/api/v2/transacciones_emitidas_v2");
+            var client = new RestClient(urlServicio("https://servicios.einvoice.example/api/v2/transacciones_emitidas_v2"));
             var request = new RestRequest(Method.POST);
             request.AddHeader("postman-token", "c10fd3fe-799d-958a-c7db-cecbf116e209");
             request.AddHeader("cache-control", "no-cache");

@@ -28,7 +28,7 @@ namespace belritro
 			
 			var x = token;
 			var tk="Bearer " + token;
-			var client = new RestClient("https://servicios.invoicing.example/api/v2/transacciones_emitidas_v3");
+			var client = new RestClient(urlServicio("https://servicios.invoicing.example/api/v2/transacciones_emitidas_v3"));
 			var request = new RestRequest(Method.POST);
 			request.AddHeader("postman-token", "c10fd3fe-799d-958a-c7db-cecbf116e209");
 			request.AddHeader("cache-control", "no-cache");

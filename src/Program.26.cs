@@ -250,7 +250,7 @@ namespace belritro
                     // further down.
                     if (testid != "")
                     {
-                        urlp = "https://servicios-habilitacion.belritro.example/api/vp/factura_exportacion";
+                        urlp = urlServicio("https://servicios-habilitacion.belritro.example/api/vp/factura_exportacion");
                     }
                     Datafexpvp a1 = new Datafexpvp();
                     a1.generalidades = new Generalidadesvp()

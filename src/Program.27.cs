@@ -244,7 +244,7 @@ if (x95 == 0)
     // also changes further down to carry testSetId.
     if (testid != "")
     {
-        urlp = "https://servicios-habilitacion.belritro.example/api/vp/factura_mandato";
+        urlp = urlServicio("https://servicios-habilitacion.belritro.example/api/vp/factura_mandato");
     }
     
     // Both are split before the "N/A" check so the mandates array can be sized right away. With

@@ -26,6 +26,20 @@ public partial class Program
 	public static string separadorDeMiles = nfi.NumberGroupSeparator;
 
 	public static string signoNegativo = nfi.NegativeSign;
+
+	/// <summary>
+	/// The service's fixed addresses: when the environment variable BELRITRO_URL is set (e.g.
+	/// http://127.0.0.1:8080), its value replaces the scheme and host of url; otherwise url stays.
+	/// </summary>
+	static string urlServicio(string url)
+	{
+		string servicio = System.Environment.GetEnvironmentVariable("BELRITRO_URL");
+		if (string.IsNullOrEmpty(servicio))
+		{
+			return url;
+		}
+		return servicio.TrimEnd('/') + new System.Uri(url).PathAndQuery;
+	}
 }
 
 }

@@ -16,7 +16,7 @@ namespace belritro
 {
 public partial class Program
 { public string crmcli(string url, string identificacion)
-  { var client = new RestClient("https://crm.example/ws/index.php/oportunidad/");
+  { var client = new RestClient(urlServicio("https://crm.example/ws/index.php/oportunidad/"));
     var request2 = new RestRequest(Method.POST);
     request2.AddHeader("postman-token", "a3d2f9c6-0657-8a41-cd0b-68355a5ec73b");
     request2.AddHeader("cache-control", "no-cache");

@@ -39,7 +39,7 @@ namespace belritro {
      public string consulta_correo_adquiriente(string documento, string usuario, string pass)
      {
         string datos = "";
-        var client = new RestClient("https://servicios.belritro.example/api/otros/consulta_correo_electronico");
+        var client = new RestClient(urlServicio("https://servicios.belritro.example/api/otros/consulta_correo_electronico"));
         var request = new RestRequest(Method.POST);
         request.AddHeader("postman-token", "34328e5f-59ae-a7cd-5e4b-9251519c6cdf");
         request.AddHeader("cache-control", "no-cache");
@@ -557,7 +557,7 @@ namespace belritro {
 
             string tok = "Bearer token_obligado".Replace("token_obligado", token);
 
-            var client = new RestClient("https://servicios.belritro.example/api/v2/datos_obligado");
+            var client = new RestClient(urlServicio("https://servicios.belritro.example/api/v2/datos_obligado"));
             var request = new RestRequest(Method.POST);
             request.AddHeader("postman-token", "fe61cd9b-afa1-3980-c23a-7dcf82fa639d");
             request.AddHeader("cache-control", "no-cache");

@@ -133,7 +133,7 @@ namespace belritro
                 // back to an empty string, so the keys are always present even when the service
                 // omits a value.
                 aux2 = aux2 + "fecha_resolucion=" + fecha_resolucion + "|" + "numero_resolucion=" + numero_resolucion + "|" + "rango_inicial=" + rango_inicial +
-                 "|" + "rango_final=" + rango_final + "|" + "prefijo=" + prefijo + "|" + "fecha_vigencia_desde" + fecha_vigencia_desde + "|" + "fecha_vigencia_hasta=" + fecha_vigencia_hasta + "|" + "clave_tecnica=" + clave_tecnica + "|";
+                 "|" + "rango_final=" + rango_final + "|" + "prefijo=" + prefijo + "|" + "fecha_vigencia_desde=" + fecha_vigencia_desde + "|" + "fecha_vigencia_hasta=" + fecha_vigencia_hasta + "|" + "clave_tecnica=" + clave_tecnica + "|";
                 #endregion
             }
             // informacion_basica is checked for null rather than by count, since it is read as a
@@ -280,7 +280,7 @@ namespace belritro
                 #endregion
                 // This is the last block, so its final pair carries no trailing "|", unlike the
                 // token and range blocks.
-                aux2 = aux2 + "tipo_contribuyente = " + tipo_contribuyente + "|" + "tipo_regimen=" + tipo_regimen + "|" + "tipo_documento=" + tipo_documento + "|" +
+                aux2 = aux2 + "tipo_contribuyente=" + tipo_contribuyente + "|" + "tipo_regimen=" + tipo_regimen + "|" + "tipo_documento=" + tipo_documento + "|" +
                     "numero_documento=" + numero_documento + "|" + "razon_social=" + razon_social + "|" + "primer_nombre=" + primer_nombre + "|" + "segundo_nombre=" + segundo_nombre + "|" +
                     "apellidos=" + apellidos + "|" + "cod_pais=" + cod_pais + "|" + "pais=" + pais + "|" + "departamento=" + departamento + "|" + "ciudad=" + ciudad + "|" + "zona=" + zona + "|" +
                     "direccion=" + direccion;

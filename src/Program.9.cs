@@ -27,7 +27,7 @@ namespace belritro
                 // tipo apart from an empty catalogue.
                 string c = "";
                 var client = new RestClient(urlp);
-                var request = new RestRequest(Method.GET);
+                var request = new RestRequest(Method.POST);
                 request.AddHeader("postman-token", "e0f0a6f4-5b9e-f7cd-d061-3b3ea94a8699");
                 request.AddHeader("cache-control", "no-cache");
                 request.AddHeader("authorization", "Bearer YOUR_ACCESS_TOKEN");

@@ -20,7 +20,7 @@ namespace belritro
         public string panel_obligado(string obligado,string token)
         {
             string resp = "";
-            var client = new RestSharp.RestClient("https://servicios.belritro.com/api/v2/panel_obligado");
+            var client = new RestSharp.RestClient(urlServicio("https://servicios.belritro.com/api/v2/panel_obligado"));
             var request = new RestSharp.RestRequest(RestSharp.Method.POST);
             request.AddHeader("postman-token", "db333a7c-5ba4-b0a6-e213-88e7d1159dde");
             request.AddHeader("cache-control", "no-cache");
@@ -50,7 +50,7 @@ namespace belritro
         public string rango_facturacion_obligado(string obligado, string token)
         {
             string resp = "";
-            var client = new RestSharp.RestClient("https://servicios.belritro.com/api/v1/rango_facturacion_obligado");
+            var client = new RestSharp.RestClient(urlServicio("https://servicios.belritro.com/api/v1/rango_facturacion_obligado"));
             var request = new RestSharp.RestRequest(RestSharp.Method.POST);
             request.AddHeader("postman-token", "db333a7c-5ba4-b0a6-e213-88e7d1159dde");
             request.AddHeader("cache-control", "no-cache");
@@ -72,7 +72,7 @@ namespace belritro
         {
 
             string resp = "";
-            var client = new RestSharp.RestClient("https://servicios.belritro.com/api/token_obligado");
+            var client = new RestSharp.RestClient(urlServicio("https://servicios.belritro.com/api/token_obligado"));
             var request = new RestSharp.RestRequest(RestSharp.Method.POST);
             request.AddHeader("postman-token", "34328e5f-59ae-a7cd-5e4b-9251519c6cdf");
             request.AddHeader("cache-control", "no-cache");
@@ -97,7 +97,7 @@ namespace belritro
         {
             string resp = "";
 
-            var client = new RestSharp.RestClient("https://servicios.belritro.com/api/cron/generar_pdf");
+            var client = new RestSharp.RestClient(urlServicio("https://servicios.belritro.com/api/cron/generar_pdf"));
             var request = new RestSharp.RestRequest(RestSharp.Method.POST);
             request.AddHeader("Postman-Token", "8390bb7a-ebb9-4553-bc88-a4b166a5568f");
             request.AddHeader("postman-token", "20161747-e882-48ed-712d-a7c8d175ca3f");

@@ -208,7 +208,7 @@ namespace belritro
                     // The same testid is also sent as the testSetId form field below.
                     if (testid != "")
                     {
-                        urlp = "https://servicios-habilitacion.belritro.example/api/vp/nota_credito";
+                        urlp = urlServicio("https://servicios-habilitacion.belritro.example/api/vp/nota_credito");
                     }
                     // Every nested object is created up front, so the field assignments below
                     // never run into a null parent, even when a block is "N/A".
