@@ -1275,10 +1275,11 @@ namespace belritro
                             {
                                 tamañoarregloNotas = Registro_Notas.Length;
                             }
-                            // Only one note slot exists, and it is reset for each record, so when
-                            // several records are sent only the last one ends up in nota[0].
+                            // Only one note slot exists; every record's pairs are gathered into
+                            // nota[0].
                             nota_debito.nota_debito[0].encabezado.nota = new string[1];
                             nota_debito.nota_debito[0].encabezado.nota[0] = "";
+                            string xnotisopcionalesnofacturelectronica = "";
                             // A note string with no ';' never enters this loop, and nota[0] stays
                             // "".
                             for (int i = 0; i < Registro_Notas.Length - 1; i++)
@@ -1289,20 +1290,19 @@ namespace belritro
                                 Cadena micadena = new Cadena();
                                 micadena.Relleno = "";
 
-                                string componentenotasopcionales = "'nombre':'valor'";
                                 string xcomponentenotasopcionales = "";
-                                string xnotisopcionalesnofacturelectronica = "";
                                 string resultadofinal = "";
                                 nota_debito.nota_debito[0].encabezado.nota[0] = "";
 
                                 for (int j = 0; j < Campos_Notas.Length; j++)
                                 {
+                                    // The empty piece after a record's last '|' ends it.
+                                    if (Campos_Notas[j] == "") break;
                                     string[] Pares_Notas = Campos_Notas[j].Split(':');
-                                    xcomponentenotasopcionales = componentenotasopcionales;
                                     // Each pair becomes 'name':'value', and the pairs are joined
                                     // inside braces. For example, "a:1|b:2" gives
                                     // {'a':'1','b':'2'}.
-                                    xcomponentenotasopcionales = xcomponentenotasopcionales.Replace("nombre", Pares_Notas[0]).Replace("valor", Pares_Notas[1]);
+                                    xcomponentenotasopcionales = "'" + Pares_Notas[0] + "':'" + Pares_Notas[1] + "'";
                                     xnotisopcionalesnofacturelectronica = xnotisopcionalesnofacturelectronica + xcomponentenotasopcionales + ",";
                                 }
                                 Cadena cadena = new Cadena();

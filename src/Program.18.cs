@@ -153,7 +153,7 @@ namespace belritro
 
             // Marker 01 means the service already reported the note as processed. It blocks any
             // further send.
-            consecutivo_nota_credito = "Error_01_Nota_credito_" + fc.Trim() + ".txt";
+            consecutivo_nota_credito = "Error_01_Nota_Credito_" + fc.Trim() + ".txt";
             direccion_consecutivo_procesado = direccion + "\\" + consecutivo_nota_credito;
 
             // intentos is 0 when the note should be sent now, and 1 when a marker already decided
@@ -1311,10 +1311,11 @@ namespace belritro
                         }
                        
                         
-                        // Only one note string is ever sent. Each record overwrites nota[0], so
-                        // with several records the last one wins.
+                        // Only one note string is ever sent; every record's pairs are gathered
+                        // into nota[0].
                         vppost.nota_credito[0].encabezado.nota = new string[1];
                         vppost.nota_credito[0].encabezado.nota[0] = "";
+                        string linea1 = "";
                         for (int i = 0; i < xx.Length - 1; i++)
                         {
                             string[] zz = xx[i].Split('|');
@@ -1322,10 +1323,7 @@ namespace belritro
                             Cadena cadena = new Cadena();
                             cadena.Relleno = "";
                             vppost.nota_credito[0].encabezado.nota[0] = "";
-                            string incioplantilla = "'nombre':'valor'";
-
                             string linea = "";
-                            string linea1 = "";
                             string linea3 = "";
                             // Reading stops at the first empty piece, so the trailing '|' of a
                             // record ends it. A record must contain at least one "name:value"
@@ -1338,8 +1336,7 @@ namespace belritro
                                     // Each piece needs a ':'. Without one, zzzz1[1] throws and the
                                     // whole method fails. Text after a second ':' is dropped.
                                     string[] zzzz1 = zz[j].Split(':');
-                                    linea = incioplantilla;
-                                    linea = linea.Replace("nombre", zzzz1[0]).Replace("valor", zzzz1[1]);
+                                    linea = "'" + zzzz1[0] + "':'" + zzzz1[1] + "'";
                                     linea1 = linea1 + linea + ",";
                                 }
                                 else

@@ -122,7 +122,7 @@ namespace belritro
                         {
                             id_factura = partidaslinea[1];
                         }
-                        else if (partidaslinea[0] == "prefijo")
+                        else if (partidaslinea[0] == "prefijo" && partidaslinea[1] != "N/A")
                         {
                             prefijo = partidaslinea[1];
                         }
@@ -1387,13 +1387,13 @@ namespace belritro
                         factura.facturas[0].encabezado = new Encabezadovp();
                         if (notas != "N/A") {
                             // Notes are ';'-separated entries, and each entry is '|'-separated
-                            // "name:value" parts ending in '|'. Each entry is turned into one
-                            // JSON-like string with single quotes, for example "a:1|b:2|" becomes
-                            // "{'a':'1','b':'2'}". Each entry overwrites nota[0], so only the last
-                            // entry in the list is sent.
+                            // "name:value" parts ending in '|'. The entries are gathered into one
+                            // JSON-like string with single quotes, for example "a:1|b:2|;c:3|;"
+                            // becomes "{'a':'1','b':'2','c':'3'}".
                             var lineasnotas = notas.Split(';');
                             factura.facturas[0].encabezado.nota = new string[1];
                             factura.facturas[0].encabezado.nota[0] = "";
+                            var cadena_a_concatenar = "";
                             for (int i = 0; i < lineasnotas.Length - 1; i++)
                             {
                                 var partidaslineas = lineasnotas[i].Split('|');
@@ -1403,18 +1403,12 @@ namespace belritro
                                 factura.facturas[0].encabezado.nota[0] = NuevaCadena.Relleno;
 
 
-                                var plantilla = "'nombre':'valor'";
                                 var linea_auxiliar = "";
-                                var cadena_a_concatenar = "";
                                 var totalconcatenado = "";
                                 for (int z = 0; z < partidaslineas.Length - 1; z++)
                                 {
                                     var lineaesplit = partidaslineas[z].Split(':');
-                                    linea_auxiliar = plantilla;
-                                    // Replace swaps every occurrence of the words nombre and valor
-                                    // in the template. A name or value that itself contains those
-                                    // words would be altered by the second Replace.
-                                    linea_auxiliar = linea_auxiliar.Replace("nombre", lineaesplit[0]).Replace("valor", lineaesplit[1]);
+                                    linea_auxiliar = "'" + lineaesplit[0] + "':'" + lineaesplit[1] + "'";
                                     cadena_a_concatenar = cadena_a_concatenar + linea_auxiliar + ",";
                                 }
                                 Cadena NuevaCadena1 = new Cadena();

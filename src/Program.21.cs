@@ -1181,14 +1181,15 @@ namespace belritro
                         ssize = noteguard.Length;
                     }
                     
-                    // Only one note slot exists. Each group overwrites nota[0], so only the last
-                    // ";"-terminated group ends up in the payload.
+                    // Only one note slot exists. Every ";"-terminated group's pairs are gathered
+                    // into nota[0].
                     x.facturas[0].encabezado.nota = new string[1];
                     for (int i = 0; i < 1; i++)
                     {
                         x.facturas[0].encabezado.nota[i] = "";
                     }
                     // A notes string with no ";" leaves nota[0] as "".
+                    string concatenar = "";
                     for (int i = 0; i < noteguard.Length - 1; i++)
                     {
                         string[] notesplit = noteguard[i].Split('|');                        
@@ -1197,10 +1198,7 @@ namespace belritro
                         x.facturas[0].encabezado.nota[0] = notca.Relleno;
                         // Single quotes are used as written. The result is a string value that
                         // only looks like JSON, and the serializer escapes it as one string.
-                        string templete = "'nombre':'valor'";
-
                         string templetefn = "";
-                        string concatenar = "";
                         string concatenarOut = "";
                         // Pairs are read up to Length-1, so each pair must end with "|"; text
                         // after the last "|" is ignored.
@@ -1210,10 +1208,7 @@ namespace belritro
                             // the part before its first ":", and a pair with no ":" throws outside
                             // any try.
                             string[] notesplitvn = notesplit[ii].Split(':');
-                            templetefn = templete;
-                            // Replace works on the whole template. A name containing "valor" would
-                            // also have that text swapped for the value.
-                            templetefn = templetefn.Replace("nombre", notesplitvn[0]).Replace("valor", notesplitvn[1]);
+                            templetefn = "'" + notesplitvn[0] + "':'" + notesplitvn[1] + "'";
 
                             concatenar = concatenar + templetefn + ",";
                         }

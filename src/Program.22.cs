@@ -1239,6 +1239,7 @@ namespace belritro
                     x.facturas[0].encabezado.nota = new string[1];
                     x.facturas[0].encabezado.nota[0] = "";
 
+                    string variablesub3 = "";
                     for (int i = 0; i < partesnotas.Length - 1; i++)
                     {
    
@@ -1250,22 +1251,16 @@ namespace belritro
                         notaauxiliar.Relleno = "";
                         x.facturas[0].encabezado.nota[0] = notaauxiliar.Relleno;
 
-                        // Template for one JSON-like pair. "nombre" and "valor" are textual
-                        // placeholders replaced by the key and value. For example, "a:1|b:2|"
-                        // produces {'a':'1','b':'2'}.
-                        string variablesub = "'nombre':'valor'";
+                        // One JSON-like pair per key and value; every note's pairs are
+                        // gathered, so "a:1|b:2|;c:3|;" produces {'a':'1','b':'2','c':'3'}.
                         string variablesub2 = "";
-                        string variablesub3 = "";
                         string variablesub4 = "";
 
                         for (int j = 0; j < subpartesnotas.Length-1; j++)
                         {
                             string[] subsubpartesnotas = subpartesnotas[j].Split(':');
 
-                            variablesub2 = variablesub;
-
-     
-                            variablesub2 =  variablesub2.Replace("nombre",subsubpartesnotas[0]).Replace("valor",subsubpartesnotas[1]);
+                            variablesub2 = "'" + subsubpartesnotas[0] + "':'" + subsubpartesnotas[1] + "'";
 
                             variablesub3 = variablesub3 + variablesub2 + ",";
 

@@ -1139,10 +1139,10 @@ namespace belritro
                     {
                         posible3 = base2.Length;
                     }
-                    // nota always has exactly one element. Each note processed below overwrites
-                    // it, so the last note decides its content.
+                    // nota always has exactly one element. Every note's pairs are gathered into it.
                     datafco.facturas[0].encabezado.nota = new string[1];
                     datafco.facturas[0].encabezado.nota[0] = "";
+                    string nombre4 = "";
                     for (int base3 = 0; base3 < base2.Length - 1; base3++)
                     {
                         string[] nota_por_nota = base2[base3].Split('|');
@@ -1151,22 +1151,19 @@ namespace belritro
                         cade.Relleno = "";
                         datafco.facturas[0].encabezado.nota[0] = cade.Relleno;
 
-                        // This template is filled once per pair by text replacement. For example,
-                        // "a:1|b:2|" becomes "{'a':'1','b':'2'}". The result uses single quotes,
-                        // not JSON double quotes.
-                        string nombre2 = "'nombre':'valor'";
+                        // Each pair is written from its name and value. For example, "a:1|b:2|"
+                        // becomes "{'a':'1','b':'2'}". The result uses single quotes, not JSON
+                        // double quotes.
                         string nombre3 = "";
-                        string nombre4 = "";
                         string nombre5 = "";
                         // nombre4 is declared outside the loop over notes and never cleared, so
-                        // pairs from earlier notes carry into later ones. A note with no complete
-                        // pair leaves nombre4 empty, and the Substring call then throws.
+                        // pairs from earlier notes carry into later ones. A first note with no
+                        // complete pair leaves nombre4 empty, and the Substring call then throws.
                         for (int r = 0; r < nota_por_nota.Length - 1; r++)
                         {
                             // A value is cut at its next ':', because only index 1 is kept.
                             string[] nombre_o_balor = nota_por_nota[r].Split(':');
-                            nombre3 = nombre2;
-                            nombre3 = nombre3.Replace("nombre", nombre_o_balor[0]).Replace("valor", nombre_o_balor[1]);
+                            nombre3 = "'" + nombre_o_balor[0] + "':'" + nombre_o_balor[1] + "'";
                             nombre4 = nombre4 + nombre3 + ",";
                         }
 

@@ -137,7 +137,7 @@ namespace belritro
                                 id_unico = arr_entrada[1];
                                 break;
                             case "prefijo":
-                                prefijou = arr_entrada[1];
+                                prefijou = arr_entrada[1] == "N/A" ? "" : arr_entrada[1];
                                 // Inside a switch that sits inside a for loop, continue moves on
                                 // to the next header pair, which here has the same effect as
                                 // break.
@@ -1372,11 +1372,11 @@ namespace belritro
                             {
                                 nmayor = arnotaC.Length;
                             }
-                            // Only one note slot is sent. Each pass of the loop overwrites
-                            // nota[0], so with several notes only the last one reaches the
-                            // payload.
+                            // Only one note slot is sent. Every note's pairs are gathered into
+                            // nota[0].
                             a1.facturas[0].encabezado.nota = new string[1];
                             a1.facturas[0].encabezado.nota[0] = "";
+                            string cadenaTC = "";
                             for (int j = 0; j < arnotaC.Length - 1; j++)
                             {
 
@@ -1385,10 +1385,7 @@ namespace belritro
                                 cadenaMC.Relleno = "";
                                 a1.facturas[0].encabezado.nota[0] = cadenaMC.Relleno;
 
-                                string plantillaC = "'nombre':'valor'";
-
                                 string plantillafinalC = "";
-                                string cadenaTC = "";
                                 string mcadenaTC = "";
                                 // Recorriendo las notas
                                 for (int ctm = 0; ctm < strennotaC1.Length - 1; ctm++)
@@ -1397,11 +1394,7 @@ namespace belritro
                                     // so a value that itself contains ':' is cut at that colon.
                                     string[] mCArrvalor1 = strennotaC1[ctm].Split(':');
 
-                                    plantillafinalC = plantillaC;
-                                    // The template is filled by text replacement. The word
-                                    // "nombre" is replaced first and "valor" second, so a name
-                                    // that contains "valor" is also replaced by the value.
-                                    plantillafinalC = plantillafinalC.Replace("nombre", mCArrvalor1[0]).Replace("valor", mCArrvalor1[1]);
+                                    plantillafinalC = "'" + mCArrvalor1[0] + "':'" + mCArrvalor1[1] + "'";
 
                                     cadenaTC = cadenaTC + plantillafinalC + ",";
                                 }
@@ -2009,7 +2002,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.tipo_identificacion = 0;
+                                        a1.facturas[0].informacion_adquiriente.identificacion = "0";
                                     }
                                     break;
                                 case "correo_electronico":

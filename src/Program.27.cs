@@ -1789,9 +1789,7 @@ if (x95 == 0)
 
             b.facturas[0].encabezado.nota = new String[1];
             b.facturas[0].encabezado.nota[0] = "";
-            // Template for one pair. For example, "a:1" becomes 'a':'1' through the two Replace
-            // calls below.
-            string nombr1 = "'nombre':'valor'";
+            // One pair per name and value. For example, "a:1" becomes 'a':'1'.
             string nombr2 = "";
             string nombr3 = "";
 
@@ -1814,10 +1812,7 @@ if (x95 == 0)
                     // its second ':'.
                     string[] notas12 = notas1[i].Split(':');
 
-                    nombr2 = nombr1;
-                    // Replace works on the template text, so a key or value that itself contains
-                    // "valor" or "nombre" also gets rewritten by the second Replace.
-                    nombr2 = nombr2.Replace("nombre", notas12[0]).Replace("valor", notas12[1]);
+                    nombr2 = "'" + notas12[0] + "':'" + notas12[1] + "'";
                     nombr3 = nombr3 + nombr2 + ",";
                 }
 

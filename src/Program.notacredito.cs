@@ -589,10 +589,11 @@ namespace belritro
                     {
                         tam = notas1.Length;
                     }
-                    // nota always holds a single string. Each group processed rewrites nota[0]
-                    // whole, so when several groups are sent only the last one survives.
+                    // nota always holds a single string, rewritten whole with every group's
+                    // pairs gathered so far.
                     facturacion.nota_credito[0].encabezado.nota = new string[1];
                     facturacion.nota_credito[0].encabezado.nota[0] = "";
+                    string sn1 = "";
                     for (int i4 = 0; i4 < notas1.Length - 1; i4++)
                     {
                         string[] notas2 = notas1[i4].Split('|');
@@ -600,13 +601,10 @@ namespace belritro
                         Cadena cad = new Cadena();
                         cad.Relleno = "";
                         facturacion.nota_credito[0].encabezado.nota[0] = "";
-                        // Each pair is rendered from the template 'nombre':'valor' with single
-                        // quotes. The result is a brace-wrapped string built by hand; it is not
-                        // JSON produced by the serializer, and it is stored as a plain string
-                        // value.
-                        string structNota = "'nombre':'valor'";
+                        // Each pair is rendered as 'name':'value' with single quotes. The result
+                        // is a brace-wrapped string built by hand; it is not JSON produced by the
+                        // serializer, and it is stored as a plain string value.
                         string sn = "";
-                        string sn1 = "";
                         string sn2 = "";
                         for (int i5 = 0; i5 < notas2.Length; i5++)
                         {
@@ -619,11 +617,8 @@ namespace belritro
                                 // point. A segment with no ':' throws, and this is not caught.
                                 string[] elem5 = notas2[i5].Split(':');
 
-                                sn = structNota;
-                                // Replace runs on the template text in order. If the name itself
-                                // contains "valor", the second Replace also rewrites that part of
-                                // the name. Quotes inside a name or value are not escaped.
-                                sn = sn.Replace("nombre", elem5[0]).Replace("valor", elem5[1]);
+                                // Quotes inside a name or value are not escaped.
+                                sn = "'" + elem5[0] + "':'" + elem5[1] + "'";
                                 sn1 = sn1 + sn + ",";
                             }
                             else

@@ -133,7 +133,7 @@ namespace belritro
                 string sourcePath_ = path + "\\" + fileName_;
                 string pathProceso = "Error_8_Nota_Credito_" + ncid.Trim() + ".txt";
                 string sourcePath_Proceso = path + "\\" + pathProceso;
-                string fileStringProcesado = "Error_01_Nota_credito_" + ncid.Trim() + ".txt";
+                string fileStringProcesado = "Error_01_Nota_Credito_" + ncid.Trim() + ".txt";
                 string sourcePath_Procesado = path + "\\" + fileStringProcesado;
                 int existelog = 0;
                 // The three markers are checked in a fixed order of precedence: retries exceeded
@@ -1074,11 +1074,12 @@ namespace belritro
                                 size = notitas_all.Length;
                             }
 
-                            // Only one slot is allocated. Each pass of the loop below resets and
-                            // rewrites nota[0], so the array always ends up holding a single
-                            // string.
+                            // Only one slot is allocated. Each pass of the loop below rewrites
+                            // nota[0] with every group's pairs gathered so far, so the array
+                            // always ends up holding a single string.
                             datitos.nota_credito[0].encabezado.nota = new string[1];
                             datitos.nota_credito[0].encabezado.nota[0] = "";
+                            string cadena_MAX = "";
                             for (int n = 0; n < notitas_all.Length-1 ; n++)
                             {
                                 string[] propiedadNotas = notitas_all[n].Split('|');
@@ -1086,9 +1087,7 @@ namespace belritro
                                 Cadena cadena = new Cadena();
                                 cadena.Relleno = "";
                                 datitos.nota_credito[0].encabezado.nota[0] = "";
-                                string cadenaCron = "'nombre':'valor'";
                                 string cadena_MIN_MAX = "";
-                                string cadena_MAX = "";
                                 string varia = "";
                                 for (int l = 0; l < propiedadNotas.Length; l++)
                                 {
@@ -1097,12 +1096,7 @@ namespace belritro
                                         // Pairs are split on ":", so a value that contains ":"
                                         // keeps only the text before it.
                                         string[] propNotas = propiedadNotas[l].Split(':');
-                                        cadena_MIN_MAX = cadenaCron;
-                                        // The template is filled by plain text replacement of
-                                        // "nombre" and then "valor". The name is substituted
-                                        // first, so a value is never scanned for "nombre", but it
-                                        // is still scanned for "valor".
-                                        cadena_MIN_MAX = cadena_MIN_MAX.Replace("nombre", propNotas[0]).Replace("valor", propNotas[1]);
+                                        cadena_MIN_MAX = "'" + propNotas[0] + "':'" + propNotas[1] + "'";
                                         cadena_MAX = cadena_MAX + cadena_MIN_MAX + ",";
                                     }
                                     else

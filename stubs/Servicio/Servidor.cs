@@ -38,6 +38,15 @@ namespace Servicio
 
         public string Url { get; private set; }
 
+        /// <summary>How many documents were posted to it, refused ones included.</summary>
+        public int Envios { get; private set; }
+
+        /// <summary>The documents it stored, each with the JSON it was sent.</summary>
+        public IEnumerable<Documento> Documentos
+        {
+            get { return documentos; }
+        }
+
         public Servidor(int puerto)
         {
             datos = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "datos.json")));
@@ -110,25 +119,27 @@ namespace Servicio
         }
 
         /// <summary>
-        /// The library's hand-built multipart forms: the first line is the delimiter, a part may
-        /// end with "\r\n--" and no closing boundary, and values may carry a trailing newline.
+        /// The library's hand-built multipart forms: the first line is the delimiter, lines may end
+        /// in "\r\n" or "\n", a part may end with "--" and no closing boundary, and values may
+        /// carry a trailing newline.
         /// </summary>
         private static Dictionary<string, string> Campos(string cuerpo)
         {
             var campos = new Dictionary<string, string>();
-            int fin = cuerpo.IndexOf("\r\n");
+            cuerpo = cuerpo.Replace("\r\n", "\n");
+            int fin = cuerpo.IndexOf("\n");
             if (!cuerpo.StartsWith("--") || fin < 0)
                 return campos;
             foreach (string parte in cuerpo.Split(new[] { cuerpo.Substring(0, fin) }, StringSplitOptions.None))
             {
-                int cabecera = parte.IndexOf("\r\n\r\n");
+                int cabecera = parte.IndexOf("\n\n");
                 if (cabecera < 0)
                     continue;
                 Match nombre = Regex.Match(parte.Substring(0, cabecera), "name=\"([^\"]*)\"");
                 if (!nombre.Success)
                     continue;
-                string valor = parte.Substring(cabecera + 4);
-                if (valor.EndsWith("\r\n--"))
+                string valor = parte.Substring(cabecera + 2);
+                if (valor.EndsWith("\n--"))
                     valor = valor.Substring(0, valor.Length - 2);
                 campos[nombre.Groups[1].Value] = valor.Trim();
             }
@@ -402,6 +413,7 @@ namespace Servicio
 
         private JObject RecibirDocumento(string obligado, JObject data, bool setDePruebas, string ip, string base_url)
         {
+            Envios++;
             var reloj = Stopwatch.StartNew();
             string clase = data["facturas"] != null ? "factura" : data["nota_credito"] != null ? "nota_credito" : "nota_debito";
             JToken d = data[clase == "factura" ? "facturas" : clase][0];
@@ -409,6 +421,7 @@ namespace Servicio
             JToken nombre = adquiriente?["nombre"];
             var doc = new Documento
             {
+                Data = d,
                 Obligado = obligado,
                 Tipo = clase == "factura" ? "01" : clase == "nota_credito" ? "91" : "92",
                 TipoElectronico = (string)(d["encabezado"]?["tipo_factura"] ?? d["encabezado"]?["tipo_" + clase]) ?? "",
@@ -617,6 +630,7 @@ namespace Servicio
         public string Obligado, Tipo, TipoElectronico, Numero, Prefijo, Fecha, Adquiriente, AdquirienteNombre, Correo, Total;
         public string Cufe, Uniqid, Transaccion, Entorno, Ip, Base, Milisegundos;
         public DateTime Recibido;
+        public JToken Data;
         public string Estado = "N", EstadoFecha = "", Causal = "", Observaciones = "", Acuse = "N";
         public List<EventoDocumento> Eventos = new List<EventoDocumento>();
 

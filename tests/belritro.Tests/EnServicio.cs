@@ -34,6 +34,11 @@ namespace belritro.Tests
             get { return servidor.Value.Url; }
         }
 
+        public static Servidor Instancia
+        {
+            get { return servidor.Value; }
+        }
+
         /// <summary>A document number that no other test uses.</summary>
         public static string Numero()
         {
