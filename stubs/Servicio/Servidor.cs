@@ -495,7 +495,7 @@ namespace Servicio
             Documento d = documentos.FirstOrDefault(x => x.Uniqid == uniqid);
             if (d == null)
                 return Error("404", "uniqid no encontrado");
-            Pdf(d);
+            // The PDF itself is built when its url is fetched.
             return Ok(new JObject { ["url_representacion_pdf"] = d.Base + "/documentos/" + d.Uniqid + ".pdf" });
         }
 

@@ -27,7 +27,7 @@ namespace belritro.Tests
             return s;
         });
 
-        private static int numero = new Random().Next(1000, 900000) * 1000;
+        private static int numero = 1000;
 
         public static string Url
         {
