@@ -50,39 +50,44 @@ namespace belritro.Tests
             return (string)typeof(Program).GetMethod(metodo, parametros.Select(x => x.ParameterType).ToArray()).Invoke(p, argumentos);
         }
 
-        private static Documento Guardado(string cufe)
+        /// <summary>What the stand-in stored for the document whose reply this is.</summary>
+        private static Documento Guardado(string respuesta)
         {
+            string cufe = (string)JObject.Parse(respuesta)["resultado"]["cufe"];
             return Instancia.Documentos.Single(d => d.Cufe == cufe);
         }
 
+        /// <summary>The document's own part of the JSON: factura, nota_credito or nota_debito.</summary>
+        private static string Clase(string metodo)
+        {
+            return metodo.StartsWith("nota_debito") ? "nota_debito" : metodo.StartsWith("nota_credito") ? "nota_credito" : "factura";
+        }
+
         [Theory]
-        [InlineData("factura_nacionalvp", "factura_nacionalvp_21", "factura")]
-        [InlineData("factura_nacionalvp", "factura_nacionalvp_19", "factura")]
-        [InlineData("factura_exportacionvp", "factura_exportacionvp", "factura")]
-        [InlineData("factura_mandatovp", "factura_mandatovp", "factura")]
-        [InlineData("factura_contingenciavp", "factura_contingenciavp", "factura")]
-        [InlineData("documento_soporte_adquisicion", "documento_soporte_adquisicion", "factura")]
-        [InlineData("nota_creditovp", "nota_creditovp", "nota_credito")]
-        [InlineData("nota_creditods", "nota_creditods", "nota_credito")]
-        [InlineData("nota_credito", "nota_credito", "nota_credito")]
-        [InlineData("nota_debitovp", "nota_debitovp", "nota_debito")]
-        public void Sender_DeliversTheDocumentWithItsValuesAndNotes(string metodo, string archivo, string clase)
+        [InlineData("factura_nacionalvp", "factura_nacionalvp_21")]
+        [InlineData("factura_nacionalvp", "factura_nacionalvp_19")]
+        [InlineData("factura_exportacionvp", "factura_exportacionvp")]
+        [InlineData("factura_mandatovp", "factura_mandatovp")]
+        [InlineData("factura_contingenciavp", "factura_contingenciavp")]
+        [InlineData("documento_soporte_adquisicion", "documento_soporte_adquisicion")]
+        [InlineData("nota_creditovp", "nota_creditovp")]
+        [InlineData("nota_creditods", "nota_creditods")]
+        [InlineData("nota_credito", "nota_credito")]
+        [InlineData("nota_debitovp", "nota_debitovp")]
+        public void Sender_DeliversTheDocumentWithItsValuesAndNotes(string metodo, string archivo)
         {
             var entrada = Entrada(archivo);
+            string clase = Clase(metodo);
             string numero = Numero();
             string notas = entrada.First(e => e.Key == "notas").Value;
             // One more note whose name holds "valor", in the sample's own layout.
             notas += notas.EndsWith("|;") ? "valor_letras:Son cien pesos|;" : "valor_letras:Son cien pesos;";
-            string encabezado = null;
-            string respuesta = Enviar(metodo, entrada, (nombre, valor) =>
-                nombre == "notas" ? notas
-                : nombre == "encabezado" ? encabezado = Regex.Replace(valor, "(id_" + clase + ")=[^|]*", "${1}=" + numero)
-                : valor);
+            string respuesta = EnviarNumero(metodo, archivo, numero, (nombre, valor) => nombre == "notas" ? notas : valor);
 
-            var r = JObject.Parse(respuesta);
-            Assert.Equal("0", (string)r["codigo_error"]);
-            JToken enviado = Guardado((string)r["resultado"]["cufe"]).Data;
+            Assert.Equal("0", Codigo(respuesta));
+            JToken enviado = Guardado(respuesta).Data;
             Assert.Equal(numero, (string)enviado["encabezado"]["id_" + clase]);
+            string encabezado = entrada.First(e => e.Key == "encabezado").Value;
             Assert.Equal(Regex.Match(encabezado, "fecha=([^|]*)").Groups[1].Value, (string)enviado["encabezado"]["fecha"]);
             string adquiriente = entrada.First(e => e.Key == "informacion_adquiriente").Value;
             Assert.Equal(Regex.Match(adquiriente, "(^|\\|)identificacion=([^|]*)").Groups[2].Value, (string)enviado["informacion_adquiriente"]["identificacion"]);
@@ -102,7 +107,7 @@ namespace belritro.Tests
         /// <summary>The family's sample with a number of its own; cambio changes any argument.</summary>
         private string EnviarNumero(string metodo, string archivo, string numero, Func<string, string, string> cambio = null)
         {
-            string clase = metodo.StartsWith("factura") ? "factura" : metodo.StartsWith("nota_debito") ? "nota_debito" : "nota_credito";
+            string clase = Clase(metodo);
             return Enviar(metodo, Entrada(archivo), (nombre, valor) =>
             {
                 if (nombre == "encabezado")
@@ -185,7 +190,7 @@ namespace belritro.Tests
                 nombre == "testid" ? "set-pruebas-1" : nombre == "encabezado" ? Regex.Replace(valor, "prefijo=[^|]*", "prefijo=N/A") : valor;
             string respuesta = EnviarNumero(metodo, archivo, numero, sinPrefijo);
             Assert.Equal("28", Codigo(respuesta));
-            Assert.Equal("", (string)Guardado((string)JObject.Parse(respuesta)["resultado"]["cufe"]).Data["encabezado"]["prefijo"]);
+            Assert.Equal("", (string)Guardado(respuesta).Data["encabezado"]["prefijo"]);
             Assert.Equal("Error_8_Factura_" + numero + ".txt", Path.GetFileName(Directory.GetFiles(ruta, "Error_8_*", SearchOption.AllDirectories).Single()));
             Assert.Equal("8", Codigo(EnviarNumero(metodo, archivo, numero, sinPrefijo)));
         }
@@ -195,7 +200,7 @@ namespace belritro.Tests
         {
             string respuesta = EnviarNumero("factura_exportacionvp", "factura_exportacionvp", Numero(), (nombre, valor) =>
                 nombre == "informacion_adquiriente" ? Regex.Replace(valor, "(^|\\|)identificacion=[^|]*", "$1identificacion=N/A") : valor);
-            JToken adquiriente = Guardado((string)JObject.Parse(respuesta)["resultado"]["cufe"]).Data["informacion_adquiriente"];
+            JToken adquiriente = Guardado(respuesta).Data["informacion_adquiriente"];
             Assert.Equal("0", (string)adquiriente["identificacion"]);
             Assert.NotEqual(0, (int)adquiriente["tipo_identificacion"]);
         }
@@ -205,7 +210,7 @@ namespace belritro.Tests
         {
             string respuesta = EnviarNumero("nota_debitovp", "nota_debitovp", Numero(), (nombre, valor) =>
                 nombre == "notas" ? "titulo:Observaciones|texto:Intereses por mora|;" : valor);
-            Assert.Equal("{'titulo':'Observaciones','texto':'Intereses por mora'}", (string)Guardado((string)JObject.Parse(respuesta)["resultado"]["cufe"]).Data["encabezado"]["nota"][0]);
+            Assert.Equal("{'titulo':'Observaciones','texto':'Intereses por mora'}", (string)Guardado(respuesta).Data["encabezado"]["nota"][0]);
         }
 
         [Fact]
@@ -215,7 +220,7 @@ namespace belritro.Tests
             File.Copy(dll, Path.Combine(ruta, "belritro.dll"));
             string version = FileVersionInfo.GetVersionInfo(dll).FileVersion.Replace(".", "");
             string respuesta = EnviarNumero("factura_nacionalvp", "factura_nacionalvp_21", Numero());
-            Assert.Equal(version, (string)Guardado((string)JObject.Parse(respuesta)["resultado"]["cufe"]).Data.Root["generalidades"]["version"]);
+            Assert.Equal(version, (string)Guardado(respuesta).Data.Root["generalidades"]["version"]);
         }
     }
 }
