@@ -46,7 +46,7 @@ namespace belritro
             // above must match the delimiter text in this body. Placeholders are replaced in
             // order, so a cufe value that contains the text DOCUMENTO_OBLIGADO is rewritten by the
             // second Replace as well.
-            request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"lista_cufe\"\r\n\r\nCUFE\r\n\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\nDOCUMENTO_OBLIGADO\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("CUFE", cufe).Replace("DOCUMENTO_OBLIGADO", documento_obligado), ParameterType.RequestBody);
+            request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"lista_cufe\"\r\n\r\nCUFE\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\nDOCUMENTO_OBLIGADO\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("CUFE", cufe).Replace("DOCUMENTO_OBLIGADO", documento_obligado), ParameterType.RequestBody);
             IRestResponse response;
             string respuesta = "";
             try
@@ -228,7 +228,7 @@ namespace belritro
             // The whole claim goes as one JSON string in the "data" form field. "factura" is
             // replaced first, so any occurrence of "documentoobligado" inside the serialized JSON
             // is then also replaced by the document number.
-            request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n--".Replace("factura", retur_result).Replace("documentoobligado", documento_obligado), ParameterType.RequestBody);
+            request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", retur_result).Replace("documentoobligado", documento_obligado), ParameterType.RequestBody);
             IRestResponse response = null;
             string resultado = "";
             try

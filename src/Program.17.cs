@@ -49,7 +49,7 @@ namespace belritro
                     // An empty generalidades is left as it is, so no version is added to it.
                     if (generalidades != "")
                     {
-                        if (generalidades.IndexOf("version") == -1)
+                        if (("|" + generalidades).IndexOf("|version=") == -1)
                         {
                             // The trailing '|' keeps the block ending in a separator, which the
                             // later parse loop depends on.
@@ -1298,7 +1298,8 @@ namespace belritro
                                 {
                                     // The empty piece after a record's last '|' ends it.
                                     if (Campos_Notas[j] == "") break;
-                                    string[] Pares_Notas = Campos_Notas[j].Split(':');
+                                    // Only the first ':' separates name from value.
+                                    string[] Pares_Notas = Campos_Notas[j].Split(new[] { ':' }, 2);
                                     // Each pair becomes 'name':'value', and the pairs are joined
                                     // inside braces. For example, "a:1|b:2" gives
                                     // {'a':'1','b':'2'}.
@@ -1306,8 +1307,9 @@ namespace belritro
                                     xnotisopcionalesnofacturelectronica = xnotisopcionalesnofacturelectronica + xcomponentenotasopcionales + ",";
                                 }
                                 Cadena cadena = new Cadena();
-                                // Substring removes the trailing comma added after the last pair.
-                                resultadofinal = "{" + xnotisopcionalesnofacturelectronica.Substring(0, xnotisopcionalesnofacturelectronica.Length - 1) + "}";
+                                // TrimEnd removes the trailing comma added after the last pair;
+                                // records with no pair so far give "{}".
+                                resultadofinal = "{" + xnotisopcionalesnofacturelectronica.TrimEnd(',') + "}";
                                 // A literal ';' would split a note record, so the caller writes it
                                 // as <puntoycoma> and it is restored here.
                                 nota_debito.nota_debito[0].encabezado.nota[0] = resultadofinal.Replace("<puntoycoma>", ";");
@@ -2047,8 +2049,8 @@ namespace belritro
                         if (retenciones_detalle != "N/A")
                         {
                             // Retention records are matched to invoice lines by position, so
-                            // record i belongs to line i. There must be at least as many records
-                            // as lines, or indexing fails outside any try block.
+                            // record i belongs to line i; a line with no record of its own gets no
+                            // retentions.
                             string[] Registro_detalle_retenciones = retenciones_detalle.Split(';');
                             for (int i = 0; i < Registro_detalle_factura.Length - 1; i++)
                             {
@@ -2056,7 +2058,7 @@ namespace belritro
                                 nota_debito.nota_debito[0].detalle_factura[i] = new Detalle_FacturaNDvp();
                                 // A line's retentions are separated by '!', and each one ends with
                                 // '!', so the count is Length - 1.
-                                string[] Campos_detalle_retenciones = Registro_detalle_retenciones[i].Split('!');
+                                string[] Campos_detalle_retenciones = (i < Registro_detalle_retenciones.Length ? Registro_detalle_retenciones[i] : "").Split('!');
                                 nota_debito.nota_debito[0].detalle_factura[i].retenciones_detalle = new Retencion_Detalle[Campos_detalle_retenciones.Length - 1];
 
                                 for (int j = 0; j < Campos_detalle_retenciones.Length - 1; j++)
@@ -2824,7 +2826,7 @@ factura
 Content-Disposition: form-data; name=""testSetId""
 
 TESTID
---"
+------WebKitFormBoundary7MA4YWxkTrZu0gW--"
 .Replace("factura", json_nota_debito).Replace("documentoobligado", documento_obligado).Replace("TESTID", testid), ParameterType.RequestBody);
                     }
 
@@ -2851,9 +2853,10 @@ TESTID
                         Console.WriteLine("{0} Exception caught.", exceptionerrorgenerico);
                     }
 
-                    // An empty or failed body deserializes to null, so none of the marker logic
-                    // runs.
-                    dynamic currencyJsonFile = JsonConvert.DeserializeObject(res);
+                    // An empty or failed body, or one that is not JSON such as a gateway's HTML
+                    // error page, leaves null, so none of the marker logic runs.
+                    dynamic currencyJsonFile = null;
+                    try { currencyJsonFile = JsonConvert.DeserializeObject(res); } catch (JsonException) { }
                     if (currencyJsonFile != null)
                     {
                         dynamic codigo_error = currencyJsonFile.codigo_error;
@@ -2872,7 +2875,7 @@ TESTID
                         {
                             // A rejected note is treated as already handled when the body contains
                             // one of these fragments, matched without their first letters.
-                            if (res.IndexOf("rocesado") != -1 || res.IndexOf("teriomente") != -1 || res.IndexOf("egistrado") != -1)
+                            if (res.IndexOf("rocesado") != -1 || res.IndexOf("teriormente") != -1 || res.IndexOf("egistrado") != -1)
                             {
                                 // int_documento_obligado is never assigned in this method and
                                 // stays empty, so this name matches the 01 marker checked at the

@@ -64,10 +64,9 @@ namespace belritro
                 // version pair takes effect.
                 if (generalidades != "")
                 {
-                    // IndexOf looks for "version" anywhere in the text, values included. If the
-                    // word appears only inside a value, the rebuild branch runs, finds no key
-                    // named exactly "version", and no version pair is added.
-                    if (generalidades.IndexOf("version") == -1)
+                    // IndexOf looks for a pair whose key is exactly "version"; the word inside
+                    // another key or value does not count, and the pair is then appended.
+                    if (("|" + generalidades).IndexOf("|version=") == -1)
                     {
                         // The new pair starts with its own '|'. For example, "a=1|" becomes
                         // "a=1||version=1234|", and the doubled separator is collapsed by the
@@ -181,10 +180,10 @@ namespace belritro
                 DateTime Ultimoaccfecha = File.GetLastWriteTime(direccion_consecutivo);
                 DateTime timeInAdvance = DateTime.Today;
 
-                // Both stamps are year, month and day concatenated without padding. The comparison
-                // is only for equality, never ordering.
-                string ultimo_estado = Ultimoaccfecha.Year.ToString() + Ultimoaccfecha.Month.ToString() + Ultimoaccfecha.Day.ToString();
-                string estado_actual = timeInAdvance.Year.ToString() + timeInAdvance.Month.ToString() + timeInAdvance.Day.ToString();
+                // Both stamps are year, month and day concatenated, month and day padded to two
+                // digits. The comparison is only for equality, never ordering.
+                string ultimo_estado = Ultimoaccfecha.Year.ToString() + Ultimoaccfecha.Month.ToString("00") + Ultimoaccfecha.Day.ToString("00");
+                string estado_actual = timeInAdvance.Year.ToString() + timeInAdvance.Month.ToString("00") + timeInAdvance.Day.ToString("00");
                 // A waiting marker written today returns code 8 without contacting the service.
                 if (ultimo_estado == estado_actual)
                 {
@@ -1326,16 +1325,14 @@ namespace belritro
                             string linea = "";
                             string linea3 = "";
                             // Reading stops at the first empty piece, so the trailing '|' of a
-                            // record ends it. A record must contain at least one "name:value"
-                            // piece, otherwise the Substring below gets a negative length and
-                            // throws.
+                            // record ends it.
                             for (int j = 0; j < zz.Length; j++)
                             {
                                 if (zz[j] != "")
                                 {
                                     // Each piece needs a ':'. Without one, zzzz1[1] throws and the
-                                    // whole method fails. Text after a second ':' is dropped.
-                                    string[] zzzz1 = zz[j].Split(':');
+                                    // whole method fails. Only the first ':' splits the piece.
+                                    string[] zzzz1 = zz[j].Split(new[] { ':' }, 2);
                                     linea = "'" + zzzz1[0] + "':'" + zzzz1[1] + "'";
                                     linea1 = linea1 + linea + ",";
                                 }
@@ -1346,9 +1343,9 @@ namespace belritro
                             }
 
                             Cadena cadena1 = new Cadena();
-                            // The Substring removes the comma added after the last pair before the
-                            // braces are closed.
-                            linea3 = "{" + linea1.Substring(0, linea1.Length - 1) + "}";
+                            // TrimEnd removes the comma added after the last pair before the
+                            // braces are closed; records with no pair so far give "{}".
+                            linea3 = "{" + linea1.TrimEnd(',') + "}";
                             // ';' cannot appear inside a note because it ends a record, so
                             // "<puntoycoma>" is written instead and turned back into ';' here.
                             vppost.nota_credito[0].encabezado.nota[0] = linea3.Replace("<puntoycoma>", ";");
@@ -2098,12 +2095,12 @@ namespace belritro
                 if (detalle_factura != "N/A")
                 {
                     string[] vDetalle = detalle_factura.Split(';');
-                    // impuestos_detalle is split even when it is "N/A". It must hold at least as
-                    // many records as detalle_factura, or vImpdetalle[x] throws below.
+                    // impuestos_detalle is split even when it is "N/A". A line with no record of
+                    // its own ("N/A", or fewer records than lines) gets an empty tax entry.
                     string[] vImpdetalle = impuestos_detalle.Split(';');
                     vppost.nota_credito[0].detalle_factura = new Detalle_FacturaNCvp[(vDetalle.Length - 1)];
                     // When line retentions are given, the line objects are created here first.
-                    // Each retention string must supply a record for every line.
+                    // A line with no retention record of its own gets no retentions.
                     if (retenciones_detalle != "N/A")
                     {
                         string[] vrdetalle = retenciones_detalle.Split(';');
@@ -2114,7 +2111,7 @@ namespace belritro
                             // Within one line's record, individual retentions end with '!' and
                             // hold "key=value|" pairs. For example, "a!b!" gives two retentions
                             // for that line.
-                            string[] cadenaitemdetalle = vrdetalle[xx].Split('!');
+                            string[] cadenaitemdetalle = (xx < vrdetalle.Length ? vrdetalle[xx] : "").Split('!');
                             vppost.nota_credito[0].detalle_factura[xx].retenciones_detalle = new Retencion_Detalle[(cadenaitemdetalle.Length - 1)];
                             for (int i = 0; i < cadenaitemdetalle.Length - 1; i++)
                             {
@@ -2220,7 +2217,7 @@ namespace belritro
                         vppost.nota_credito[0].detalle_factura[x].cargo_descuento = new Cargo_Descuento();
                         vppost.nota_credito[0].detalle_factura[x].valores_unitarios = new Valores_UnitariosNC();
                         vppost.nota_credito[0].detalle_factura[x].codificacion_estandar = new Codificacion_Estandar();
-                        string[] cadenaitemimp = vImpdetalle[x].Split('|');
+                        string[] cadenaitemimp = (x < vImpdetalle.Length ? vImpdetalle[x] : "").Split('|');
                         // The line's tax pairs are read to the end, so a trailing '|' is optional.
                         for (int o = 0; o < cadenaitemimp.Length; o++)
                         {
@@ -2925,7 +2922,7 @@ namespace belritro
                 if(testid=="")
                     requestpt.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", factura1).Replace("documentoobligado", documento_obligado), ParameterType.RequestBody);
                 else
-                    requestpt.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n--".Replace("factura", factura1).Replace("documentoobligado", documento_obligado).Replace("TESTID", testid), ParameterType.RequestBody);
+                    requestpt.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", factura1).Replace("documentoobligado", documento_obligado).Replace("TESTID", testid), ParameterType.RequestBody);
                 reg = "";
                 try
                 {
@@ -2946,9 +2943,10 @@ namespace belritro
 
                 
                 // An empty or null reg gives a null result from DeserializeObject, and all marker
-                // handling is skipped. A reply that is not JSON makes this call throw out of the
-                // method.
-                dynamic respuesta_json = JsonConvert.DeserializeObject(reg);
+                // handling is skipped. A reply that is not JSON is left null the same way, and
+                // returned as it is.
+                dynamic respuesta_json = null;
+                try { respuesta_json = JsonConvert.DeserializeObject(reg); } catch (JsonException) { }
                 if (respuesta_json!=null)
                 {
                     // Codes 28 and 98 write a waiting marker and return the service's reply
@@ -2973,7 +2971,7 @@ namespace belritro
                             // letter dropped, so both capitalized and lowercase forms match. A hit
                             // means the service already holds the note: a processed marker is
                             // written and code 1 replaces the reply.
-                            if (reg.IndexOf("rocesado") != -1 || reg.IndexOf("teriomente") != -1 || reg.IndexOf("egistrado") != -1)
+                            if (reg.IndexOf("rocesado") != -1 || reg.IndexOf("teriormente") != -1 || reg.IndexOf("egistrado") != -1)
                             {
                                 consecutivo_nota_credito = "Error_01_Nota_Credito_" + fc.Trim() + ".txt";
                                 direccion_consecutivo = direccion + "\\" + consecutivo_nota_credito;

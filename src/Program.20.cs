@@ -57,7 +57,7 @@ namespace belritro
                     // An empty generalidades is left empty, so no version is added to it.
                     if(generalidades != "")
                     {
-                        if (generalidades.IndexOf("version") == -1)
+                        if (("|" + generalidades).IndexOf("|version=") == -1)
                         {
                             // When no version entry exists, one is appended with a closing '|'.
                             // The trailing '|' matters because the generalidades loop below stops
@@ -175,10 +175,10 @@ namespace belritro
                     System.DateTime lastModified = System.IO.File.GetLastWriteTime(archivoError2);
                     System.DateTime TodayNow = System.DateTime.Today;
 
-                    // Year, month and day are joined without zero padding, so only equality with
-                    // today's string is tested here.
-                    string ret_lastModified = lastModified.Year.ToString() + lastModified.Month.ToString() + lastModified.Day.ToString();
-                    string ret_TodayNow = TodayNow.Year.ToString() + TodayNow.Month.ToString() + TodayNow.Day.ToString();
+                    // Year, month and day are joined with month and day padded to two digits, so
+                    // only equality with today's string is tested here.
+                    string ret_lastModified = lastModified.Year.ToString() + lastModified.Month.ToString("00") + lastModified.Day.ToString("00");
+                    string ret_TodayNow = TodayNow.Year.ToString() + TodayNow.Month.ToString("00") + TodayNow.Day.ToString("00");
 
                     if (ret_lastModified == ret_TodayNow)
                     {
@@ -1407,15 +1407,15 @@ namespace belritro
                                 var totalconcatenado = "";
                                 for (int z = 0; z < partidaslineas.Length - 1; z++)
                                 {
-                                    var lineaesplit = partidaslineas[z].Split(':');
+                                    // Only the first ':' separates name from value.
+                                    var lineaesplit = partidaslineas[z].Split(new[] { ':' }, 2);
                                     linea_auxiliar = "'" + lineaesplit[0] + "':'" + lineaesplit[1] + "'";
                                     cadena_a_concatenar = cadena_a_concatenar + linea_auxiliar + ",";
                                 }
                                 Cadena NuevaCadena1 = new Cadena();
-                                // The Substring drops the final comma. An entry with no parts
-                                // leaves cadena_a_concatenar empty, and the Substring length would
-                                // then be -1.
-                                totalconcatenado = "{" + cadena_a_concatenar.Substring(0, cadena_a_concatenar.Length - 1) + "}";
+                                // TrimEnd drops the final comma. Entries with no parts so far
+                                // leave cadena_a_concatenar empty, and give "{}".
+                                totalconcatenado = "{" + cadena_a_concatenar.TrimEnd(',') + "}";
                                 factura.facturas[0].encabezado.nota[0] = totalconcatenado;
                                 
                                 // "<pyc>" stands in for ';' inside notes, because a literal ';'
@@ -2190,8 +2190,8 @@ namespace belritro
                     if(detalle_factura != "N/A") {
                         // Detail lines are ';'-separated records ending in ';'.
                         // retenciones_detalle is split the same way and matched to the lines by
-                        // position, so it needs at least one ';'-group per detail line even when
-                        // the group is empty. Within a group, each retention ends with '!'.
+                        // position; a line with no group of its own (N/A, or fewer groups than
+                        // lines) gets no retentions. Within a group, each retention ends with '!'.
                         var lineasdetalle_factura = detalle_factura.Split(';');
                         var lineasdetalle_factura_secundario = retenciones_detalle.Split(';');
                         factura.facturas[0].detalle_factura = new Detalle_Facturavp[lineasdetalle_factura.Length - 1];
@@ -2200,7 +2200,7 @@ namespace belritro
                         {
                             factura.facturas[0].detalle_factura[i] = new Detalle_Facturavp();
 
-                            var lineasdetalle_secundariael1 = lineasdetalle_factura_secundario[i].Split('!');
+                            var lineasdetalle_secundariael1 = (i < lineasdetalle_factura_secundario.Length ? lineasdetalle_factura_secundario[i] : "").Split('!');
                             // The retention array is sized Length - 1 because every retention in a
                             // group is terminated by '!'. For example, "codigo=1|porcentaje=2!"
                             // yields one retention, and "" yields none.
@@ -3097,7 +3097,7 @@ namespace belritro
                     }
                     else
                     {
-                        var body_2 = "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n--";
+                        var body_2 = "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--";
 
                         body_2 = body_2.Replace("factura", datos).Replace("documentoobligado", documento_obligado).Replace("TESTID", testid);
 
@@ -3129,8 +3129,10 @@ namespace belritro
                     }
 
                     // The answer is read as a dynamic object only to look at codigo_error. For an
-                    // empty answer, JsonConvert returns null, and no marker is written.
-                    dynamic dynObj1 = JsonConvert.DeserializeObject<dynamic>(json_respuesta);
+                    // empty answer, or one that is not JSON such as a gateway's HTML error page,
+                    // dynObj1 stays null, no marker is written and the answer is returned.
+                    dynamic dynObj1 = null;
+                    try { dynObj1 = JsonConvert.DeserializeObject<dynamic>(json_respuesta); } catch (JsonException) { }
                     if (dynObj1 != null) { 
                         // Codes 28 and 98 mark the invoice as waiting. The Error_8 file then
                         // blocks it for the rest of today, and line 147 clears the marker on a
@@ -3154,7 +3156,7 @@ namespace belritro
                                 // "egistrado" matches Registrado or registrado. Any non-zero
                                 // answer containing one of these words is taken as already
                                 // processed.
-                                if ((json_respuesta.IndexOf("rocesado") != -1 || json_respuesta.IndexOf("teriomente") != -1) || json_respuesta.IndexOf("egistrado") != -1)
+                                if ((json_respuesta.IndexOf("rocesado") != -1 || json_respuesta.IndexOf("teriormente") != -1) || json_respuesta.IndexOf("egistrado") != -1)
                                 {
 
                                     var nombrearchivoError3_ = "Error_01_Factura_" + prefijo.Trim() + id_factura.Trim() + ".txt";

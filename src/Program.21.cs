@@ -1204,19 +1204,17 @@ namespace belritro
                         // after the last "|" is ignored.
                         for (int ii = 0; ii < notesplit.Length-1; ii++)
                         {
-                            // Name and value are split on ":". A value containing ":" keeps only
-                            // the part before its first ":", and a pair with no ":" throws outside
-                            // any try.
-                            string[] notesplitvn = notesplit[ii].Split(':');
+                            // Name and value are split on the first ":", so a value may hold ":";
+                            // a pair with no ":" throws outside any try.
+                            string[] notesplitvn = notesplit[ii].Split(new[] { ':' }, 2);
                             templetefn = "'" + notesplitvn[0] + "':'" + notesplitvn[1] + "'";
 
                             concatenar = concatenar + templetefn + ",";
                         }
                         Cadena paracomparar14 = new Cadena();
-                        // This drops the trailing comma. A group that holds no "name:value|" pair
-                        // leaves concatenar empty, and Substring(0, -1) then throws out of the
-                        // method.
-                        concatenarOut = "{" + concatenar.Substring(0, concatenar.Length - 1) + "}";
+                        // This drops the trailing comma. Groups that hold no "name:value|" pair so
+                        // far leave concatenar empty, and give "{}".
+                        concatenarOut = "{" + concatenar.TrimEnd(',') + "}";
                         // "<puntoycoma>" stands in for ";" inside note text, because a raw ";"
                         // would already have split the groups. It is restored only after
                         // splitting.
@@ -1901,9 +1899,8 @@ namespace belritro
                 // Line items are ";"-terminated groups of "|" fields. The N-th group pairs with
                 // the N-th ";" group in retenciones_detalle.
                 string[] detalleFac = detalle_factura.Split(';');
-                // retenciones_detalle must have at least as many ";" groups as detalle_factura. If
-                // it is "N/A", it still splits into one group, which is enough for only one line
-                // item.
+                // A line item with no ";" group of its own in retenciones_detalle ("N/A", or
+                // fewer groups than items) gets no withholdings.
                 string[] retenciones_detalless = retenciones_detalle.Split(';');
                 // One line object is created per ";"-terminated item. Two items need "...|;...|;".
                 x.facturas[0].detalle_factura = new Detalle_Facturavp[detalleFac.Length - 1];
@@ -1913,7 +1910,7 @@ namespace belritro
                     x.facturas[0].detalle_factura[iimps] = new Detalle_Facturavp();
                     // Within a line, each withholding ends with "!". For
                     // "codigo=6|porcentaje=2.5|!" the split gives 2 parts and one withholding.
-                    string[] arraycampo2 = retenciones_detalless[iimps].Split('!');
+                    string[] arraycampo2 = (iimps < retenciones_detalless.Length ? retenciones_detalless[iimps] : "").Split('!');
                     //creamos instancia de retencion_detalle que es una clase de la estructura de datos de la api
                     x.facturas[0].detalle_factura[iimps].retenciones_detalle = new Retencion_Detalle[(arraycampo2.Length) - 1];
 
@@ -2720,7 +2717,7 @@ namespace belritro
             else
             {
                 // The test body adds a third part, testSetId, that carries the testid value.
-                request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n--".Replace("factura", json).Replace("documentoobligado", documento_obligado).Replace("TESTID", testid), ParameterType.RequestBody);
+                request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", json).Replace("documentoobligado", documento_obligado).Replace("TESTID", testid), ParameterType.RequestBody);
             }
 
             string valRespuesta = "";

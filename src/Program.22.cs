@@ -1258,7 +1258,8 @@ namespace belritro
 
                         for (int j = 0; j < subpartesnotas.Length-1; j++)
                         {
-                            string[] subsubpartesnotas = subpartesnotas[j].Split(':');
+                            // Only the first ':' separates name from value.
+                            string[] subsubpartesnotas = subpartesnotas[j].Split(new[] { ':' }, 2);
 
                             variablesub2 = "'" + subsubpartesnotas[0] + "':'" + subsubpartesnotas[1] + "'";
 
@@ -1266,9 +1267,9 @@ namespace belritro
 
                         }
                         Cadena notaauxiliar3 = new Cadena();
-                        // The trailing comma is removed before wrapping in braces. A note with no
-                        // pairs leaves variablesub3 empty, and the Substring call then throws.
-                        variablesub4 = "{" + variablesub3.Substring(0, variablesub3.Length - 1) + "}";
+                        // The trailing comma is removed before wrapping in braces. Notes with no
+                        // pairs so far leave variablesub3 empty, and give "{}".
+                        variablesub4 = "{" + variablesub3.TrimEnd(',') + "}";
                         // ';' is reserved as the note separator, so a literal semicolon travels as
                         // <puntoycoma> and is restored here.
                         x.facturas[0].encabezado.nota[0] = variablesub4.Replace("<puntoycoma>", ";");
@@ -2202,8 +2203,8 @@ namespace belritro
             }
 
             // Invoice lines are ';'-separated with a trailing ';'. retenciones_detalle is split
-            // the same way and matched to lines by index, so it must hold at least one ';' segment
-            // per line, even when that segment is empty. It is read here even if it is "N/A".
+            // the same way and matched to lines by index; a line with no segment of its own ("N/A",
+            // or fewer segments than lines) gets no withholdings.
             if (detalle_factura != "N/A")
             {
                
@@ -2219,7 +2220,7 @@ namespace belritro
                     // Within one line, withholdings are separated by '!' and need a trailing '!'.
                     // An empty segment produces an empty array, so a line with no withholdings
                     // still gets a non-null array.
-                    string[] subpartesdetalle_factura_retenciones = partesdetalle_factura_retenciones[j].Split('!');
+                    string[] subpartesdetalle_factura_retenciones = (j < partesdetalle_factura_retenciones.Length ? partesdetalle_factura_retenciones[j] : "").Split('!');
                     x.facturas[0].detalle_factura[j].retenciones_detalle = new Retencion_Detalle[subpartesdetalle_factura_retenciones.Length - 1];
 
                     for (int o = 0; o < subpartesdetalle_factura_retenciones.Length - 1; o++)
@@ -2970,7 +2971,7 @@ namespace belritro
             else
             {
                 // In test mode, a third part named testSetId carries the test set id.
-                request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n--".Replace("factura", datacompleta).Replace("documentoobligado", documento_obligado).Replace("TESTID",testid), ParameterType.RequestBody);
+                request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", datacompleta).Replace("documentoobligado", documento_obligado).Replace("TESTID",testid), ParameterType.RequestBody);
 
             }
 

@@ -1157,18 +1157,18 @@ namespace belritro
                         string nombre3 = "";
                         string nombre5 = "";
                         // nombre4 is declared outside the loop over notes and never cleared, so
-                        // pairs from earlier notes carry into later ones. A first note with no
-                        // complete pair leaves nombre4 empty, and the Substring call then throws.
+                        // pairs from earlier notes carry into later ones. Notes with no complete
+                        // pair so far leave nombre4 empty, and give "{}".
                         for (int r = 0; r < nota_por_nota.Length - 1; r++)
                         {
-                            // A value is cut at its next ':', because only index 1 is kept.
-                            string[] nombre_o_balor = nota_por_nota[r].Split(':');
+                            // Only the first ':' separates name from value.
+                            string[] nombre_o_balor = nota_por_nota[r].Split(new[] { ':' }, 2);
                             nombre3 = "'" + nombre_o_balor[0] + "':'" + nombre_o_balor[1] + "'";
                             nombre4 = nombre4 + nombre3 + ",";
                         }
 
                         Cadena cade2 = new Cadena();
-                        nombre5 = "{" + nombre4.Substring(0, nombre4.Length - 1) + "}";
+                        nombre5 = "{" + nombre4.TrimEnd(',') + "}";
                         // ';' cannot appear inside a note because ';' separates notes. The caller
                         // writes "<puntoycoma>" instead, and it is turned back into ';' here.
                         datafco.facturas[0].encabezado.nota[0] = nombre5.Replace("<puntoycoma>", ";");
@@ -1908,9 +1908,8 @@ namespace belritro
             if (detalle_factura != "N/A")
             {
                 // The withholding lists per line are matched to invoice lines by position. Group k
-                // of retenciones_detalle belongs to line k, so it needs at least as many ';'
-                // groups as detalle_factura, or the indexing throws. retenciones_detalle is split
-                // without an "N/A" check.
+                // of retenciones_detalle belongs to line k; a line with no group of its own ("N/A",
+                // or fewer groups than lines) gets no withholdings.
                 string[] arraycadena5 = detalle_factura.Split(';');
                 string[] reten_deta = retenciones_detalle.Split(';');
                 datafco.facturas[0].detalle_factura = new Detalle_Facturavp[arraycadena5.Length - 1];
@@ -1923,7 +1922,7 @@ namespace belritro
                     // Within one line, withholdings are separated by '!' and the list must end
                     // with '!'. For example, "codigo=1|porcentaje=2|!codigo=3|!;" gives that line
                     // two withholdings. A line without '!' gets an empty array.
-                    string[] reten_deta2 = reten_deta[k].Split('!');
+                    string[] reten_deta2 = (k < reten_deta.Length ? reten_deta[k] : "").Split('!');
                     datafco.facturas[0].detalle_factura[k].retenciones_detalle = new Retencion_Detalle[reten_deta2.Length - 1];
                     for (int s = 0; s < reten_deta2.Length - 1; s++)
                     {
@@ -2719,10 +2718,9 @@ namespace belritro
             }
             else
             {
-                // The test body adds a testSetId part, and it ends with "\r\n--" instead of
-                // repeating the boundary.
+                // The test body adds a testSetId part, and ends with the closing boundary too.
                 dt = "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n" +
-                          "\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n--";
+                          "\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--";
                 dt = dt.Replace("factura", json);
                 dt = dt.Replace("documentoobligado", documento_obligado);
                 dt = dt.Replace("TESTID", testid);

@@ -13,10 +13,9 @@ namespace belritro
     public partial class Program
     {
         /// <summary>
-        /// Returns the filtered invoices as a JSON array, or on an exception whatever AA held at
-        /// that point, so callers may get the raw service reply or an empty string. desde and hasta
-        /// must parse as dates, and they are read before the try block, so a bad date throws to the
-        /// caller.
+        /// Returns the filtered invoices as a JSON array, or "" on an exception, as for a failed
+        /// request. desde and hasta must parse as dates, and they are read before the try block, so
+        /// a bad date throws to the caller.
         /// </summary>
         public string transacciones_emitidas_rechazadas(string documento_obligado, string token, string desde, string hasta, string prefijo, string numero, string cufe)
         {
@@ -103,15 +102,14 @@ namespace belritro
                                     {
                                         // If numero starts with a non-digit, only numero_documento
                                         // is compared and prefijo is ignored. If prefijo is set
-                                        // but numero is empty, Substring throws, and the error
-                                        // goes to ErrorDll.json.
-                                        if ("0123456789".IndexOf(numero.Trim().Substring(0, 1)) == -1)
+                                        // but numero is blank, only prefijo is compared.
+                                        if (numero.Trim() != "" && "0123456789".IndexOf(numero.Trim().Substring(0, 1)) == -1)
                                         {
                                             if (numero == r.numero_documento) lres.Add(r);
                                         }
                                         else
                                         {
-                                            if (prefijo == r.prefijo && numero == r.numero_documento) lres.Add(r);
+                                            if (prefijo == r.prefijo && (numero.Trim() == "" || numero == r.numero_documento)) lres.Add(r);
                                         }
                                     }
                                 }
@@ -119,13 +117,13 @@ namespace belritro
                         }
                     }
                 }
-                // AA is replaced only when no exception occurs, so a failed call still writes and
-                // returns the earlier content.
+                // AA is replaced only when no exception occurs; the catch below clears it.
                 string jsonrpc = JsonConvert.SerializeObject(lres);
                 AA = jsonrpc;
             }
             catch (Exception ex)
             {
+                AA = "";
                 string path = @"ErrorDll.json";
                 using (StreamWriter sw = new StreamWriter(path, true))
                 {

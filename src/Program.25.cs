@@ -59,6 +59,8 @@ namespace belritro
 			
 			
 			dynamic stuff = JsonConvert.DeserializeObject(result);
+			// An empty reply, from a failed request, is returned as it is.
+			if(stuff == null) return result;
 
 			// Results are read only when codigo_error is "0"; any other code leaves the list
 			// empty.

@@ -58,7 +58,7 @@ namespace belritro
                     {
                         // With no version key, one is appended. The leading "|" keeps it apart
                         // from the last pair even when the caller left out a trailing pipe.
-                        if (generalidades.IndexOf("version") == -1)
+                        if (("|" + generalidades).IndexOf("|version=") == -1)
                         {
                             generalidades = generalidades + "|version=" + _version + "|";
                         }
@@ -187,11 +187,11 @@ namespace belritro
                     {
                         DateTime encf = System.IO.File.GetLastWriteTime(pathH8);
                         DateTime date1 = DateTime.Today;
-                        // The date is reduced to year, month and day concatenated without padding.
-                        // For example, 2023-5-7 gives "202357". The same reduction is applied to
-                        // today so the two strings can be compared directly.
-                        string encf1 = encf.Year.ToString() + encf.Month.ToString() + encf.Day.ToString();
-                        string encf2 = date1.Year.ToString() + date1.Month.ToString() + date1.Day.ToString();
+                        // The date is reduced to year, month and day concatenated, month and day
+                        // padded to two digits. For example, 2023-5-7 gives "20230507". The same
+                        // reduction is applied to today so the two strings can be compared directly.
+                        string encf1 = encf.Year.ToString() + encf.Month.ToString("00") + encf.Day.ToString("00");
+                        string encf2 = date1.Year.ToString() + date1.Month.ToString("00") + date1.Day.ToString("00");
 
                         if (encf1 == encf2)
                         {
@@ -1390,9 +1390,9 @@ namespace belritro
                                 // Recorriendo las notas
                                 for (int ctm = 0; ctm < strennotaC1.Length - 1; ctm++)
                                 {
-                                    // Each pair is split on ':' and only parts 0 and 1 are used,
-                                    // so a value that itself contains ':' is cut at that colon.
-                                    string[] mCArrvalor1 = strennotaC1[ctm].Split(':');
+                                    // Each pair is split on its first ':', so a value may itself
+                                    // contain ':'.
+                                    string[] mCArrvalor1 = strennotaC1[ctm].Split(new[] { ':' }, 2);
 
                                     plantillafinalC = "'" + mCArrvalor1[0] + "':'" + mCArrvalor1[1] + "'";
 
@@ -1401,10 +1401,9 @@ namespace belritro
 
                                 Cadena envioModificador = new Cadena();
 
-                                // Removing the last character drops the trailing comma. If a note
-                                // has no pairs, cadenaTC is empty and Substring(0, -1) throws, and
-                                // that throw is not caught here.
-                                mcadenaTC = "{" + cadenaTC.Substring(0, cadenaTC.Length - 1) + "}";
+                                // TrimEnd drops the trailing comma. If the notes so far have no
+                                // pairs, cadenaTC is empty and gives "{}".
+                                mcadenaTC = "{" + cadenaTC.TrimEnd(',') + "}";
 
                                 // A literal ';' inside a note has to arrive as "<puntoycoma>"
                                 // because ';' separates the notes. The marker is turned back into
@@ -2224,7 +2223,7 @@ namespace belritro
                     }
                     #endregion
                     #region detalle_factura
-                    // Invoice lines are ';'-terminated. retenciones_detalle must hold one
+                    // Invoice lines are ';'-terminated. retenciones_detalle holds one
                     // ';'-terminated group per line, in the same order, because group i is read
                     // for line i.
                     if (detalle_factura != "N/A")
@@ -2232,8 +2231,8 @@ namespace belritro
 
                         string[] detalle_fact = detalle_factura.Split(';');
                         // retenciones_detalle is split even when it is "N/A". Its pieces are then
-                        // indexed by line number, so it needs at least as many ';' groups as there
-                        // are lines.
+                        // indexed by line number; a line with no group of its own gets no
+                        // withholdings.
                         string[] retenciones_fact = retenciones_detalle.Split(';');
 
                         a1.facturas[0].detalle_factura = new Detalle_Facturaexpvp[detalle_fact.Length - 1];
@@ -2243,7 +2242,7 @@ namespace belritro
                             // Inside a line, withholdings are separated by '!' and each one ends
                             // with it. For example, "codigo=1|porcentaje=2!;" gives one
                             // withholding for that line.
-                            string[] retenciones_fact2 = retenciones_fact[i].Split('!');
+                            string[] retenciones_fact2 = (i < retenciones_fact.Length ? retenciones_fact[i] : "").Split('!');
                             a1.facturas[0].detalle_factura[i].retenciones_detalle = new Retencion_Detalle[retenciones_fact2.Length - 1];
                             for (int ir = 0; ir < retenciones_fact2.Length - 1; ir++)
                             {
@@ -3073,9 +3072,10 @@ namespace belritro
                         Console.WriteLine("{0} Exception caught.", ex2800);
 
                     }
-                    // An empty reply gives no object here, and then no marker file is written or
-                    // changed.
-                    var ff123 = JsonConvert.DeserializeObject<dynamic>(x1);
+                    // An empty reply, or one that is not JSON such as a gateway's HTML error page,
+                    // gives no object here, and then no marker file is written or changed.
+                    dynamic ff123 = null;
+                    try { ff123 = JsonConvert.DeserializeObject<dynamic>(x1); } catch (JsonException) { }
                     if (ff123 != null)
                     {
                         // Codes 28 and 98 put the invoice on hold for the rest of the day. The
@@ -3096,13 +3096,13 @@ namespace belritro
                             // the next call.
                             if (ff123.codigo_error != "0")
                             {
-                                // The reply text is searched for "rocesado", "teriomente" and
+                                // The reply text is searched for "rocesado", "teriormente" and
                                 // "egistrado". They are matched without their first letter, so the
                                 // match works whether that letter is upper or lower case. A match
                                 // marks the invoice as processed, and control code 1 is returned
                                 // in place of the API reply.
                                 if ((-1 != x1.IndexOf("rocesado"))
-                             || (-1 != x1.IndexOf("teriomente"))
+                             || (-1 != x1.IndexOf("teriormente"))
                              || (-1 != x1.IndexOf("egistrado")))
                                 {
                                     namePoferr1 = "Error_01_Factura_" + prefijou.Trim() + id_unico.Trim() + ".txt";

@@ -64,9 +64,9 @@ namespace belritro
                     // when checked below.
                     if (generalidades != "")
                     {
-                        // IndexOf is a plain substring search, so any key or value containing
-                        // "version" takes the rebuild branch, not only the exact key.
-                        if (generalidades.IndexOf("version") == -1)
+                        // Only a pair whose key is exactly "version" takes the rebuild branch; the
+                        // word inside another key or value does not.
+                        if (("|" + generalidades).IndexOf("|version=") == -1)
                         {
                             // The trailing '|' matters because the generalidades loop below stops
                             // one element short of the end and expects an empty last segment.
@@ -192,10 +192,10 @@ else if (File.Exists(fullPath1))
     // later day it is deleted and the invoice is sent again.
     DateTime fechaEnEspera = File.GetLastWriteTime(fullPath1);
     DateTime fechaHoy = DateTime.Today;
-    // The day is compared as unpadded digits. Different dates can produce the same text, for
-    // example 2024-1-11 and 2024-11-1 both give "2024111".
-    string fechaA = fechaEnEspera.Year + "" + fechaEnEspera.Month + "" + fechaEnEspera.Day;
-    string fechaB = fechaHoy.Year + "" + fechaHoy.Month + "" + fechaHoy.Day;
+    // The day is compared as digits, month and day padded to two, so 2024-1-11 gives "20240111"
+    // and 2024-11-1 gives "20241101".
+    string fechaA = fechaEnEspera.Year + "" + fechaEnEspera.Month.ToString("00") + "" + fechaEnEspera.Day.ToString("00");
+    string fechaB = fechaHoy.Year + "" + fechaHoy.Month.ToString("00") + "" + fechaHoy.Day.ToString("00");
 
     // Both sides use local time. File.GetLastWriteTime returns local time and DateTime.Today is
     // the local date.
@@ -1808,17 +1808,18 @@ if (x95 == 0)
                 b.facturas[0].encabezado.nota[0] = notas_final.Relleno;
 
                 for (int i = 0; i < notas1.Length; i++) {
-                    // Splits on the first ':' only for reading. A value containing ':' is cut at
-                    // its second ':'.
-                    string[] notas12 = notas1[i].Split(':');
+                    // The empty piece after a group's last '|' holds no pair.
+                    if (notas1[i] == "") continue;
+                    // Splits on the first ':' only, so a value may contain ':'.
+                    string[] notas12 = notas1[i].Split(new[] { ':' }, 2);
 
                     nombr2 = "'" + notas12[0] + "':'" + notas12[1] + "'";
                     nombr3 = nombr3 + nombr2 + ",";
                 }
 
-                // Removes the trailing comma. When notas has no ';', the loop never runs and
-                // nota[0] stays empty.
-                nom_final = "{" + nombr3.Substring(0, nombr3.Length - 1) + "}";
+                // Removes the trailing comma; groups with no pair so far give "{}". When notas
+                // has no ';', the loop never runs and nota[0] stays empty.
+                nom_final = "{" + nombr3.TrimEnd(',') + "}";
 
                 b.facturas[0].encabezado.nota[0] = nom_final;
 
@@ -2563,8 +2564,8 @@ if (x95 == 0)
     if (detalle_factura != "N/A")
     {
         string[] detalle_factu = detalle_factura.Split(';');
-        // Line withholdings are matched to invoice lines by position, so retenciones_detalle needs
-        // at least as many ';' groups as detalle_factura. It is split without an "N/A" check.
+        // Line withholdings are matched to invoice lines by position; a line with no ';' group of
+        // its own ("N/A", or fewer groups than lines) gets none. It is split without an "N/A" check.
         string[] ret_det = retenciones_detalle.Split(';');
         b.facturas[0].detalle_factura = new Detalle_FacturaMavp[detalle_factu.Length - 1];
         for (int j = 0; j < detalle_factu.Length - 1; j++)
@@ -2572,7 +2573,7 @@ if (x95 == 0)
             b.facturas[0].detalle_factura[j] = new Detalle_FacturaMavp();
             // Within one line, withholdings are separated by '!' and the list must end with '!'. A
             // group with no '!' gives that line an empty array.
-            string[] ret_det_a = ret_det[j].Split('!');
+            string[] ret_det_a = (j < ret_det.Length ? ret_det[j] : "").Split('!');
             b.facturas[0].detalle_factura[j].retenciones_detalle = new Retencion_Detalle[ret_det_a.Length - 1];
             for (int k = 0; k < ret_det_a.Length - 1; k++)
             {
@@ -3488,7 +3489,7 @@ if (x95 == 0)
     else
     {
         // The test body adds a testSetId part.
-        string bodyH = "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n--";
+        string bodyH = "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--";
         bodyH = bodyH.Replace("factura", fquerys);
         bodyH = bodyH.Replace("documentoobligado", documento_obligado);
         bodyH = bodyH.Replace("TESTID", testid);
@@ -3515,8 +3516,10 @@ if (x95 == 0)
 
 
     // Deserialization is dynamic, so codigo_error is compared as a JToken against strings. A reply
-    // without codigo_error falls into the non-zero branch.
-    dynamic respuesta_webservice = JsonConvert.DeserializeObject(resultado);
+    // without codigo_error falls into the non-zero branch. A reply that is not JSON, such as a
+    // gateway's HTML error page, is left null like an empty one, and returned as it is.
+    dynamic respuesta_webservice = null;
+    try { respuesta_webservice = JsonConvert.DeserializeObject(resultado); } catch (JsonException) { }
     if (respuesta_webservice != null)
     {
 
@@ -3544,7 +3547,7 @@ if (x95 == 0)
                 // processed. The 01 marker is set and code 1 replaces the reply.
                 if (
                      resultado.IndexOf("rocesado") != -1 ||
-                     resultado.IndexOf("teriomente") != -1 ||
+                     resultado.IndexOf("teriormente") != -1 ||
                      resultado.IndexOf("egistrado") != -1
                    )
                 {

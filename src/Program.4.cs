@@ -28,10 +28,9 @@ public partial class Program
     IRestResponse response = client.Execute(request2);
     String responses = response.Content.ToString();
 	// Keeps the text up to and including the first "}}", dropping anything after the JSON object.
-	// When "}}" is absent, IndexOf gives -1, so the length is 1 and only the first character is
-	// kept. For a body starting with "{", that is "{", which the check below treats as not
-	// registered.
-	String resultadoFinal = responses.Substring(0, responses.IndexOf("}}") + 2);
+	// When "}}" is absent, an empty body from a failed request included, it is "{", which the
+	// check below treats as not registered.
+	String resultadoFinal = responses.IndexOf("}}") == -1 ? "{" : responses.Substring(0, responses.IndexOf("}}") + 2);
    
     String docs = "Cliente No registrado CRM";
         if (resultadoFinal != "{")

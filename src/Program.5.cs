@@ -26,7 +26,8 @@ namespace belritro
             var response = client.Execute(request);
 			var respuesta = response.Content.ToString();
 			dynamic dynObj = JsonConvert.DeserializeObject(respuesta);
-			dynamic jSO_Infoxaml = dynObj.resultado;
+			// An empty body, from a failed request, gives no object, and so no resultado.
+			dynamic jSO_Infoxaml = dynObj?.resultado;
 			string archivo = "";
 			if (jSO_Infoxaml == null)
 			{
@@ -72,7 +73,7 @@ namespace belritro
 			string paths = archivo + ".pdf";
 			try
 			{
-				WebClient client = new WebClient();
+				using WebClient client = new WebClient();
 				byte[] data = client.DownloadData(url);
 				MemoryStream stream = new MemoryStream(data);
 				using (FileStream file = new FileStream(paths, FileMode.Create, FileAccess.Write))
@@ -83,6 +84,7 @@ namespace belritro
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.ToString());
+				return;
 			}
 			Process.Start(paths);
 		}

@@ -32,7 +32,8 @@ namespace belritro {
             request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"numero\"\r\n\r\nmonto\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("monto", monto), ParameterType.RequestBody);
             IRestResponse response = client.Execute(request);
              dynamic json = JsonConvert.DeserializeObject(response.Content.ToString());
-            monedaletras = json.resultado.valor;
+            // An empty body from a failed request, or an error reply, has no resultado and gives "".
+            if (json?.resultado != null) monedaletras = json.resultado.valor;
 
             return monedaletras;
         }
@@ -44,7 +45,7 @@ namespace belritro {
         request.AddHeader("postman-token", "34328e5f-59ae-a7cd-5e4b-9251519c6cdf");
         request.AddHeader("cache-control", "no-cache");
         request.AddHeader("content-type", "multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW");
-        request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento\"\r\n\r\nNIT\n\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"usuario\"\r\n\r\nUSUARIO\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"contrasena\"\r\n\r\nPASSWORD\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("NIT", documento).Replace("PASSWORD", pass).Replace("USUARIO", usuario), ParameterType.RequestBody);
+        request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento\"\r\n\r\nNIT\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"usuario\"\r\n\r\nUSUARIO\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"contrasena\"\r\n\r\nPASSWORD\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("NIT", documento).Replace("PASSWORD", pass).Replace("USUARIO", usuario), ParameterType.RequestBody);
         IRestResponse response = client.Execute(request);
         datos = response.Content.ToString();
         return datos;

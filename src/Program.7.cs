@@ -38,6 +38,8 @@ namespace belritro
             // The reply is parsed as dynamic JSON; the code expects an object with a resultado
             // member holding token, rango_facturacion and informacion_basica.
             dynamic data = JsonConvert.DeserializeObject(response.Content.ToString());
+            // An empty body from a failed request, or an error reply, has no resultado: "".
+            if (data?.resultado == null) return aux2;
             var resultado = data.resultado;
             var respuesta = data.resultado.RUT;
             var actividad_economica = data.resultado.rango_facturacion;

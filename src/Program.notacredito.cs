@@ -59,10 +59,19 @@ namespace belritro
                     {
                         if (elem[1] != "N/A")
                         {
-                            // This conversion sits outside any try. A non-numeric version, or one
-                            // outside the Int32 range, throws out of the method and nothing is
-                            // posted. "N/A" leaves version at its default.
-                            facturacion.generalidades.version = Convert.ToInt32(elem[1]);
+                            // A non-numeric version, or one outside the Int32 range, is logged and
+                            // leaves version at its default, as "N/A" does.
+                            try
+                            {
+                                facturacion.generalidades.version = Convert.ToInt32(elem[1]);
+                            }
+                            catch (Exception xe)
+                            {
+                                using (StreamWriter w = new StreamWriter("log.txt", true))
+                                {
+                                    w.WriteLine("Error nota_credito generalidades.version -" + xe);
+                                }
+                            }
                         }
                     }
                     else if (elem[0] == "identificador_transmision")
@@ -612,10 +621,10 @@ namespace belritro
                             // '|' inside a group harmless.
                             if (notas2[i5] != "")
                             {
-                                // A pair is split on ':', and only the first two pieces are kept.
-                                // A value that holds ':' (a time, for example) is cut at that
-                                // point. A segment with no ':' throws, and this is not caught.
-                                string[] elem5 = notas2[i5].Split(':');
+                                // A pair is split on its first ':', so a value may hold ':' (a
+                                // time, for example). A segment with no ':' throws, and this is
+                                // not caught.
+                                string[] elem5 = notas2[i5].Split(new[] { ':' }, 2);
 
                                 // Quotes inside a name or value are not escaped.
                                 sn = "'" + elem5[0] + "':'" + elem5[1] + "'";
@@ -627,10 +636,10 @@ namespace belritro
                             }
                         }
                         Cadena cad15 = new Cadena();
-                        // The trailing comma is removed before the braces are added. If the group
-                        // produced no pairs (its first segment is empty), sn1 is "" and
-                        // Substring(0, -1) throws.
-                        sn2 = "{" + sn1.Substring(0, sn1.Length - 1) + "}";
+                        // The trailing comma is removed before the braces are added. If the groups
+                        // so far produced no pairs (their first segment is empty), sn1 is "" and
+                        // gives "{}".
+                        sn2 = "{" + sn1.TrimEnd(',') + "}";
                         // The marker <puntoycoma> stands in for ';' inside note text, since a real
                         // ';' would end the group. It is turned back into ';' only after the group
                         // has been split.
@@ -1229,9 +1238,8 @@ namespace belritro
             #endregion
             #region detalle_factura
             // Items are ';'-terminated, and impuestos_detalle is split the same way and matched by
-            // position: item d takes tax group d. impuestos_detalle must hold at least as many
-            // groups as there are items, or impt[d] throws out of range. Its value is not checked
-            // for "N/A".
+            // position: item d takes tax group d. An item with no group of its own ("N/A", or
+            // fewer groups than items) gets an empty tax block.
             if (detalle_factura != "N/A")
             {
                 string[] detf = detalle_factura.Split(';');
@@ -1245,7 +1253,7 @@ namespace belritro
                     facturacion.nota_credito[0].detalle_factura[d] = new Detalle_FacturaNC();
                     // Each line carries exactly one tax block, built before its fields are parsed.
                     facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle = new Impuestos_Detalle();
-                    string[] ip = impt[d].Split('|');
+                    string[] ip = (d < impt.Length ? impt[d] : "").Split('|');
                     // The tax fields and the item fields read every '|' segment, so neither may
                     // end with '|'. An empty segment has no [1] to read, and this is not caught.
                     for (int i = 0; i < ip.Length; i++)

@@ -61,7 +61,7 @@ namespace belritro
                         // Without a version entry, one is appended. An existing version entry is
                         // overwritten with the file version, and every other entry is kept in its
                         // original order.
-                        if (generalidades.IndexOf("version") == -1)
+                        if (("|" + generalidades).IndexOf("|version=") == -1)
                         {
                             // Appending "|version=...|" after text that already ends in "|"
                             // produces "||". The Replace call below collapses that into a single
@@ -156,11 +156,11 @@ namespace belritro
                 {
                     DateTime lastModified = System.IO.File.GetLastWriteTime(sourcePath_Proceso);
                     DateTime today = DateTime.Today;
-                    // The date strings are built without zero padding. The check only asks whether
+                    // The date strings pad month and day to two digits. The check only asks whether
                     // the marker was last written on the same calendar day as today, going by
                     // local time.
-                    string fecha_archivo = lastModified.Year + "" + lastModified.Month + "" + lastModified.Day;
-                    string fecha_hoy = today.Year + "" + today.Month + "" + today.Day;
+                    string fecha_archivo = lastModified.Year + "" + lastModified.Month.ToString("00") + "" + lastModified.Day.ToString("00");
+                    string fecha_hoy = today.Year + "" + today.Month.ToString("00") + "" + today.Day.ToString("00");
                     // A hold marker from today blocks the send. A hold marker from an earlier day
                     // is deleted and the note is sent again, so a code 28 or 98 is retried at most
                     // once per day.
@@ -1093,9 +1093,9 @@ namespace belritro
                                 {
                                     if (propiedadNotas[l] != "")
                                     {
-                                        // Pairs are split on ":", so a value that contains ":"
-                                        // keeps only the text before it.
-                                        string[] propNotas = propiedadNotas[l].Split(':');
+                                        // Pairs are split on their first ":", so a value may
+                                        // contain ":".
+                                        string[] propNotas = propiedadNotas[l].Split(new[] { ':' }, 2);
                                         cadena_MIN_MAX = "'" + propNotas[0] + "':'" + propNotas[1] + "'";
                                         cadena_MAX = cadena_MAX + cadena_MIN_MAX + ",";
                                     }
@@ -1107,10 +1107,9 @@ namespace belritro
                                     }
                                 }
                                 Cadena cadena_ = new Cadena();
-                                // The last character is dropped to remove the trailing comma. A
-                                // group with no pairs leaves cadena_MAX empty, and Substring(0,
-                                // -1) would then throw.
-                                varia = "{" + cadena_MAX.Substring(0, cadena_MAX.Length - 1) + "}";
+                                // The trailing comma is trimmed. Groups with no pairs so far
+                                // leave cadena_MAX empty, and give "{}".
+                                varia = "{" + cadena_MAX.TrimEnd(',') + "}";
                                 // "<puntoycoma>" is how a ";" is written inside a note, because a
                                 // literal ";" would split the note list. It is restored only after
                                 // the group has been assembled.
@@ -1921,8 +1920,8 @@ namespace belritro
                     if (detalle_factura != "N/A")
                     {
                         // Line items, line taxes and line withholdings are parallel ";"-lists
-                        // matched by position. Item i uses piece i of each list, so all of them
-                        // must hold at least as many records as there are items.
+                        // matched by position. Item i uses piece i of each list; an item with no
+                        // piece of its own ("N/A", or fewer pieces than items) gets none.
                         string[] detalle_factura_s = detalle_factura.Split(';');
                         string[] impuestos_detalle_s = impuestos_detalle.Split(';');
                         datitos.nota_credito[0].detalle_factura = new Detalle_FacturaNCds[detalle_factura_s.Length - 1];
@@ -1936,7 +1935,7 @@ namespace belritro
                                 // a trailing "!", and their fields by "|". A piece
                                 // "codigo=1|porcentaje=2!codigo=3|porcentaje=4!" gives 2
                                 // withholdings.
-                                string[] prop_retdeBig = data_retenciones_detalle[i].Split('!');
+                                string[] prop_retdeBig = (i < data_retenciones_detalle.Length ? data_retenciones_detalle[i] : "").Split('!');
                                 datitos.nota_credito[0].detalle_factura[i].retenciones_detalle = new Retencion_Detalle[prop_retdeBig.Length-1];
                                 for (int h = 0; h < prop_retdeBig.Length-1; h++)
                                 {
@@ -2032,10 +2031,9 @@ namespace belritro
                             datitos.nota_credito[0].detalle_factura[i].impuestos_detalle = new Impuestos_Detalle();
                             datitos.nota_credito[0].detalle_factura[i].cargo_descuento = new Cargo_Descuento();
                             datitos.nota_credito[0].detalle_factura[i].codificacion_estandar = new Codificacion_Estandar();
-                            // impuestos_detalle must have been supplied even when it is "N/A". It
-                            // is split without its own "N/A" check, and an "N/A" string there has
-                            // only one piece.
-                            string[] propImpuestosDetalle = impuestos_detalle_s[i].Split('|');
+                            // impuestos_detalle is split without its own "N/A" check; an "N/A"
+                            // string there has only one piece, and items past it get an empty one.
+                            string[] propImpuestosDetalle = (i < impuestos_detalle_s.Length ? impuestos_detalle_s[i] : "").Split('|');
                             for (int h = 0; h < propImpuestosDetalle.Length; h++)
                             {
                                 string[] propid = propImpuestosDetalle[h].Split('=');
@@ -2561,7 +2559,7 @@ namespace belritro
                     else
                     {
                         // In test mode a third field, testSetId, carries testid.
-                        request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n--".Replace("factura", datax_convertido).Replace("documentoobligado", documento_obligado).Replace("TESTID", testid), ParameterType.RequestBody);
+                        request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", datax_convertido).Replace("documentoobligado", documento_obligado).Replace("TESTID", testid), ParameterType.RequestBody);
                     }
                     respuestaJSON = "";
                     try
@@ -2587,7 +2585,9 @@ namespace belritro
                     // The reply is parsed as dynamic JSON only to read codigo_error and
                     // descripcion_error. An empty reply, left by a failed Execute, deserializes to
                     // null, so no marker file is touched and the method returns the empty string.
-                    var a = JsonConvert.DeserializeObject<dynamic>(respuestaJSON);
+                    // A reply that is not JSON is left null too, and returned as it is.
+                    dynamic a = null;
+                    try { a = JsonConvert.DeserializeObject<dynamic>(respuestaJSON); } catch (JsonException) { }
                     if (a != null)
                     {
                         var codigo_error = a.codigo_error;
@@ -2615,7 +2615,7 @@ namespace belritro
                                 // words, so either capitalisation of the first letter matches. Any
                                 // of the three fragments marks the note as already processed on
                                 // the service side.
-                                if (respuestaJSON.IndexOf("rocesado") != -1 || respuestaJSON.IndexOf("teriomente") != -1 || respuestaJSON.IndexOf("egistrado") != -1)
+                                if (respuestaJSON.IndexOf("rocesado") != -1 || respuestaJSON.IndexOf("teriormente") != -1 || respuestaJSON.IndexOf("egistrado") != -1)
                                 {
                                     // This marker is what the "Registro Procesado" check at the
                                     // top of the method looks for on later calls. Its file name

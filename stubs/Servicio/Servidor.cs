@@ -41,6 +41,9 @@ namespace Servicio
         /// <summary>How many documents were posted to it, refused ones included.</summary>
         public int Envios { get; private set; }
 
+        /// <summary>The body of the last request, as it was sent.</summary>
+        public string Cuerpo { get; private set; }
+
         /// <summary>The documents it stored, each with the JSON it was sent.</summary>
         public IEnumerable<Documento> Documentos
         {
@@ -91,6 +94,7 @@ namespace Servicio
                 try
                 {
                     string cuerpo = new StreamReader(c.Request.InputStream, Encoding.UTF8).ReadToEnd();
+                    Cuerpo = cuerpo;
                     string base_url = "http://" + c.Request.Url.Authority;
                     object r = Responder(c.Request.HttpMethod, c.Request.Url.AbsolutePath, Campos(cuerpo), Token(c.Request.Headers["authorization"]), c.Request.RemoteEndPoint.Address.ToString(), base_url);
                     if (r is byte[])

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Text;
 using System.Threading;
 using Servicio;
 using Xunit;
@@ -37,6 +39,54 @@ namespace belritro.Tests
         public static Servidor Instancia
         {
             get { return servidor.Value; }
+        }
+
+        /// <summary>What a gateway in front of the service answers when the service is down.</summary>
+        public const string PaginaError = "<html><head><title>502 Bad Gateway</title></head><body><h1>502 Bad Gateway</h1></body></html>";
+
+        /// <summary>The closing delimiter of the library's multipart forms.</summary>
+        public const string Cierre = "------WebKitFormBoundary7MA4YWxkTrZu0gW--";
+
+        private static readonly Lazy<string> pasarela = new Lazy<string>(() =>
+        {
+            var escucha = new HttpListener();
+            string url = "http://127.0.0.1:" + Servidor.PuertoLibre() + "/";
+            escucha.Prefixes.Add(url);
+            escucha.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext c = escucha.GetContext();
+                    byte[] pagina = Encoding.UTF8.GetBytes(PaginaError);
+                    c.Response.StatusCode = 502;
+                    c.Response.ContentType = "text/html";
+                    c.Response.OutputStream.Write(pagina, 0, pagina.Length);
+                    c.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            return url;
+        });
+
+        /// <summary>An address that answers every request with PaginaError.</summary>
+        public static string Pasarela
+        {
+            get { return pasarela.Value; }
+        }
+
+        /// <summary>An address where nothing listens, so every request fails with no answer.</summary>
+        public static string SinRespuesta()
+        {
+            return "http://127.0.0.1:" + Servidor.PuertoLibre();
+        }
+
+        /// <summary>Runs llamada with the fixed service addresses pointing where nothing listens.</summary>
+        public static void SinServicio(Action llamada)
+        {
+            string url = Url;
+            Environment.SetEnvironmentVariable("BELRITRO_URL", SinRespuesta());
+            try { llamada(); }
+            finally { Environment.SetEnvironmentVariable("BELRITRO_URL", url); }
         }
 
         /// <summary>A document number that no other test uses.</summary>

@@ -94,9 +94,105 @@ namespace belritro.Tests
             string texto = string.Join("\n", entrada.Select(e => e.Value));
             Assert.Equal(Regex.Match(texto, "total_" + clase + "=([^|;]*)").Groups[1].Value, (string)enviado["valor_" + clase]["total_" + clase]);
 
+            Assert.Equal(Nota(notas), (string)enviado["encabezado"]["nota"][0]);
+        }
+
+        /// <summary>The one note that the senders build from every record's pairs.</summary>
+        private static string Nota(string notas)
+        {
             var pares = notas.Split(';').Where(n => n != "").SelectMany(n => n.Split('|')).Where(x => x != "")
                 .Select(x => x.Split(':')).Select(x => "'" + x[0] + "':'" + x[1].Replace("<pyc>", ";").Replace("<puntoycoma>", ";") + "'");
-            Assert.Equal("{" + string.Join(",", pares) + "}", (string)enviado["encabezado"]["nota"][0]);
+            return "{" + string.Join(",", pares) + "}";
+        }
+
+        [Theory]
+        [InlineData("factura_nacionalvp", "factura_nacionalvp_21")]
+        [InlineData("factura_nacionalvp", "factura_nacionalvp_19")]
+        [InlineData("factura_exportacionvp", "factura_exportacionvp")]
+        [InlineData("factura_mandatovp", "factura_mandatovp")]
+        [InlineData("factura_contingenciavp", "factura_contingenciavp")]
+        [InlineData("documento_soporte_adquisicion", "documento_soporte_adquisicion")]
+        [InlineData("nota_creditovp", "nota_creditovp")]
+        [InlineData("nota_creditods", "nota_creditods")]
+        [InlineData("nota_credito", "nota_credito")]
+        [InlineData("nota_debitovp", "nota_debitovp")]
+        public void Sender_AnEmptyNoteRecordAddsNothing(string metodo, string archivo)
+        {
+            string notas = Entrada(archivo).First(e => e.Key == "notas").Value;
+            string respuesta = EnviarNumero(metodo, archivo, Numero(), (nombre, valor) => nombre == "notas" ? ";" + notas : valor);
+            Assert.Equal("0", Codigo(respuesta));
+            Assert.Equal(Nota(notas), (string)Guardado(respuesta).Data["encabezado"]["nota"][0]);
+        }
+
+        [Theory]
+        [InlineData("factura_nacionalvp", "factura_nacionalvp_21", "retenciones_detalle")]
+        [InlineData("factura_nacionalvp", "factura_nacionalvp_19", "retenciones_detalle")]
+        [InlineData("factura_exportacionvp", "factura_exportacionvp", "retenciones_detalle")]
+        [InlineData("factura_mandatovp", "factura_mandatovp", "retenciones_detalle")]
+        [InlineData("factura_contingenciavp", "factura_contingenciavp", "retenciones_detalle")]
+        [InlineData("documento_soporte_adquisicion", "documento_soporte_adquisicion", "retenciones_detalle")]
+        [InlineData("nota_creditovp", "nota_creditovp", "retenciones_detalle")]
+        [InlineData("nota_creditovp", "nota_creditovp", "impuestos_detalle")]
+        [InlineData("nota_creditods", "nota_creditods", "retenciones_detalle")]
+        [InlineData("nota_creditods", "nota_creditods", "impuestos_detalle")]
+        [InlineData("nota_credito", "nota_credito", "impuestos_detalle")]
+        [InlineData("nota_debitovp", "nota_debitovp", "retenciones_detalle")]
+        public void Sender_ALineWithoutAGroupOfItsOwnGetsNone(string metodo, string archivo, string bloque)
+        {
+            // The samples have two detail lines; only the first keeps its group.
+            string respuesta = EnviarNumero(metodo, archivo, Numero(), (nombre, valor) => nombre == bloque ? valor.Substring(0, valor.IndexOf(';')) : valor);
+            Assert.Equal("0", Codigo(respuesta));
+            JToken lineas = Guardado(respuesta).Data["detalle_factura"];
+            Assert.Equal(2, lineas.Count());
+            if (bloque == "retenciones_detalle")
+            {
+                Assert.NotEmpty(lineas[0][bloque]);
+                Assert.Empty(lineas[1][bloque]);
+            }
+            else
+            {
+                Assert.NotNull((string)lineas[0][bloque]["valor_impuesto"]);
+                Assert.Null((string)lineas[1][bloque]["valor_impuesto"]);
+            }
+        }
+
+        [Theory]
+        [InlineData("factura_nacionalvp", "factura_nacionalvp_21")]
+        [InlineData("factura_nacionalvp", "factura_nacionalvp_19")]
+        [InlineData("factura_mandatovp", "factura_mandatovp")]
+        [InlineData("factura_contingenciavp", "factura_contingenciavp")]
+        [InlineData("documento_soporte_adquisicion", "documento_soporte_adquisicion")]
+        [InlineData("nota_creditovp", "nota_creditovp")]
+        [InlineData("nota_creditods", "nota_creditods")]
+        [InlineData("nota_debitovp", "nota_debitovp")]
+        public void Sender_WithATestSetClosesItsForm(string metodo, string archivo)
+        {
+            string respuesta = EnviarNumero(metodo, archivo, Numero(), (nombre, valor) => nombre == "testid" ? "set-pruebas-1" : valor);
+            Assert.Equal("28", Codigo(respuesta));
+            Assert.EndsWith(Cierre, Instancia.Cuerpo);
+        }
+
+        [Theory]
+        [InlineData("factura_nacionalvp", "factura_nacionalvp_21")]
+        [InlineData("factura_exportacionvp", "factura_exportacionvp")]
+        [InlineData("factura_mandatovp", "factura_mandatovp")]
+        [InlineData("nota_creditovp", "nota_creditovp")]
+        [InlineData("nota_creditods", "nota_creditods")]
+        [InlineData("nota_debitovp", "nota_debitovp")]
+        public void Sender_AnAnswerThatIsNotJsonIsReturnedAndMarksNothing(string metodo, string archivo)
+        {
+            string respuesta = EnviarNumero(metodo, archivo, Numero(), (nombre, valor) => nombre == "urlp" ? Pasarela : valor);
+            Assert.Equal(PaginaError, respuesta);
+            Assert.Empty(Directory.GetFiles(ruta, "Error_*", SearchOption.AllDirectories));
+        }
+
+        [Fact]
+        public void NotaCredito_ANonNumericVersionIsLeftAtItsDefault()
+        {
+            string respuesta = EnviarNumero("nota_credito", "nota_credito", Numero(), (nombre, valor) =>
+                nombre == "generalidades" ? valor.Replace("version=6|", "version=seis|") : valor);
+            Assert.Equal("0", Codigo(respuesta));
+            Assert.Equal(0, (int)Guardado(respuesta).Data.Root["generalidades"]["version"]);
         }
 
         private static string Codigo(string respuesta)

@@ -20,6 +20,7 @@ namespace belritro.Tests
         public void Gettoken_GivesATokenOnlyForTheRightPassword()
         {
             Assert.NotEqual("", p.gettoken(Nit, Clave));
+            Assert.Contains("name=\"documento_obligado\"\r\n\r\n" + Nit + "\r\n--", Instancia.Cuerpo);
             Assert.Equal("", p.gettoken(Nit, "otra"));
         }
 
@@ -77,6 +78,20 @@ namespace belritro.Tests
             var correo = JObject.Parse(p.consulta_correo_adquiriente("1020304050", Nit, Clave));
             Assert.Equal("compras@valle.example", (string)correo["resultado"]["correo_electronico"]);
             Assert.Equal("401", (string)JObject.Parse(p.consulta_correo_adquiriente("1020304050", Nit, "otra"))["codigo_error"]);
+        }
+
+        [Fact]
+        public void Consultas_WithNoAnswerSayNothingFoundInsteadOfThrowing()
+        {
+            string muerto = SinRespuesta();
+            Assert.Equal("", p.Obl(Nit, muerto + "/api/v2/"));
+            Assert.Equal("", p.montoletras(muerto + "/api/montoletras", p.gettoken(Nit, Clave), "100"));
+            SinServicio(() =>
+            {
+                Assert.Equal("Cliente No registrado CRM", p.crmcli("", Nit));
+                Assert.Equal("Cliente No registrado En SOFE", p.sofecli("", Nit));
+                Assert.Equal("", p.transacciones_emitidas(Nit, "", "", "", "SETP", "1", ""));
+            });
         }
     }
 
@@ -214,6 +229,9 @@ namespace belritro.Tests
             Assert.StartsWith("cufe=" + cufe + "|url_representacion_pdf=" + url + "/documentos/", p.destrans(porCufe));
             Assert.Single(JArray.Parse(p.transacciones_emitidas_rechazadas(Nit, token, hoy, hoy, "SETP", numero, "")));
             Assert.Empty(JArray.Parse(p.transacciones_emitidas_rechazadas(Nit, token, hoy, hoy, "FEX", numero, "")));
+            var porPrefijo = JArray.Parse(p.transacciones_emitidas_rechazadas(Nit, token, hoy, hoy, "SETP", "", ""));
+            Assert.Contains(porPrefijo, r => (string)r["numero_documento"] == numero);
+            Assert.All(porPrefijo, r => Assert.Equal("SETP", (string)r["prefijo"]));
             Assert.Empty(JArray.Parse(p.transacciones_emitidas_rechazadas(Nit, token, DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"), DateTime.Today.AddDays(2).ToString("yyyy-MM-dd"), "", "", cufe)));
 
             // After a claim the document is no longer "N".
@@ -270,8 +288,10 @@ namespace belritro.Tests
             string cufe = Cufe();
             string token = p.gettoken(Nit2, Clave2);
             string acuse = p.desacuse(p.acuse_reciboRD(url + "/api/radian/acuse_recibo", token, Nit2, cufe, "tipo_identificacion=13|identificacion=1020304050|nombres=Ana|apellidos=Gomez|cargo=Auxiliar|area=Compras|", "nombre=ERP Andino|tipo=1|tipo_ambiente_dian=2|identificador_transmision=T-1"));
+            Assert.EndsWith(Cierre, Instancia.Cuerpo);
             Assert.Matches("^codigo_error=0\\|descripcion_error=\\|tiempo_ejecucion=\\d+\\|cude=[0-9a-f]{96}\\|numero_evento=\\d+\\|url_representacion_xml=.+\\|entorno=PRUEBAS\\|ErrorMessgae_DIAN=\\|$", acuse);
             string reclamo = p.desacuse(p.reclamoRD(url + "/api/radian/reclamo", token, Nit2, "2", cufe, "", "nombre=ERP Andino|tipo_ambiente_dian=2"));
+            Assert.EndsWith(Cierre, Instancia.Cuerpo);
             Assert.StartsWith("codigo_error=0|", reclamo);
 
             string eventos = p.deseventos(p.historico_eventosRD(url + "/api/radian/historico_eventos", token, Nit2, cufe, "2"));
@@ -293,7 +313,9 @@ namespace belritro.Tests
         public void LectorCufe_SaysWhetherTheCufeIsKnown()
         {
             string token = p.gettoken(Nit2, Clave2);
-            Assert.StartsWith("codigo_error=0|descripcion_error=CUFE registrado", p.deslector_cufeRD(p.lector_cufeRD(url + "/api/radian/lector_cufe", token, Nit2, Cufe())));
+            string cufe = Cufe();
+            Assert.StartsWith("codigo_error=0|descripcion_error=CUFE registrado", p.deslector_cufeRD(p.lector_cufeRD(url + "/api/radian/lector_cufe", token, Nit2, cufe)));
+            Assert.Contains("\r\n\r\n" + cufe + "\r\n------", Instancia.Cuerpo);
             Assert.StartsWith("codigo_error=404|", p.deslector_cufeRD(p.lector_cufeRD(url + "/api/radian/lector_cufe", token, Nit2, "abc")));
         }
 
