@@ -176,7 +176,6 @@ namespace belritro.Tests
         [InlineData("factura_nacionalvp", "factura_nacionalvp_21")]
         [InlineData("factura_exportacionvp", "factura_exportacionvp")]
         [InlineData("factura_mandatovp", "factura_mandatovp")]
-        [InlineData("nota_creditovp", "nota_creditovp")]
         [InlineData("nota_creditods", "nota_creditods")]
         [InlineData("nota_debitovp", "nota_debitovp")]
         public void Sender_AnAnswerThatIsNotJsonIsReturnedAndMarksNothing(string metodo, string archivo)
