@@ -63,17 +63,23 @@ namespace belritro.Tests
             return metodo.StartsWith("nota_debito") ? "nota_debito" : metodo.StartsWith("nota_credito") ? "nota_credito" : "factura";
         }
 
+        /// <summary>Every sender, each with its sample: the method's name and the file's.</summary>
+        public static readonly TheoryData<string, string> Remitentes = new TheoryData<string, string>
+        {
+            { "factura_nacionalvp", "factura_nacionalvp_21" },
+            { "factura_nacionalvp", "factura_nacionalvp_19" },
+            { "factura_exportacionvp", "factura_exportacionvp" },
+            { "factura_mandatovp", "factura_mandatovp" },
+            { "factura_contingenciavp", "factura_contingenciavp" },
+            { "documento_soporte_adquisicion", "documento_soporte_adquisicion" },
+            { "nota_creditovp", "nota_creditovp" },
+            { "nota_creditods", "nota_creditods" },
+            { "nota_credito", "nota_credito" },
+            { "nota_debitovp", "nota_debitovp" }
+        };
+
         [Theory]
-        [InlineData("factura_nacionalvp", "factura_nacionalvp_21")]
-        [InlineData("factura_nacionalvp", "factura_nacionalvp_19")]
-        [InlineData("factura_exportacionvp", "factura_exportacionvp")]
-        [InlineData("factura_mandatovp", "factura_mandatovp")]
-        [InlineData("factura_contingenciavp", "factura_contingenciavp")]
-        [InlineData("documento_soporte_adquisicion", "documento_soporte_adquisicion")]
-        [InlineData("nota_creditovp", "nota_creditovp")]
-        [InlineData("nota_creditods", "nota_creditods")]
-        [InlineData("nota_credito", "nota_credito")]
-        [InlineData("nota_debitovp", "nota_debitovp")]
+        [MemberData(nameof(Remitentes))]
         public void Sender_DeliversTheDocumentWithItsValuesAndNotes(string metodo, string archivo)
         {
             var entrada = Entrada(archivo);
@@ -106,16 +112,7 @@ namespace belritro.Tests
         }
 
         [Theory]
-        [InlineData("factura_nacionalvp", "factura_nacionalvp_21")]
-        [InlineData("factura_nacionalvp", "factura_nacionalvp_19")]
-        [InlineData("factura_exportacionvp", "factura_exportacionvp")]
-        [InlineData("factura_mandatovp", "factura_mandatovp")]
-        [InlineData("factura_contingenciavp", "factura_contingenciavp")]
-        [InlineData("documento_soporte_adquisicion", "documento_soporte_adquisicion")]
-        [InlineData("nota_creditovp", "nota_creditovp")]
-        [InlineData("nota_creditods", "nota_creditods")]
-        [InlineData("nota_credito", "nota_credito")]
-        [InlineData("nota_debitovp", "nota_debitovp")]
+        [MemberData(nameof(Remitentes))]
         public void Sender_AnEmptyNoteRecordAddsNothing(string metodo, string archivo)
         {
             string notas = Entrada(archivo).First(e => e.Key == "notas").Value;
