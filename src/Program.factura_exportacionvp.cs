@@ -17,9 +17,9 @@ namespace belritro
 
         public string factura_exportacionvp(string urlp, string token, string documento_obligado, string encabezado, string notas, string informacion_adquiriente, string nombre, string detalle_factura, string descuentos, string retenciones, string recargos, string retenciones_detalle, string impuestos, string valor_factura, string generalidades, string resp_calidades_atributos, string usuario_aduanero, string testid, string cambio_de_moneda, string ruta)
         {
-            // x1 stays empty unless a marker file or the API reply fills it, so the caller can get
+            // json_respuesta stays empty unless a marker file or the API reply fills it, so the caller can get
             // "" back.
-            string x1 = "";
+            string json_respuesta = "";
             // Without a base folder none of the marker files or the webhook folder can be placed,
             // so the method returns control code 5 before reading any other argument.
             if (ruta.Length == 0)
@@ -157,16 +157,16 @@ namespace belritro
                 string pathH8 = rutaC + @"\" + namePoferr8;
                 string namePoferr1 = "Error_01_Factura_" + prefijou.Trim() + id_unico.Trim() + ".txt";
                 string pathH1 = rutaC + @"\" + namePoferr1;
-                // nobecerrror stays 0 only when no marker blocks the send. Any value of 1 skips
-                // building and posting the invoice, and the control JSON already in x1 is returned
+                // envio_bloqueado stays 0 only when no marker blocks the send. Any value of 1 skips
+                // building and posting the invoice, and the control JSON already in json_respuesta is returned
                 // instead.
-                int nobecerrror = 0;
+                int envio_bloqueado = 0;
                 // The over-limit marker is checked first and is never removed in this method. Once
                 // it exists the invoice is refused on every later call until someone deletes the
                 // file by hand.
                 if (System.IO.File.Exists(pathH99) == true)
                 {
-                    nobecerrror = 1;
+                    envio_bloqueado = 1;
 
                     Registro_Error error = new Registro_Error();
 
@@ -176,8 +176,8 @@ namespace belritro
                     error.resultado[0] = new Resultado();
                     error.resultado[0].propiedad = "";
                     error.resultado[0].descripcion = "";
-                    x1 = JsonConvert.SerializeObject(error, Newtonsoft.Json.Formatting.None);
-                    x1 = x1.Trim();
+                    json_respuesta = JsonConvert.SerializeObject(error, Newtonsoft.Json.Formatting.None);
+                    json_respuesta = json_respuesta.Trim();
                 }
                 else
                 {
@@ -195,7 +195,7 @@ namespace belritro
 
                         if (encf1 == encf2)
                         {
-                            nobecerrror = 1;
+                            envio_bloqueado = 1;
                             Registro_Error error = new Registro_Error();
 
                             error.codigo_error = "8";
@@ -204,8 +204,8 @@ namespace belritro
                             error.resultado[0] = new Resultado();
                             error.resultado[0].propiedad = "";
                             error.resultado[0].descripcion = "";
-                            x1 = JsonConvert.SerializeObject(error, Newtonsoft.Json.Formatting.None);
-                            x1 = x1.Trim();
+                            json_respuesta = JsonConvert.SerializeObject(error, Newtonsoft.Json.Formatting.None);
+                            json_respuesta = json_respuesta.Trim();
                         }
                         else
                         {
@@ -213,7 +213,7 @@ namespace belritro
                             // fresh send. A new marker is written only if the API again answers
                             // with code 28 or 98.
                             System.IO.File.Delete(pathH8);
-                            nobecerrror = 0;
+                            envio_bloqueado = 0;
                         }
 
 
@@ -225,7 +225,7 @@ namespace belritro
                         // through to this test.
                         if (System.IO.File.Exists(pathH1) == true)
                         {
-                            nobecerrror = 1;
+                            envio_bloqueado = 1;
                             Registro_Error error = new Registro_Error();
 
                             error.codigo_error = "1";
@@ -234,8 +234,8 @@ namespace belritro
                             error.resultado[0] = new Resultado();
                             error.resultado[0].propiedad = "";
                             error.resultado[0].descripcion = "";
-                            x1 = JsonConvert.SerializeObject(error, Newtonsoft.Json.Formatting.None);
-                            x1 = x1.Trim();
+                            json_respuesta = JsonConvert.SerializeObject(error, Newtonsoft.Json.Formatting.None);
+                            json_respuesta = json_respuesta.Trim();
                         }
                     }
                 }
@@ -243,7 +243,7 @@ namespace belritro
 
                 // Everything from here to the end of the block builds and sends the request. It
                 // runs only when no marker was found.
-                if (nobecerrror == 0)
+                if (envio_bloqueado == 0)
                 {
                     // Any non-empty testid sends the request to the fixed habilitación endpoint,
                     // whatever urlp was passed. It also adds a testSetId part to the form body
@@ -252,25 +252,25 @@ namespace belritro
                     {
                         urlp = urlServicio("https://servicios-habilitacion.belritro.example/api/vp/factura_exportacion");
                     }
-                    Datafexpvp a1 = new Datafexpvp();
-                    a1.generalidades = new Generalidadesvp()
+                    Datafexpvp factura = new Datafexpvp();
+                    factura.generalidades = new Generalidadesvp()
                     {
                     };
 
                     // Every payload carries exactly one invoice at index 0. The nested objects are
                     // created up front so that the field assignments below never hit a null
                     // parent.
-                    a1.facturas = new Factexp[1];
-                    a1.facturas[0] = new Factexp();
-                    a1.facturas[0].valor_factura = new Valor_Facturavp();
-                    a1.facturas[0].encabezado = new Encabezadovp();
-                    a1.facturas[0].cambio_de_moneda = new Cambio_De_Monedavp();
-                    a1.facturas[0].informacion_adquiriente = new Informacion_Adquirientevp();
-                    a1.facturas[0].informacion_adquiriente.RUT = new rut();
-                    a1.generalidades.notificacion = new Notificacion();
-                    a1.generalidades.integrador = new Integrador();
-                    a1.generalidades.rg_px_cufe = new Rg_coordenadas();
-                    a1.generalidades.rg_px_qr = new Rg_coordenadas();
+                    factura.facturas = new Factexp[1];
+                    factura.facturas[0] = new Factexp();
+                    factura.facturas[0].valor_factura = new Valor_Facturavp();
+                    factura.facturas[0].encabezado = new Encabezadovp();
+                    factura.facturas[0].cambio_de_moneda = new Cambio_De_Monedavp();
+                    factura.facturas[0].informacion_adquiriente = new Informacion_Adquirientevp();
+                    factura.facturas[0].informacion_adquiriente.RUT = new rut();
+                    factura.generalidades.notificacion = new Notificacion();
+                    factura.generalidades.integrador = new Integrador();
+                    factura.generalidades.rg_px_cufe = new Rg_coordenadas();
+                    factura.generalidades.rg_px_qr = new Rg_coordenadas();
 
                     // "N/A" means no exchange data was given. In that case COP with a base of
                     // "0.00" and today's date is sent instead.
@@ -292,24 +292,24 @@ namespace belritro
                             switch (valor_cambio_de_moneda2[0])
                             {
                                 case "codigo":
-                                    a1.facturas[0].cambio_de_moneda.codigo = valor_cambio_de_moneda2[1];
+                                    factura.facturas[0].cambio_de_moneda.codigo = valor_cambio_de_moneda2[1];
                                     break;
                                 case "fecha_cambio":
-                                    a1.facturas[0].cambio_de_moneda.fecha_cambio = valor_cambio_de_moneda2[1];
+                                    factura.facturas[0].cambio_de_moneda.fecha_cambio = valor_cambio_de_moneda2[1];
                                     break;
                                 case "valor_base_trm":
-                                    a1.facturas[0].cambio_de_moneda.valor_base_trm = valor_cambio_de_moneda2[1];
+                                    factura.facturas[0].cambio_de_moneda.valor_base_trm = valor_cambio_de_moneda2[1];
                                     break;
                             }
                         }
                     }
                     else
                     {
-                        a1.facturas[0].cambio_de_moneda.codigo = "COP";
-                        a1.facturas[0].cambio_de_moneda.valor_base_trm = "0.00";
+                        factura.facturas[0].cambio_de_moneda.codigo = "COP";
+                        factura.facturas[0].cambio_de_moneda.valor_base_trm = "0.00";
                         DateTime fechaCambioTrm3 = DateTime.Now;
                         // The date is written as yyyy-MM-dd in local time.
-                        a1.facturas[0].cambio_de_moneda.fecha_cambio = fechaCambioTrm3.ToString("yyyy-MM-dd");
+                        factura.facturas[0].cambio_de_moneda.fecha_cambio = fechaCambioTrm3.ToString("yyyy-MM-dd");
 
                     }
 
@@ -320,10 +320,10 @@ namespace belritro
                         // separators. For example, "a;b;" gives 2 surcharges, and the empty piece
                         // after the last ';' is never read.
                         string[] arrecargos = recargos.Split(';');
-                        a1.facturas[0].recargos = new Recargos[arrecargos.Length - 1];
+                        factura.facturas[0].recargos = new Recargos[arrecargos.Length - 1];
                         for (int ia = 0; ia < arrecargos.Length - 1; ia++)
                         {
-                            a1.facturas[0].recargos[ia] = new Recargos();
+                            factura.facturas[0].recargos[ia] = new Recargos();
                             // Inside one surcharge, every '|'-separated piece is read, including a
                             // trailing empty one. The empty piece matches no case and is skipped.
                             string[] arrRe = arrecargos[ia].Split('|');
@@ -341,7 +341,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].recargos[ia].nombre_recargo = arrRe1[1];
+                                                factura.facturas[0].recargos[ia].nombre_recargo = arrRe1[1];
                                             }
                                             catch (Exception ex178)
                                             {
@@ -363,7 +363,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].recargos[ia].porcentaje_recargo = arrRe1[1];
+                                                factura.facturas[0].recargos[ia].porcentaje_recargo = arrRe1[1];
                                             }
                                             catch (Exception ex179)
                                             {
@@ -381,7 +381,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].recargos[ia].valor_base_calculo_recargo = arrRe1[1];
+                                                factura.facturas[0].recargos[ia].valor_base_calculo_recargo = arrRe1[1];
                                             }
                                             catch (Exception ex180)
                                             {
@@ -399,7 +399,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].recargos[ia].valor_total_recargo = arrRe1[1];
+                                                factura.facturas[0].recargos[ia].valor_total_recargo = arrRe1[1];
                                             }
                                             catch (Exception ex181)
                                             {
@@ -423,10 +423,10 @@ namespace belritro
                         // Invoice-level withholdings follow the same "…;" list format as the
                         // surcharges: one Retencion_Detalle per ';'-terminated entry.
                         string[] arretenciones = retenciones.Split(';');
-                        a1.facturas[0].retenciones = new Retencion_Detalle[arretenciones.Length - 1];
+                        factura.facturas[0].retenciones = new Retencion_Detalle[arretenciones.Length - 1];
                         for (int ia = 0; ia < arretenciones.Length - 1; ia++)
                         {
-                            a1.facturas[0].retenciones[ia] = new Retencion_Detalle();
+                            factura.facturas[0].retenciones[ia] = new Retencion_Detalle();
                             string[] arre = arretenciones[ia].Split('|');
 
                             for (int xq = 0; xq < arre.Length; xq++)
@@ -442,7 +442,7 @@ namespace belritro
                                                 // A withholding code that is not an integer is
                                                 // written to log.txt, and the code keeps its default
                                                 // value of 0.
-                                                a1.facturas[0].retenciones[ia].codigo = Convert.ToInt32(arre1[1]);
+                                                factura.facturas[0].retenciones[ia].codigo = Convert.ToInt32(arre1[1]);
                                             }
                                             catch (Exception ex182)
                                             {
@@ -459,7 +459,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].retenciones[ia].porcentaje = arre1[1];
+                                                factura.facturas[0].retenciones[ia].porcentaje = arre1[1];
                                             }
                                             catch (Exception ex183)
                                             {
@@ -475,7 +475,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].retenciones[ia].valor_base = arre1[1];
+                                                factura.facturas[0].retenciones[ia].valor_base = arre1[1];
                                             }
                                             catch (Exception ex184)
                                             {
@@ -491,7 +491,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].retenciones[ia].valor_retenido = arre1[1];
+                                                factura.facturas[0].retenciones[ia].valor_retenido = arre1[1];
                                             }
                                             catch (Exception ex185)
                                             {
@@ -514,10 +514,10 @@ namespace belritro
                         // Invoice-level discounts use the same "…;" entry format, with
                         // '|'-separated key=value pairs inside each entry.
                         string[] ardescuentos = descuentos.Split(';');
-                        a1.facturas[0].descuentos = new Descuentos[ardescuentos.Length - 1];
+                        factura.facturas[0].descuentos = new Descuentos[ardescuentos.Length - 1];
                         for (int ia = 0; ia < ardescuentos.Length - 1; ia++)
                         {
-                            a1.facturas[0].descuentos[ia] = new Descuentos();
+                            factura.facturas[0].descuentos[ia] = new Descuentos();
                             string[] ardes = ardescuentos[ia].Split('|');
 
                             for (int xq = 0; xq < ardes.Length; xq++)
@@ -533,7 +533,7 @@ namespace belritro
                                                 // A discount code that is not an integer is written
                                                 // to log.txt, and the code keeps its default value
                                                 // of 0.
-                                                a1.facturas[0].descuentos[ia].codigo_descuento = Convert.ToInt32(ardes1[1]);
+                                                factura.facturas[0].descuentos[ia].codigo_descuento = Convert.ToInt32(ardes1[1]);
                                             }
                                             catch (Exception ex190)
                                             {
@@ -549,7 +549,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].descuentos[ia].porcentaje_descuento = ardes1[1];
+                                                factura.facturas[0].descuentos[ia].porcentaje_descuento = ardes1[1];
                                             }
                                             catch (Exception ex191)
                                             {
@@ -566,7 +566,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].descuentos[ia].valor_base_calculo_descuento = ardes1[1];
+                                                factura.facturas[0].descuentos[ia].valor_base_calculo_descuento = ardes1[1];
                                             }
                                             catch (Exception ex192)
                                             {
@@ -583,7 +583,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].descuentos[ia].valor_total_descuento = ardes1[1];
+                                                factura.facturas[0].descuentos[ia].valor_total_descuento = ardes1[1];
                                             }
                                             catch (Exception ex193)
                                             {
@@ -608,8 +608,8 @@ namespace belritro
                         string[] argen = generalidades.Split('|');
                         // Integrador and Notificacion are created again, which drops any values
                         // set before. rg_px_cufe and rg_px_qr are kept as they were created above.
-                        a1.generalidades.integrador = new Integrador();
-                        a1.generalidades.notificacion = new Notificacion();
+                        factura.generalidades.integrador = new Integrador();
+                        factura.generalidades.notificacion = new Notificacion();
                         // The loop stops one short of the split length, so the list must end in
                         // "|". The version rewrite above always leaves it that way.
                         for (int argen1 = 0; argen1 < argen.Length - 1; argen1++)
@@ -622,7 +622,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.integrador.tipo = argen2[1];
+                                            factura.generalidades.integrador.tipo = argen2[1];
                                         }
                                         catch (Exception ex51)
                                         {
@@ -639,7 +639,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.integrador.nombre = argen2[1];
+                                            factura.generalidades.integrador.nombre = argen2[1];
                                         }
                                         catch (Exception ex52)
                                         {
@@ -659,7 +659,7 @@ namespace belritro
                                             // tipo_ambiente_dian must be an integer. Any other
                                             // value is written to log.txt and the field keeps its
                                             // default.
-                                            a1.generalidades.tipo_ambiente_dian = Convert.ToInt32(argen2[1]);
+                                            factura.generalidades.tipo_ambiente_dian = Convert.ToInt32(argen2[1]);
                                         }
                                         catch (Exception ex63)
                                         {
@@ -679,7 +679,7 @@ namespace belritro
                                             // The version from the steps above, for example
                                             // "1234", is sent as a number. A value that cannot be
                                             // parsed is written to log.txt instead.
-                                            a1.generalidades.version = Convert.ToInt32(argen2[1]);
+                                            factura.generalidades.version = Convert.ToInt32(argen2[1]);
                                         }
                                         catch (Exception ex64)
                                         {
@@ -696,7 +696,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.identificador_transmision = argen2[1];
+                                            factura.generalidades.identificador_transmision = argen2[1];
                                         }
                                         catch (Exception ex1003)
                                         {
@@ -713,7 +713,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.rg_tipo = argen2[1];
+                                            factura.generalidades.rg_tipo = argen2[1];
                                         }
                                         catch (Exception ex3)
                                         {
@@ -728,7 +728,7 @@ namespace belritro
                                     {
                                         // For rg_tipo, rg_base_64 and con_copia, "N/A" is sent as
                                         // an empty string instead of being left null.
-                                        a1.generalidades.rg_tipo = "";
+                                        factura.generalidades.rg_tipo = "";
                                     }
                                     break;
                                 case "rg_base_64":
@@ -739,7 +739,7 @@ namespace belritro
                                             // The value goes through the base64 helper before it
                                             // is stored. A failure in that helper is written to
                                             // log.txt and leaves the field unset.
-                                            a1.generalidades.rg_base_64 = base64(argen2[1]);
+                                            factura.generalidades.rg_base_64 = base64(argen2[1]);
                                         }
                                         catch (Exception ex3)
                                         {
@@ -751,14 +751,14 @@ namespace belritro
                                         }
                                     }
                                     else
-                                        a1.generalidades.rg_base_64 = "";
+                                        factura.generalidades.rg_base_64 = "";
                                     break;
                                 case "rg_px_qr_x":
                                     if (argen2[1] != "N/A")
                                     {
                                         try
                                         {
-                                            a1.generalidades.rg_px_qr.x = argen2[1];
+                                            factura.generalidades.rg_px_qr.x = argen2[1];
                                         }
                                         catch (Exception ex32)
                                         {
@@ -775,7 +775,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.rg_px_qr.y = argen2[1];
+                                            factura.generalidades.rg_px_qr.y = argen2[1];
                                         }
                                         catch (Exception ex33)
                                         {
@@ -791,7 +791,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.rg_px_qr.size = argen2[1];
+                                            factura.generalidades.rg_px_qr.size = argen2[1];
                                         }
                                         catch (Exception ex34)
                                         {
@@ -807,7 +807,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.rg_px_cufe.x = argen2[1];
+                                            factura.generalidades.rg_px_cufe.x = argen2[1];
                                         }
                                         catch (Exception ex35)
                                         {
@@ -823,7 +823,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.rg_px_cufe.y = argen2[1];
+                                            factura.generalidades.rg_px_cufe.y = argen2[1];
                                         }
                                         catch (Exception ex36)
                                         {
@@ -839,7 +839,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.rg_px_cufe.size = argen2[1];
+                                            factura.generalidades.rg_px_cufe.size = argen2[1];
                                         }
                                         catch (Exception ex37)
                                         {
@@ -855,7 +855,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.notificacion.es_automatico = argen2[1];
+                                            factura.generalidades.notificacion.es_automatico = argen2[1];
                                         }
                                         catch (Exception ex38)
                                         {
@@ -871,7 +871,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.notificacion.correo_obligado = argen2[1];
+                                            factura.generalidades.notificacion.correo_obligado = argen2[1];
                                         }
                                         catch (Exception ex39)
                                         {
@@ -887,7 +887,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.notificacion.asunto = argen2[1];
+                                            factura.generalidades.notificacion.asunto = argen2[1];
                                         }
                                         catch (Exception ex40)
                                         {
@@ -903,7 +903,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.generalidades.notificacion.con_copia = argen2[1];
+                                            factura.generalidades.notificacion.con_copia = argen2[1];
                                         }
                                         catch (Exception ex41)
                                         {
@@ -914,7 +914,7 @@ namespace belritro
                                         }
                                     }
                                     else
-                                        a1.generalidades.notificacion.con_copia = "";
+                                        factura.generalidades.notificacion.con_copia = "";
                                     break;
                             }
                         }
@@ -923,7 +923,7 @@ namespace belritro
                     // string only.
                     if (valor_factura != "N/A")
                     {
-                        a1.facturas[0].valor_factura = new Valor_Facturavp();
+                        factura.facturas[0].valor_factura = new Valor_Facturavp();
                         string[] valor_fact = valor_factura.Split('|');
 
                         // The loop stops one short of the split length, so the totals must end in
@@ -938,7 +938,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_total_a_pagar = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_total_a_pagar = valor_fact2[1];
                                         }
                                         catch (Exception ex188)
                                         {
@@ -956,7 +956,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_total_reteica = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_total_reteica = valor_fact2[1];
                                         }
                                         catch (Exception ex189)
                                         {
@@ -974,7 +974,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_total_retefuente = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_total_retefuente = valor_fact2[1];
                                         }
                                         catch (Exception ex1008)
                                         {
@@ -992,7 +992,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_total_reteiva = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_total_reteiva = valor_fact2[1];
                                         }
                                         catch (Exception ex1018)
                                         {
@@ -1010,7 +1010,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_base_mas_impuestos = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_base_mas_impuestos = valor_fact2[1];
                                         }
                                         catch (Exception ex1218)
                                         {
@@ -1027,7 +1027,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_base = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_base = valor_fact2[1];
                                         }
                                         catch (Exception ex1222)
                                         {
@@ -1042,7 +1042,7 @@ namespace belritro
                                     {
                                         // From valor_base on, "N/A" becomes an empty string. The
                                         // withholding totals above it are left null instead.
-                                        a1.facturas[0].valor_factura.valor_base = "";
+                                        factura.facturas[0].valor_factura.valor_base = "";
                                     }
                                     break;
                                 case "valor_base_calculo_impuestos":
@@ -1050,7 +1050,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_base_calculo_impuestos = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_base_calculo_impuestos = valor_fact2[1];
                                         }
                                         catch (Exception ex1229)
                                         {
@@ -1063,7 +1063,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].valor_factura.valor_base_calculo_impuestos = "";
+                                        factura.facturas[0].valor_factura.valor_base_calculo_impuestos = "";
                                     }
 
                                     break;
@@ -1072,7 +1072,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_anticipo = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_anticipo = valor_fact2[1];
                                         }
                                         catch (Exception ex1231)
                                         {
@@ -1085,7 +1085,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].valor_factura.valor_anticipo = "";
+                                        factura.facturas[0].valor_factura.valor_anticipo = "";
                                     }
 
                                     break;
@@ -1094,7 +1094,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_descuento_total = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_descuento_total = valor_fact2[1];
                                         }
                                         catch (Exception ex1237)
                                         {
@@ -1107,7 +1107,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].valor_factura.valor_descuento_total = "";
+                                        factura.facturas[0].valor_factura.valor_descuento_total = "";
                                     }
                                     break;
                                 case "valor_total_recargos":
@@ -1115,7 +1115,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_total_recargos = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_total_recargos = valor_fact2[1];
                                         }
                                         catch (Exception ex1241)
                                         {
@@ -1128,7 +1128,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].valor_factura.valor_total_recargos = "";
+                                        factura.facturas[0].valor_factura.valor_total_recargos = "";
                                     }
                                     break;
                                 case "valor_total_impuesto_1":
@@ -1136,7 +1136,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_total_impuesto_1 = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_total_impuesto_1 = valor_fact2[1];
                                         }
                                         catch (Exception ex1257)
                                         {
@@ -1149,7 +1149,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].valor_factura.valor_total_impuesto_1 = "";
+                                        factura.facturas[0].valor_factura.valor_total_impuesto_1 = "";
                                     }
                                     break;
                                 case "valor_total_impuesto_2":
@@ -1157,7 +1157,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_total_impuesto_2 = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_total_impuesto_2 = valor_fact2[1];
                                         }
                                         catch (Exception ex1267)
                                         {
@@ -1170,7 +1170,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].valor_factura.valor_total_impuesto_2 = "";
+                                        factura.facturas[0].valor_factura.valor_total_impuesto_2 = "";
                                     }
                                     break;
                                 case "valor_total_impuesto_3":
@@ -1178,7 +1178,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_total_impuesto_3 = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_total_impuesto_3 = valor_fact2[1];
                                         }
                                         catch (Exception ex1277)
                                         {
@@ -1191,7 +1191,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].valor_factura.valor_total_impuesto_3 = "";
+                                        factura.facturas[0].valor_factura.valor_total_impuesto_3 = "";
                                     }
                                     break;
                                 case "valor_total_impuesto_4":
@@ -1199,7 +1199,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.valor_total_impuesto_4 = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.valor_total_impuesto_4 = valor_fact2[1];
                                         }
                                         catch (Exception ex1271)
                                         {
@@ -1212,7 +1212,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].valor_factura.valor_total_impuesto_4 = "";
+                                        factura.facturas[0].valor_factura.valor_total_impuesto_4 = "";
                                     }
                                     break;
                                 case "total_factura":
@@ -1220,7 +1220,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].valor_factura.total_factura = valor_fact2[1];
+                                            factura.facturas[0].valor_factura.total_factura = valor_fact2[1];
                                         }
                                         catch (Exception ex11127)
                                         {
@@ -1233,7 +1233,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].valor_factura.total_factura = "";
+                                        factura.facturas[0].valor_factura.total_factura = "";
                                     }
                                     break;
                             }
@@ -1247,10 +1247,10 @@ namespace belritro
                     if (impuestos != "N/A")
                     {
                         string[] arimpuestos = impuestos.Split(';');
-                        a1.facturas[0].impuestos = new Impuestos[arimpuestos.Length - 1];
+                        factura.facturas[0].impuestos = new Impuestos[arimpuestos.Length - 1];
                         for (int ia = 0; ia < arimpuestos.Length - 1; ia++)
                         {
-                            a1.facturas[0].impuestos[ia] = new Impuestos();
+                            factura.facturas[0].impuestos[ia] = new Impuestos();
                             string[] arre = arimpuestos[ia].Split('|');
 
                             for (int xq = 0; xq < arre.Length; xq++)
@@ -1263,7 +1263,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].impuestos[ia].codigo_impuesto = Convert.ToInt32(arre1[1]);
+                                                factura.facturas[0].impuestos[ia].codigo_impuesto = Convert.ToInt32(arre1[1]);
                                             }
                                             catch (Exception ex1195)
                                             {
@@ -1279,7 +1279,7 @@ namespace belritro
                                             // An "N/A" tax code is sent as 0, and the other tax
                                             // fields in this block are sent as empty strings,
                                             // never null.
-                                            a1.facturas[0].impuestos[ia].codigo_impuesto = 0;
+                                            factura.facturas[0].impuestos[ia].codigo_impuesto = 0;
                                         }
                                         break;
                                     case "porcentaje_impuesto":
@@ -1287,7 +1287,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].impuestos[ia].porcentaje_impuesto = arre1[1];
+                                                factura.facturas[0].impuestos[ia].porcentaje_impuesto = arre1[1];
                                             }
                                             catch (Exception ex1196)
                                             {
@@ -1300,7 +1300,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].impuestos[ia].porcentaje_impuesto = "";
+                                            factura.facturas[0].impuestos[ia].porcentaje_impuesto = "";
                                         }
                                         break;
                                     case "valor_base_calculo_impuesto":
@@ -1308,7 +1308,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].impuestos[ia].valor_base_calculo_impuesto = arre1[1];
+                                                factura.facturas[0].impuestos[ia].valor_base_calculo_impuesto = arre1[1];
                                             }
                                             catch (Exception ex1197)
                                             {
@@ -1321,7 +1321,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].impuestos[ia].valor_base_calculo_impuesto = "";
+                                            factura.facturas[0].impuestos[ia].valor_base_calculo_impuesto = "";
                                         }
                                         break;
                                     case "valor_total_impuesto":
@@ -1329,7 +1329,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].impuestos[ia].valor_total_impuesto = arre1[1];
+                                                factura.facturas[0].impuestos[ia].valor_total_impuesto = arre1[1];
                                             }
                                             catch (Exception ex1198)
                                             {
@@ -1342,7 +1342,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].impuestos[ia].valor_total_impuesto = "";
+                                            factura.facturas[0].impuestos[ia].valor_total_impuesto = "";
                                         }
                                         break;
                                 }
@@ -1354,7 +1354,7 @@ namespace belritro
                     // the payload.
                     if (encabezado != "N/A")
                     {
-                        a1.facturas[0].encabezado = new Encabezadovp();
+                        factura.facturas[0].encabezado = new Encabezadovp();
                         #region Notas 
                         //Nota compleja es una nota que necesita una conversion para quedar de la forma adecuada
                         if (notas != "N/A")
@@ -1374,8 +1374,8 @@ namespace belritro
                             }
                             // Only one note slot is sent. Every note's pairs are gathered into
                             // nota[0].
-                            a1.facturas[0].encabezado.nota = new string[1];
-                            a1.facturas[0].encabezado.nota[0] = "";
+                            factura.facturas[0].encabezado.nota = new string[1];
+                            factura.facturas[0].encabezado.nota[0] = "";
                             string cadenaTC = "";
                             for (int j = 0; j < arnotaC.Length - 1; j++)
                             {
@@ -1383,7 +1383,7 @@ namespace belritro
                                 string[] strennotaC1 = arnotaC[j].Split('|');
                                 Cadena cadenaMC = new Cadena();
                                 cadenaMC.Relleno = "";
-                                a1.facturas[0].encabezado.nota[0] = cadenaMC.Relleno;
+                                factura.facturas[0].encabezado.nota[0] = cadenaMC.Relleno;
 
                                 string plantillafinalC = "";
                                 string mcadenaTC = "";
@@ -1408,19 +1408,19 @@ namespace belritro
                                 // A literal ';' inside a note has to arrive as "<puntoycoma>"
                                 // because ';' separates the notes. The marker is turned back into
                                 // ';' only after splitting.
-                                a1.facturas[0].encabezado.nota[0] = mcadenaTC.Replace("<puntoycoma>", ";");
+                                factura.facturas[0].encabezado.nota[0] = mcadenaTC.Replace("<puntoycoma>", ";");
 
                             }
                         }
                         else
                         {
-                            a1.facturas[0].encabezado.nota = new string[1];
-                            a1.facturas[0].encabezado.nota[0] = "";
+                            factura.facturas[0].encabezado.nota = new string[1];
+                            factura.facturas[0].encabezado.nota[0] = "";
                             Cadena cadena = new Cadena();
                             cadena.Relleno = "";
 
 
-                            a1.facturas[0].encabezado.nota[0] = cadena.Relleno;
+                            factura.facturas[0].encabezado.nota[0] = cadena.Relleno;
 
                             OtrosNotas OtrosNotasC = new OtrosNotas()
                             {
@@ -1445,7 +1445,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].cambio_de_moneda.fecha_cambio = valor_enc2[1];
+                                            factura.facturas[0].cambio_de_moneda.fecha_cambio = valor_enc2[1];
                                         }
                                         catch (Exception ex5)
                                         {
@@ -1458,7 +1458,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].cambio_de_moneda.fecha_cambio = "";
+                                        factura.facturas[0].cambio_de_moneda.fecha_cambio = "";
                                     }
                                     break;
                                 case "codigo":
@@ -1466,7 +1466,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].cambio_de_moneda.codigo = valor_enc2[1];
+                                            factura.facturas[0].cambio_de_moneda.codigo = valor_enc2[1];
                                         }
                                         catch (Exception ex5)
                                         {
@@ -1479,7 +1479,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].cambio_de_moneda.codigo = "";
+                                        factura.facturas[0].cambio_de_moneda.codigo = "";
                                     }
                                     break;
                                 case "valor_base_trm":
@@ -1487,7 +1487,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].cambio_de_moneda.valor_base_trm = valor_enc2[1];
+                                            factura.facturas[0].cambio_de_moneda.valor_base_trm = valor_enc2[1];
                                         }
                                         catch (Exception ex36)
                                         {
@@ -1500,7 +1500,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].cambio_de_moneda.valor_base_trm = "";
+                                        factura.facturas[0].cambio_de_moneda.valor_base_trm = "";
                                     }
                                     break;
 
@@ -1510,7 +1510,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].encabezado.id_factura = valor_enc2[1];
+                                            factura.facturas[0].encabezado.id_factura = valor_enc2[1];
                                         }
                                         catch (Exception ex69)
                                         {
@@ -1523,7 +1523,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].encabezado.id_factura = "";
+                                        factura.facturas[0].encabezado.id_factura = "";
                                     }
 
                                     break;
@@ -1532,7 +1532,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].encabezado.fecha = valor_enc2[1];
+                                            factura.facturas[0].encabezado.fecha = valor_enc2[1];
                                         }
                                         catch (Exception ex168)
                                         {
@@ -1545,7 +1545,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].encabezado.fecha = "";
+                                        factura.facturas[0].encabezado.fecha = "";
                                     }
                                     break;
 
@@ -1554,7 +1554,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].encabezado.hora = valor_enc2[1];
+                                            factura.facturas[0].encabezado.hora = valor_enc2[1];
                                         }
                                         catch (Exception ex169)
                                         {
@@ -1567,7 +1567,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].encabezado.hora = "";
+                                        factura.facturas[0].encabezado.hora = "";
                                     }
                                     break;
 
@@ -1577,7 +1577,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].encabezado.moneda = valor_enc2[1];
+                                            factura.facturas[0].encabezado.moneda = valor_enc2[1];
                                         }
                                         catch (Exception ex169)
                                         {
@@ -1590,7 +1590,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].encabezado.moneda = "";
+                                        factura.facturas[0].encabezado.moneda = "";
                                     }
                                     break;
                                 case "tipo_factura":
@@ -1598,7 +1598,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].encabezado.tipo_factura = Convert.ToInt32(valor_enc2[1]);
+                                            factura.facturas[0].encabezado.tipo_factura = Convert.ToInt32(valor_enc2[1]);
                                         }
                                         catch (Exception ex179)
                                         {
@@ -1610,7 +1610,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].encabezado.tipo_factura = 0;
+                                        factura.facturas[0].encabezado.tipo_factura = 0;
                                     }
                                     break;
                                 case "metodo_de_pago":
@@ -1618,7 +1618,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].encabezado.metodo_de_pago = Convert.ToInt32(valor_enc2[1]);
+                                            factura.facturas[0].encabezado.metodo_de_pago = Convert.ToInt32(valor_enc2[1]);
                                         }
                                         catch (Exception ex181)
                                         {
@@ -1634,7 +1634,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].encabezado.tipo_de_pago = Convert.ToInt32(valor_enc2[1]);
+                                            factura.facturas[0].encabezado.tipo_de_pago = Convert.ToInt32(valor_enc2[1]);
                                         }
                                         catch (Exception ex182)
                                         {
@@ -1647,7 +1647,7 @@ namespace belritro
                                     else
                                     {
                                         // When tipo_de_pago is "N/A", 41 is sent.
-                                        a1.facturas[0].encabezado.tipo_de_pago = 41;
+                                        factura.facturas[0].encabezado.tipo_de_pago = 41;
                                     }
                                     break;
 
@@ -1658,7 +1658,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].encabezado.identificador_de_pago = valor_enc2[1];
+                                            factura.facturas[0].encabezado.identificador_de_pago = valor_enc2[1];
                                         }
                                         catch (Exception ex182)
                                         {
@@ -1670,7 +1670,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].encabezado.identificador_de_pago = "";
+                                        factura.facturas[0].encabezado.identificador_de_pago = "";
                                     }
                                     break;
                                 case "numero_resolucion_facturacion":
@@ -1678,7 +1678,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].encabezado.numero_resolucion_facturacion = valor_enc2[1];
+                                            factura.facturas[0].encabezado.numero_resolucion_facturacion = valor_enc2[1];
                                         }
                                         catch (Exception ex184)
                                         {
@@ -1691,7 +1691,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].encabezado.numero_resolucion_facturacion = "";
+                                        factura.facturas[0].encabezado.numero_resolucion_facturacion = "";
                                     }
                                     break;
                                 case "fecha_vencimiento":
@@ -1699,7 +1699,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].encabezado.fecha_vencimiento = valor_enc2[1];
+                                            factura.facturas[0].encabezado.fecha_vencimiento = valor_enc2[1];
                                         }
                                         catch (Exception ex185)
                                         {
@@ -1712,7 +1712,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].encabezado.fecha_vencimiento = "";
+                                        factura.facturas[0].encabezado.fecha_vencimiento = "";
                                     }
                                     break;
 
@@ -1721,7 +1721,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].encabezado.numero_orden = valor_enc2[1];
+                                            factura.facturas[0].encabezado.numero_orden = valor_enc2[1];
                                         }
                                         catch (Exception ex185)
                                         {
@@ -1734,7 +1734,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].encabezado.numero_orden = "";
+                                        factura.facturas[0].encabezado.numero_orden = "";
                                     }
                                     break;
 
@@ -1743,7 +1743,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].encabezado.prefijo = valor_enc2[1];
+                                            factura.facturas[0].encabezado.prefijo = valor_enc2[1];
                                         }
                                         catch (Exception ex64)
                                         {
@@ -1756,7 +1756,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].encabezado.prefijo = "";
+                                        factura.facturas[0].encabezado.prefijo = "";
                                     }
                                     break;
                             }
@@ -1774,10 +1774,10 @@ namespace belritro
                             // The RUT attributes are a plain '|'-terminated list of values, not
                             // key=value pairs. For example, "O-13|O-15|" gives two entries.
                             string[] xsresp_calidades_atributos = resp_calidades_atributos.Split('|');
-                            a1.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new String[xsresp_calidades_atributos.Length - 1];
+                            factura.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new String[xsresp_calidades_atributos.Length - 1];
                             for (int i = 0; i < xsresp_calidades_atributos.Length - 1; i++)
                             {
-                                a1.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[i]
+                                factura.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[i]
                                 = xsresp_calidades_atributos[i];
 
                             }
@@ -1787,25 +1787,25 @@ namespace belritro
                         {
                             // "N/A" still sends a one-item array holding an empty string, never a
                             // null array. usuario_aduanero below does the same.
-                            a1.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new String[1];
-                            a1.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[0] = "";
+                            factura.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new String[1];
+                            factura.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[0] = "";
                         }
 
                         if (usuario_aduanero != "N/A")
                         {
                             string[] xsusuario_aduanero = usuario_aduanero.Split('|');
-                            a1.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new String[xsusuario_aduanero.Length - 1];
+                            factura.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new String[xsusuario_aduanero.Length - 1];
                             for (int i = 0; i < xsusuario_aduanero.Length - 1; i++)
                             {
-                                a1.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[i]
+                                factura.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[i]
                                 = xsusuario_aduanero[i];
 
                             }
                         }
                         else
                         {
-                            a1.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new String[1];
-                            a1.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[0] = "";
+                            factura.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new String[1];
+                            factura.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[0] = "";
 
                         }
 
@@ -1813,7 +1813,7 @@ namespace belritro
                         {
                             string[] nom = nombre.Split('|');
 
-                            a1.facturas[0].informacion_adquiriente.nombre = new Nombre();
+                            factura.facturas[0].informacion_adquiriente.nombre = new Nombre();
 
                             // Here every '|' piece is read, including a trailing empty one. A
                             // piece without '=' only throws when its key matches one of the cases,
@@ -1828,7 +1828,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].informacion_adquiriente.nombre.razon_social = nom1[1];
+                                                factura.facturas[0].informacion_adquiriente.nombre.razon_social = nom1[1];
                                             }
                                             catch (Exception ex193)
                                             {
@@ -1841,7 +1841,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].informacion_adquiriente.nombre.razon_social = "";
+                                            factura.facturas[0].informacion_adquiriente.nombre.razon_social = "";
                                         }
                                         break;
                                     case "primer_nombre":
@@ -1849,7 +1849,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].informacion_adquiriente.nombre.primer_nombre = nom1[1];
+                                                factura.facturas[0].informacion_adquiriente.nombre.primer_nombre = nom1[1];
                                             }
                                             catch (Exception ex194)
                                             {
@@ -1862,7 +1862,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].informacion_adquiriente.nombre.primer_nombre = "";
+                                            factura.facturas[0].informacion_adquiriente.nombre.primer_nombre = "";
                                         }
                                         break;
                                     case "segundo_nombre":
@@ -1870,7 +1870,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].informacion_adquiriente.nombre.segundo_nombre = nom1[1];
+                                                factura.facturas[0].informacion_adquiriente.nombre.segundo_nombre = nom1[1];
                                             }
                                             catch (Exception ex195)
                                             {
@@ -1883,7 +1883,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].informacion_adquiriente.nombre.segundo_nombre = "";
+                                            factura.facturas[0].informacion_adquiriente.nombre.segundo_nombre = "";
                                         }
                                         break;
                                     case "apellido":
@@ -1891,7 +1891,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].informacion_adquiriente.nombre.apellido = nom1[1];
+                                                factura.facturas[0].informacion_adquiriente.nombre.apellido = nom1[1];
                                             }
                                             catch (Exception ex196)
                                             {
@@ -1904,7 +1904,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].informacion_adquiriente.nombre.apellido = "";
+                                            factura.facturas[0].informacion_adquiriente.nombre.apellido = "";
                                         }
                                         break;
                                 }
@@ -1925,7 +1925,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.tipo_contribuyente = Convert.ToInt32(valor_infor_adquiriente2[1]);
+                                            factura.facturas[0].informacion_adquiriente.tipo_contribuyente = Convert.ToInt32(valor_infor_adquiriente2[1]);
                                         }
                                         catch (Exception ex1257)
                                         {
@@ -1938,7 +1938,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.tipo_contribuyente = 0;
+                                        factura.facturas[0].informacion_adquiriente.tipo_contribuyente = 0;
                                     }
                                     break;
                                 case "tipo_regimen":
@@ -1946,7 +1946,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.tipo_regimen = Convert.ToInt32(valor_infor_adquiriente2[1]);
+                                            factura.facturas[0].informacion_adquiriente.tipo_regimen = Convert.ToInt32(valor_infor_adquiriente2[1]);
                                         }
                                         catch (Exception ex198)
                                         {
@@ -1959,7 +1959,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.tipo_regimen = 0;
+                                        factura.facturas[0].informacion_adquiriente.tipo_regimen = 0;
                                     }
                                     break;
                                 case "tipo_identificacion":
@@ -1967,7 +1967,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.tipo_identificacion = Convert.ToInt32(valor_infor_adquiriente2[1]);
+                                            factura.facturas[0].informacion_adquiriente.tipo_identificacion = Convert.ToInt32(valor_infor_adquiriente2[1]);
                                         }
                                         catch (Exception ex199)
                                         {
@@ -1980,7 +1980,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.tipo_identificacion = 0;
+                                        factura.facturas[0].informacion_adquiriente.tipo_identificacion = 0;
                                     }
                                     break;
                                 case "identificacion":
@@ -1988,7 +1988,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.identificacion = valor_infor_adquiriente2[1];
+                                            factura.facturas[0].informacion_adquiriente.identificacion = valor_infor_adquiriente2[1];
                                         }
                                         catch (Exception ex200)
                                         {
@@ -2001,7 +2001,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.identificacion = "0";
+                                        factura.facturas[0].informacion_adquiriente.identificacion = "0";
                                     }
                                     break;
                                 case "correo_electronico":
@@ -2009,7 +2009,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.correo_electronico = valor_infor_adquiriente2[1];
+                                            factura.facturas[0].informacion_adquiriente.correo_electronico = valor_infor_adquiriente2[1];
                                         }
                                         catch (Exception ex201)
                                         {
@@ -2022,7 +2022,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.correo_electronico = "";
+                                        factura.facturas[0].informacion_adquiriente.correo_electronico = "";
                                     }
                                     break;
                                 case "numero_movil":
@@ -2030,7 +2030,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.numero_movil = valor_infor_adquiriente2[1];
+                                            factura.facturas[0].informacion_adquiriente.numero_movil = valor_infor_adquiriente2[1];
                                         }
                                         catch (Exception ex202)
                                         {
@@ -2043,7 +2043,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.numero_movil = "";
+                                        factura.facturas[0].informacion_adquiriente.numero_movil = "";
                                     }
                                     break;
                                 case "nombre_ciudad":
@@ -2051,7 +2051,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.nombre_ciudad = valor_infor_adquiriente2[1];
+                                            factura.facturas[0].informacion_adquiriente.nombre_ciudad = valor_infor_adquiriente2[1];
                                         }
                                         catch (Exception ex203)
                                         {
@@ -2064,7 +2064,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.nombre_ciudad = "";
+                                        factura.facturas[0].informacion_adquiriente.nombre_ciudad = "";
                                     }
                                     break;
                                 case "nombre_departamento":
@@ -2072,7 +2072,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.nombre_departamento = valor_infor_adquiriente2[1];
+                                            factura.facturas[0].informacion_adquiriente.nombre_departamento = valor_infor_adquiriente2[1];
                                         }
                                         catch (Exception ex204)
                                         {
@@ -2085,7 +2085,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.nombre_departamento = "";
+                                        factura.facturas[0].informacion_adquiriente.nombre_departamento = "";
                                     }
                                     break;
                                 case "nombre_pais":
@@ -2093,7 +2093,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.nombre_pais = valor_infor_adquiriente2[1];
+                                            factura.facturas[0].informacion_adquiriente.nombre_pais = valor_infor_adquiriente2[1];
                                         }
                                         catch (Exception ex205)
                                         {
@@ -2106,7 +2106,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.nombre_pais = "";
+                                        factura.facturas[0].informacion_adquiriente.nombre_pais = "";
                                     }
                                     break;
 
@@ -2115,7 +2115,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.departamento = valor_infor_adquiriente2[1];
+                                            factura.facturas[0].informacion_adquiriente.departamento = valor_infor_adquiriente2[1];
                                         }
                                         catch (Exception ex206)
                                         {
@@ -2128,7 +2128,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.departamento = "";
+                                        factura.facturas[0].informacion_adquiriente.departamento = "";
                                     }
                                     break;
 
@@ -2137,7 +2137,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.zona = valor_infor_adquiriente2[1];
+                                            factura.facturas[0].informacion_adquiriente.zona = valor_infor_adquiriente2[1];
                                         }
                                         catch (Exception ex207)
                                         {
@@ -2150,7 +2150,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.zona = "";
+                                        factura.facturas[0].informacion_adquiriente.zona = "";
                                     }
                                     break;
                                 case "ciudad":
@@ -2158,7 +2158,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.ciudad = valor_infor_adquiriente2[1];
+                                            factura.facturas[0].informacion_adquiriente.ciudad = valor_infor_adquiriente2[1];
                                         }
                                         catch (Exception ex208)
                                         {
@@ -2171,7 +2171,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.ciudad = "";
+                                        factura.facturas[0].informacion_adquiriente.ciudad = "";
                                     }
                                     break;
 
@@ -2180,7 +2180,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.direccion = valor_infor_adquiriente2[1];
+                                            factura.facturas[0].informacion_adquiriente.direccion = valor_infor_adquiriente2[1];
                                         }
                                         catch (Exception ex209)
                                         {
@@ -2193,7 +2193,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.direccion = "";
+                                        factura.facturas[0].informacion_adquiriente.direccion = "";
                                     }
                                     break;
 
@@ -2202,7 +2202,7 @@ namespace belritro
                                     {
                                         try
                                         {
-                                            a1.facturas[0].informacion_adquiriente.pais = valor_infor_adquiriente2[1];
+                                            factura.facturas[0].informacion_adquiriente.pais = valor_infor_adquiriente2[1];
                                         }
                                         catch (Exception ex210)
                                         {
@@ -2215,7 +2215,7 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        a1.facturas[0].informacion_adquiriente.pais = "";
+                                        factura.facturas[0].informacion_adquiriente.pais = "";
                                     }
                                     break;
                             }
@@ -2235,18 +2235,18 @@ namespace belritro
                         // withholdings.
                         string[] retenciones_fact = retenciones_detalle.Split(';');
 
-                        a1.facturas[0].detalle_factura = new Detalle_Facturaexpvp[detalle_fact.Length - 1];
+                        factura.facturas[0].detalle_factura = new Detalle_Facturaexpvp[detalle_fact.Length - 1];
                         for (int i = 0; i < detalle_fact.Length - 1; i++)
                         {
-                            a1.facturas[0].detalle_factura[i] = new Detalle_Facturaexpvp();
+                            factura.facturas[0].detalle_factura[i] = new Detalle_Facturaexpvp();
                             // Inside a line, withholdings are separated by '!' and each one ends
                             // with it. For example, "codigo=1|porcentaje=2!;" gives one
                             // withholding for that line.
                             string[] retenciones_fact2 = (i < retenciones_fact.Length ? retenciones_fact[i] : "").Split('!');
-                            a1.facturas[0].detalle_factura[i].retenciones_detalle = new Retencion_Detalle[retenciones_fact2.Length - 1];
+                            factura.facturas[0].detalle_factura[i].retenciones_detalle = new Retencion_Detalle[retenciones_fact2.Length - 1];
                             for (int ir = 0; ir < retenciones_fact2.Length - 1; ir++)
                             {
-                                a1.facturas[0].detalle_factura[i].retenciones_detalle[ir] = new Retencion_Detalle();
+                                factura.facturas[0].detalle_factura[i].retenciones_detalle[ir] = new Retencion_Detalle();
                                 string[] retenciones_fact3 = retenciones_fact2[ir].Split('|');
                                 for (int ir2 = 0; ir2 < retenciones_fact3.Length; ir2++)
                                 {
@@ -2260,7 +2260,7 @@ namespace belritro
                                                 try
                                                 {
 
-                                                    a1.facturas[0].detalle_factura[i].retenciones_detalle[ir].codigo = Convert.ToInt32(retenciones_fact4[1]);
+                                                    factura.facturas[0].detalle_factura[i].retenciones_detalle[ir].codigo = Convert.ToInt32(retenciones_fact4[1]);
                                                 }
                                                 catch (Exception ex209)
                                                 {
@@ -2277,7 +2277,7 @@ namespace belritro
                                             {
                                                 try
                                                 {
-                                                    a1.facturas[0].detalle_factura[i].retenciones_detalle[ir].porcentaje = retenciones_fact4[1];
+                                                    factura.facturas[0].detalle_factura[i].retenciones_detalle[ir].porcentaje = retenciones_fact4[1];
                                                 }
                                                 catch (Exception ex209)
                                                 {
@@ -2294,7 +2294,7 @@ namespace belritro
                                             {
                                                 try
                                                 {
-                                                    a1.facturas[0].detalle_factura[i].retenciones_detalle[ir].valor_base = retenciones_fact4[1];
+                                                    factura.facturas[0].detalle_factura[i].retenciones_detalle[ir].valor_base = retenciones_fact4[1];
                                                 }
                                                 catch (Exception ex209)
                                                 {
@@ -2311,7 +2311,7 @@ namespace belritro
                                             {
                                                 try
                                                 {
-                                                    a1.facturas[0].detalle_factura[i].retenciones_detalle[ir].valor_retenido = retenciones_fact4[1];
+                                                    factura.facturas[0].detalle_factura[i].retenciones_detalle[ir].valor_retenido = retenciones_fact4[1];
                                                 }
                                                 catch (Exception ex209)
                                                 {
@@ -2333,11 +2333,11 @@ namespace belritro
                         // the nested objects and the key=value fields.
                         for (int i = 0; i < detalle_fact.Length - 1; i++)
                         {
-                            a1.facturas[0].detalle_factura[i].valores_unitarios = new Valores_Unitariosvp();
-                            a1.facturas[0].detalle_factura[i].impuestos_detalle = new Impuestos_Detalle();
-                            a1.facturas[0].detalle_factura[i].cargo_descuento = new Cargo_Descuento();
-                            a1.facturas[0].detalle_factura[i].regalo = new Regalo();
-                            a1.facturas[0].detalle_factura[i].codificacion_estandar = new Codificacion_Estandar();
+                            factura.facturas[0].detalle_factura[i].valores_unitarios = new Valores_Unitariosvp();
+                            factura.facturas[0].detalle_factura[i].impuestos_detalle = new Impuestos_Detalle();
+                            factura.facturas[0].detalle_factura[i].cargo_descuento = new Cargo_Descuento();
+                            factura.facturas[0].detalle_factura[i].regalo = new Regalo();
+                            factura.facturas[0].detalle_factura[i].codificacion_estandar = new Codificacion_Estandar();
                             // Inside a line, every '|' piece is read, including a trailing empty
                             // one, which matches no case.
                             string[] detalle_fact2 = detalle_fact[i].Split('|');
@@ -2351,7 +2351,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].marca = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].marca = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2364,7 +2364,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].detalle_factura[i].marca = "";
+                                            factura.facturas[0].detalle_factura[i].marca = "";
                                         }
                                         break;
 
@@ -2373,7 +2373,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].modelo = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].modelo = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2386,7 +2386,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].detalle_factura[i].modelo = "";
+                                            factura.facturas[0].detalle_factura[i].modelo = "";
                                         }
                                         break;
 
@@ -2395,7 +2395,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].codificacion_estandar.cod_grupo_bien_servicio = Convert.ToInt32(detalle_fact3[1]);
+                                                factura.facturas[0].detalle_factura[i].codificacion_estandar.cod_grupo_bien_servicio = Convert.ToInt32(detalle_fact3[1]);
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2409,7 +2409,7 @@ namespace belritro
                                         else
                                         {
                                             // When the group code is "N/A", 999 is sent.
-                                            a1.facturas[0].detalle_factura[i].codificacion_estandar.cod_grupo_bien_servicio = 999;
+                                            factura.facturas[0].detalle_factura[i].codificacion_estandar.cod_grupo_bien_servicio = 999;
                                         }
                                         break;
 
@@ -2418,7 +2418,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].codificacion_estandar.nombre_grupo_bien_servicio = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].codificacion_estandar.nombre_grupo_bien_servicio = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2431,7 +2431,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].detalle_factura[i].codificacion_estandar.nombre_grupo_bien_servicio = "";
+                                            factura.facturas[0].detalle_factura[i].codificacion_estandar.nombre_grupo_bien_servicio = "";
                                         }
                                         break;
                                     case "cod_segmento_bien_servicio":
@@ -2439,7 +2439,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].codificacion_estandar.cod_segmento_bien_servicio = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].codificacion_estandar.cod_segmento_bien_servicio = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2452,7 +2452,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].detalle_factura[i].codificacion_estandar.cod_segmento_bien_servicio = "";
+                                            factura.facturas[0].detalle_factura[i].codificacion_estandar.cod_segmento_bien_servicio = "";
                                         }
                                         break;
                                     case "cod_bien_servicio":
@@ -2460,7 +2460,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].codificacion_estandar.cod_bien_servicio = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].codificacion_estandar.cod_bien_servicio = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2473,7 +2473,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].detalle_factura[i].codificacion_estandar.cod_bien_servicio = "";
+                                            factura.facturas[0].detalle_factura[i].codificacion_estandar.cod_bien_servicio = "";
                                         }
                                         break;
 
@@ -2483,7 +2483,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valor_total_detalle_con_cargo_descuento = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valor_total_detalle_con_cargo_descuento = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2502,7 +2502,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valores_unitarios.valor_a_pagar = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valores_unitarios.valor_a_pagar = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2519,7 +2519,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valores_unitarios.valor_reteica = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valores_unitarios.valor_reteica = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2536,7 +2536,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valores_unitarios.valor_retefuente = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valores_unitarios.valor_retefuente = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2553,7 +2553,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valores_unitarios.valor_reteiva = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valores_unitarios.valor_reteiva = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2570,7 +2570,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valores_unitarios.valor_impuesto_4 = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valores_unitarios.valor_impuesto_4 = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2587,7 +2587,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valores_unitarios.valor_impuesto_3 = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valores_unitarios.valor_impuesto_3 = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2604,7 +2604,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valores_unitarios.valor_impuesto_2 = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valores_unitarios.valor_impuesto_2 = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2621,7 +2621,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valores_unitarios.valor_impuesto_1 = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valores_unitarios.valor_impuesto_1 = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2638,7 +2638,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valores_unitarios.valor_con_descuento = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valores_unitarios.valor_con_descuento = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2655,7 +2655,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valores_unitarios.valor_descuento = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valores_unitarios.valor_descuento = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2673,7 +2673,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].impuestos_detalle.valor_impuesto = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].impuestos_detalle.valor_impuesto = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2690,7 +2690,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].impuestos_detalle.valor_base_impuesto = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].impuestos_detalle.valor_base_impuesto = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2707,7 +2707,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].impuestos_detalle.porcentaje_impuesto = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].impuestos_detalle.porcentaje_impuesto = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2724,7 +2724,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].impuestos_detalle.codigo_impuesto = Convert.ToInt32(detalle_fact3[1]);
+                                                factura.facturas[0].detalle_factura[i].impuestos_detalle.codigo_impuesto = Convert.ToInt32(detalle_fact3[1]);
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2742,7 +2742,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].cargo_descuento.valor_cargo_descuento = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].cargo_descuento.valor_cargo_descuento = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2760,7 +2760,7 @@ namespace belritro
 
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].cargo_descuento.valor_base_cargo_descuento = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].cargo_descuento.valor_base_cargo_descuento = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2777,7 +2777,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].cargo_descuento.porcentaje_cargo_descuento = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].cargo_descuento.porcentaje_cargo_descuento = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2798,7 +2798,7 @@ namespace belritro
                                                 // in any letter case. Anything else, such as "1", is
                                                 // written to log.txt and the flag keeps its default
                                                 // of false.
-                                                a1.facturas[0].detalle_factura[i].cargo_descuento.es_descuento = Convert.ToBoolean(detalle_fact3[1]);
+                                                factura.facturas[0].detalle_factura[i].cargo_descuento.es_descuento = Convert.ToBoolean(detalle_fact3[1]);
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2816,7 +2816,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].regalo.precio_referencia = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].regalo.precio_referencia = detalle_fact3[1];
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2833,7 +2833,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].regalo.cod_precio_referencia = Convert.ToInt32(detalle_fact3[1]);
+                                                factura.facturas[0].detalle_factura[i].regalo.cod_precio_referencia = Convert.ToInt32(detalle_fact3[1]);
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2850,7 +2850,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].regalo.es_regalo = Convert.ToBoolean(detalle_fact3[1]);
+                                                factura.facturas[0].detalle_factura[i].regalo.es_regalo = Convert.ToBoolean(detalle_fact3[1]);
                                             }
                                             catch (Exception ex209)
                                             {
@@ -2868,7 +2868,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].numero_linea = Convert.ToInt32(detalle_fact3[1]);
+                                                factura.facturas[0].detalle_factura[i].numero_linea = Convert.ToInt32(detalle_fact3[1]);
                                             }
                                             catch (Exception ex211)
                                             {
@@ -2881,7 +2881,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].detalle_factura[i].numero_linea = 0;
+                                            factura.facturas[0].detalle_factura[i].numero_linea = 0;
                                         }
                                         break;
                                     case "cantidad":
@@ -2894,7 +2894,7 @@ namespace belritro
                                                 // first means an input such as "2.5" still parses
                                                 // where the culture uses ',' as the decimal
                                                 // separator.
-                                                a1.facturas[0].detalle_factura[i].cantidad = decimal.Parse(detalle_fact3[1].Replace(".", SeparadorDecimal));
+                                                factura.facturas[0].detalle_factura[i].cantidad = decimal.Parse(detalle_fact3[1].Replace(".", SeparadorDecimal));
                                             }
                                             catch (Exception ex212)
                                             {
@@ -2907,7 +2907,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].detalle_factura[i].cantidad = 0.0M;
+                                            factura.facturas[0].detalle_factura[i].cantidad = 0.0M;
                                         }
                                         break;
                                     case "unidad_de_cantidad":
@@ -2915,7 +2915,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].unidad_de_cantidad = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].unidad_de_cantidad = detalle_fact3[1];
                                             }
                                             catch (Exception ex213)
                                             {
@@ -2928,7 +2928,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].detalle_factura[i].unidad_de_cantidad = "";
+                                            factura.facturas[0].detalle_factura[i].unidad_de_cantidad = "";
                                         }
                                         break;
                                     case "valor_unitario":
@@ -2936,7 +2936,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valor_unitario = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valor_unitario = detalle_fact3[1];
                                             }
                                             catch (Exception ex214)
                                             {
@@ -2949,7 +2949,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].detalle_factura[i].valor_unitario = "";
+                                            factura.facturas[0].detalle_factura[i].valor_unitario = "";
                                         }
                                         break;
                                     case "descripcion":
@@ -2965,7 +2965,7 @@ namespace belritro
                                                 // same separator as <intercalado>. The real '|'
                                                 // can't be sent in the raw input because '|'
                                                 // separates the fields.
-                                                a1.facturas[0].detalle_factura[i].descripcion = cad_descripcion.Replace("<inicio>", " ~|~~|~ ").Replace("<intercalado>", " ~|~ ").Replace("<salto>", " \r\n ").Replace("~*~", " ~|~ ");
+                                                factura.facturas[0].detalle_factura[i].descripcion = cad_descripcion.Replace("<inicio>", " ~|~~|~ ").Replace("<intercalado>", " ~|~ ").Replace("<salto>", " \r\n ").Replace("~*~", " ~|~ ");
                                             }
                                             catch (Exception ex215)
                                             {
@@ -2978,7 +2978,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].detalle_factura[i].descripcion = "";
+                                            factura.facturas[0].detalle_factura[i].descripcion = "";
                                         }
                                         break;
                                     case "valor_total_detalle":
@@ -2986,7 +2986,7 @@ namespace belritro
                                         {
                                             try
                                             {
-                                                a1.facturas[0].detalle_factura[i].valor_total_detalle = detalle_fact3[1];
+                                                factura.facturas[0].detalle_factura[i].valor_total_detalle = detalle_fact3[1];
                                             }
                                             catch (Exception ex217)
                                             {
@@ -2999,7 +2999,7 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            a1.facturas[0].detalle_factura[i].valor_total_detalle = "";
+                                            factura.facturas[0].detalle_factura[i].valor_total_detalle = "";
                                         }
                                         break;
                                 }
@@ -3011,20 +3011,20 @@ namespace belritro
 
                     string token2 = token;
                     //fin de la instancia 
-                    string ff = JsonConvert.SerializeObject(a1, Newtonsoft.Json.Formatting.None);
-                    ff = ff.Trim();
+                    string json_factura = JsonConvert.SerializeObject(factura, Newtonsoft.Json.Formatting.None);
+                    json_factura = json_factura.Trim();
                     // json.json is written to the current working directory and overwritten on
                     // every send, so it holds only the last payload built.
                     using (StreamWriter writer1 = new StreamWriter("json.json", false))
                     {
 
-                        writer1.WriteLine(ff);
+                        writer1.WriteLine(json_factura);
 
                     }
                     // The token is sent after the word Bearer.
                     string token3 = " Bearer " + token2;
 
-                    var clinte1 = new RestClient(urlp);
+                    var client = new RestClient(urlp);
                     var request1 = new RestRequest(Method.POST);
                     request1.AddHeader("accept", "application/json");
                     request1.AddHeader("authorization", token3);
@@ -3037,7 +3037,7 @@ namespace belritro
                         // type has to match the one used inside the body.
                         request1.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW",
                         "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--"
-                        .Replace("factura", ff)
+                        .Replace("factura", json_factura)
                         .Replace("documentoobligado", documento_obligado),
 
                         ParameterType.RequestBody);
@@ -3047,7 +3047,7 @@ namespace belritro
                         // In test mode a third form part, testSetId, carries the value of testid.
                         request1.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW",
                         "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--"
-                        .Replace("factura", ff)
+                        .Replace("factura", json_factura)
                         .Replace("documentoobligado", documento_obligado)
                         .Replace("TESTID", testid),
 
@@ -3056,10 +3056,10 @@ namespace belritro
                     try
                     {
                         // A failed send writes the exception to ErrorDll.json and to the console.
-                        // x1 then keeps whatever it held before, which on this path is an empty
+                        // json_respuesta then keeps whatever it held before, which on this path is an empty
                         // string.
-                        IRestResponse response = clinte1.Execute(request1);
-                        x1 = response.Content.ToString();
+                        IRestResponse response = client.Execute(request1);
+                        json_respuesta = response.Content.ToString();
                     }
                     catch (Exception ex2800)
                     {
@@ -3074,14 +3074,14 @@ namespace belritro
                     }
                     // An empty reply, or one that is not JSON such as a gateway's HTML error page,
                     // gives no object here, and then no marker file is written or changed.
-                    dynamic ff123 = null;
-                    try { ff123 = JsonConvert.DeserializeObject<dynamic>(x1); } catch (JsonException) { }
-                    if (ff123 != null)
+                    dynamic respuesta_json = null;
+                    try { respuesta_json = JsonConvert.DeserializeObject<dynamic>(json_respuesta); } catch (JsonException) { }
+                    if (respuesta_json != null)
                     {
                         // Codes 28 and 98 put the invoice on hold for the rest of the day. The
                         // marker's write time is what the same-day check at the top compares
                         // against.
-                        if (ff123.codigo_error == "28" || ff123.codigo_error == "98")
+                        if (respuesta_json.codigo_error == "28" || respuesta_json.codigo_error == "98")
                         {
                             namePoferr8 = "Error_8_Factura_" + prefijou.Trim() + id_unico.Trim() + ".txt";
                             pathH8 = rutaC + @"\" + namePoferr8;
@@ -3094,16 +3094,16 @@ namespace belritro
                         {
                             // Code "0" leaves no marker, so the same invoice can be sent again on
                             // the next call.
-                            if (ff123.codigo_error != "0")
+                            if (respuesta_json.codigo_error != "0")
                             {
                                 // The reply text is searched for "rocesado", "teriormente" and
                                 // "egistrado". They are matched without their first letter, so the
                                 // match works whether that letter is upper or lower case. A match
                                 // marks the invoice as processed, and control code 1 is returned
                                 // in place of the API reply.
-                                if ((-1 != x1.IndexOf("rocesado"))
-                             || (-1 != x1.IndexOf("teriormente"))
-                             || (-1 != x1.IndexOf("egistrado")))
+                                if ((-1 != json_respuesta.IndexOf("rocesado"))
+                             || (-1 != json_respuesta.IndexOf("teriormente"))
+                             || (-1 != json_respuesta.IndexOf("egistrado")))
                                 {
                                     namePoferr1 = "Error_01_Factura_" + prefijou.Trim() + id_unico.Trim() + ".txt";
                                     pathH1 = rutaC + @"\" + namePoferr1;
@@ -3120,8 +3120,8 @@ namespace belritro
                                     error.resultado[0] = new Resultado();
                                     error.resultado[0].propiedad = "";
                                     error.resultado[0].descripcion = "";
-                                    x1 = JsonConvert.SerializeObject(error, Newtonsoft.Json.Formatting.None);
-                                    x1 = x1.Trim();
+                                    json_respuesta = JsonConvert.SerializeObject(error, Newtonsoft.Json.Formatting.None);
+                                    json_respuesta = json_respuesta.Trim();
                                 }
                                 else
                                 {
@@ -3178,8 +3178,8 @@ namespace belritro
                                             error.resultado[0] = new Resultado();
                                             error.resultado[0].propiedad = "";
                                             error.resultado[0].descripcion = "";
-                                            x1 = JsonConvert.SerializeObject(error, Newtonsoft.Json.Formatting.None);
-                                            x1 = x1.Trim();
+                                            json_respuesta = JsonConvert.SerializeObject(error, Newtonsoft.Json.Formatting.None);
+                                            json_respuesta = json_respuesta.Trim();
                                         }
 
                                     }
@@ -3192,9 +3192,9 @@ namespace belritro
 
 
             }
-            // Every path returns x1. It holds a control JSON built here, the raw body of the API
+            // Every path returns json_respuesta. It holds a control JSON built here, the raw body of the API
             // reply, or an empty string when the request threw before any reply was read.
-            return x1;
+            return json_respuesta;
         }
 
     }

@@ -31,18 +31,18 @@ namespace belritro
             // with code 5 and nothing is sent.
             if (ruta.Length == 0)
             {
-                Registro_Error m = new Registro_Error();
-                m.codigo_error = "5";
-                m.descripcion_error = "ruta invalida - Control belritro.dll";
+                Registro_Error error = new Registro_Error();
+                error.codigo_error = "5";
+                error.descripcion_error = "ruta invalida - Control belritro.dll";
                 // The reply always carries exactly one Resultado with empty fields, so callers can
                 // read the same shape as the service's reply.
-                Resultado[] rsds = new Resultado[1];
+                Resultado[] resultados = new Resultado[1];
                 
-                rsds[0] = new Resultado();
-                rsds[0].propiedad = "";
-                rsds[0].descripcion = "";
-                m.resultado = rsds;
-                resultado = JsonConvert.SerializeObject(m, Formatting.None).Trim();
+                resultados[0] = new Resultado();
+                resultados[0].propiedad = "";
+                resultados[0].descripcion = "";
+                error.resultado = resultados;
+                resultado = JsonConvert.SerializeObject(error, Formatting.None).Trim();
                 return resultado;
 
 
@@ -52,10 +52,10 @@ namespace belritro
                 // The version stamped into generalidades comes from the file version of
                 // belritro.dll in ruta. If that file is missing, generalidades goes through
                 // unchanged.
-                string x = ruta + "\\belritro.dll";
-                if (File.Exists(x))
+                string rutaArchivo = ruta + "\\belritro.dll";
+                if (File.Exists(rutaArchivo))
                 {
-                    FileVersionInfo myFileVersionInfo = FileVersionInfo.GetVersionInfo(x);
+                    FileVersionInfo myFileVersionInfo = FileVersionInfo.GetVersionInfo(rutaArchivo);
                     string version = myFileVersionInfo.FileVersion;
                     version = version.Replace(".", "").Trim();
 
@@ -167,23 +167,23 @@ string fullPath2 = path + "\\" + error01;
 
 
 
-// x95 becomes 1 when a marker decides the answer, and then nothing is sent. It stays 0 when the
+// envio_bloqueado becomes 1 when a marker decides the answer, and then nothing is sent. It stays 0 when the
 // invoice should be posted.
-int x95 = 0;
+int envio_bloqueado = 0;
 
 /*Verificar 99*/
 if (File.Exists(fullPath))
 {
-    x95 = 1;
-    Registro_Error m = new Registro_Error();
-    m.codigo_error = "99";
-    m.descripcion_error = "Excedio Intentos - Factura_" + prefF.Trim() + idF.Trim() + " Control belritro.dll";
-    Resultado[] rsds = new Resultado[1];
-    rsds[0] = new Resultado();
-    rsds[0].propiedad = "";
-    rsds[0].descripcion = "";
-    m.resultado = rsds;
-    resultado = JsonConvert.SerializeObject(m, Formatting.None).Trim();
+    envio_bloqueado = 1;
+    Registro_Error error = new Registro_Error();
+    error.codigo_error = "99";
+    error.descripcion_error = "Excedio Intentos - Factura_" + prefF.Trim() + idF.Trim() + " Control belritro.dll";
+    Resultado[] resultados = new Resultado[1];
+    resultados[0] = new Resultado();
+    resultados[0].propiedad = "";
+    resultados[0].descripcion = "";
+    error.resultado = resultados;
+    resultado = JsonConvert.SerializeObject(error, Formatting.None).Trim();
 }
 /*Verificar 8*/
 else if (File.Exists(fullPath1))
@@ -201,44 +201,44 @@ else if (File.Exists(fullPath1))
     // the local date.
     if (fechaA == fechaB)
     {
-        x95 = 1;
-        Registro_Error m = new Registro_Error();
-        m.codigo_error = "8";
-        m.descripcion_error = "En Espera - Factura_" + prefF.Trim() + idF.Trim() + " Control belritro.dll";
-        Resultado[] rsds = new Resultado[1];
-        rsds[0] = new Resultado();
-        rsds[0].propiedad = "";
-        rsds[0].descripcion = "";
-        m.resultado = rsds;
-        resultado = JsonConvert.SerializeObject(m, Formatting.None).Trim();
+        envio_bloqueado = 1;
+        Registro_Error error = new Registro_Error();
+        error.codigo_error = "8";
+        error.descripcion_error = "En Espera - Factura_" + prefF.Trim() + idF.Trim() + " Control belritro.dll";
+        Resultado[] resultados = new Resultado[1];
+        resultados[0] = new Resultado();
+        resultados[0].propiedad = "";
+        resultados[0].descripcion = "";
+        error.resultado = resultados;
+        resultado = JsonConvert.SerializeObject(error, Formatting.None).Trim();
     }
     else
     {
         // Deleting the stale waiting marker before sending means a new 28 or 98 reply sets a fresh
         // one dated today.
         File.Delete(fullPath1);
-        x95 = 0;
+        envio_bloqueado = 0;
     }
 }
 /*Verificar 01*/
 else if (File.Exists(fullPath2))
 {
-    x95 = 1;
-    Registro_Error m = new Registro_Error();
+    envio_bloqueado = 1;
+    Registro_Error error = new Registro_Error();
     // Code "1" is also what is returned later when the service says the invoice was already
     // processed, so callers see the same code both ways.
-    m.codigo_error = "1";
-    m.descripcion_error = "Registro Procesado - Factura_" + prefF.Trim() + idF.Trim() + " Control belritro.dll";
-    Resultado[] rsds = new Resultado[1];
-    rsds[0] = new Resultado();
-    rsds[0].propiedad = "";
-    rsds[0].descripcion = "";
-    m.resultado = rsds;
-    resultado = JsonConvert.SerializeObject(m, Formatting.None).Trim();
+    error.codigo_error = "1";
+    error.descripcion_error = "Registro Procesado - Factura_" + prefF.Trim() + idF.Trim() + " Control belritro.dll";
+    Resultado[] resultados = new Resultado[1];
+    resultados[0] = new Resultado();
+    resultados[0].propiedad = "";
+    resultados[0].descripcion = "";
+    error.resultado = resultados;
+    resultado = JsonConvert.SerializeObject(error, Formatting.None).Trim();
 }
 
 
-if (x95 == 0)
+if (envio_bloqueado == 0)
 {
     // Any non-empty testid replaces the caller's URL with the fixed enablement endpoint. The body
     // also changes further down to carry testSetId.
@@ -254,28 +254,28 @@ if (x95 == 0)
     // belongs to the i-th mandate.
     string[] contrato_informacion_mandantes = contratos.Split(';');
 
-    Datamanvp b = new Datamanvp();
-    b.generalidades = new Generalidadesvp();
-    b.facturas = new Factmandvp[1];
-    b.facturas[0] = new Factmandvp();
-    b.facturas[0].valor_factura = new Valor_Facturavp();
-    b.facturas[0].encabezado = new Encabezadovp();
-    b.facturas[0].informacion_adquiriente = new Informacion_Adquirientevp();
+    Datamanvp factura = new Datamanvp();
+    factura.generalidades = new Generalidadesvp();
+    factura.facturas = new Factmandvp[1];
+    factura.facturas[0] = new Factmandvp();
+    factura.facturas[0].valor_factura = new Valor_Facturavp();
+    factura.facturas[0].encabezado = new Encabezadovp();
+    factura.facturas[0].informacion_adquiriente = new Informacion_Adquirientevp();
     // The size is one less than the number of pieces because informacion_mandante is expected to
     // end with ';'. For example, "a;b;" splits into three pieces and gives two mandates.
-    b.facturas[0].informacion_mandantes = new Informacion_Mandantevp[informacion_mandantes.Length - 1];
+    factura.facturas[0].informacion_mandantes = new Informacion_Mandantevp[informacion_mandantes.Length - 1];
     // Nested objects are created up front so the key handlers below can assign their members
     // without null checks. Keys that are absent simply leave those objects empty in the JSON.
-    b.facturas[0].informacion_adquiriente.RUT = new rut();
-    b.generalidades.rg_px_cufe = new Rg_coordenadas();
-    b.generalidades.rg_px_qr = new Rg_coordenadas();
-    b.generalidades.notificacion = new Notificacion();
-    b.generalidades.integrador = new Integrador();
+    factura.facturas[0].informacion_adquiriente.RUT = new rut();
+    factura.generalidades.rg_px_cufe = new Rg_coordenadas();
+    factura.generalidades.rg_px_qr = new Rg_coordenadas();
+    factura.generalidades.notificacion = new Notificacion();
+    factura.generalidades.integrador = new Integrador();
 
     if (valor_factura != "N/A")
     {
         // Replaces the Valor_Facturavp created just above, so both instances start empty.
-        b.facturas[0].valor_factura = new Valor_Facturavp();
+        factura.facturas[0].valor_factura = new Valor_Facturavp();
         string[] valorf = valor_factura.Split('|');
         // Stops one segment short because valor_factura must end with '|'. Without the trailing
         // '|', the last pair is ignored.
@@ -295,7 +295,7 @@ if (x95 == 0)
                     {
                         // Amounts are passed through as text with no numeric parsing, so the
                         // caller's formatting reaches the JSON unchanged.
-                        b.facturas[0].valor_factura.valor_total_a_pagar = nombr[1]; ;
+                        factura.facturas[0].valor_factura.valor_total_a_pagar = nombr[1]; ;
                     }
                     catch (Exception e)
                     {
@@ -314,7 +314,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_total_reteica = nombr[1];
+                        factura.facturas[0].valor_factura.valor_total_reteica = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -331,7 +331,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_total_retefuente = nombr[1];
+                        factura.facturas[0].valor_factura.valor_total_retefuente = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -348,7 +348,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_total_reteiva = nombr[1]; ;
+                        factura.facturas[0].valor_factura.valor_total_reteiva = nombr[1]; ;
                     }
                     catch (Exception e)
                     {
@@ -365,7 +365,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_base_mas_impuestos = nombr[1];
+                        factura.facturas[0].valor_factura.valor_base_mas_impuestos = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -382,7 +382,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_base = nombr[1];
+                        factura.facturas[0].valor_factura.valor_base = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -396,7 +396,7 @@ if (x95 == 0)
                 {
                     // Several amount keys map "N/A" to an empty string. The retention totals above
                     // instead keep their default value.
-                    b.facturas[0].valor_factura.valor_base = "";
+                    factura.facturas[0].valor_factura.valor_base = "";
                 }
             }
             else if (nombr[0] == "valor_base_calculo_impuestos")
@@ -405,7 +405,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_base_calculo_impuestos = nombr[1];
+                        factura.facturas[0].valor_factura.valor_base_calculo_impuestos = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -417,7 +417,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].valor_factura.valor_base_calculo_impuestos = "";
+                    factura.facturas[0].valor_factura.valor_base_calculo_impuestos = "";
                 }
             }
             else if (nombr[0] == "valor_anticipo")
@@ -426,7 +426,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_anticipo = nombr[1];
+                        factura.facturas[0].valor_factura.valor_anticipo = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -438,7 +438,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].valor_factura.valor_anticipo = "";
+                    factura.facturas[0].valor_factura.valor_anticipo = "";
                 }
             }
             else if (nombr[0] == "valor_descuento_total")
@@ -447,7 +447,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_descuento_total = nombr[1];
+                        factura.facturas[0].valor_factura.valor_descuento_total = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -459,7 +459,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].valor_factura.valor_descuento_total = "";
+                    factura.facturas[0].valor_factura.valor_descuento_total = "";
                 }
             }
             else if (nombr[0] == "valor_total_recargos")
@@ -468,7 +468,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_total_recargos = nombr[1];
+                        factura.facturas[0].valor_factura.valor_total_recargos = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -480,7 +480,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].valor_factura.valor_total_recargos = "";
+                    factura.facturas[0].valor_factura.valor_total_recargos = "";
                 }
             }
             else if (nombr[0] == "valor_total_impuesto_1")
@@ -489,7 +489,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_total_impuesto_1 = nombr[1];
+                        factura.facturas[0].valor_factura.valor_total_impuesto_1 = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -501,7 +501,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].valor_factura.valor_total_impuesto_1 = "";
+                    factura.facturas[0].valor_factura.valor_total_impuesto_1 = "";
                 }
             }
             else if (nombr[0] == "valor_total_impuesto_2")
@@ -510,7 +510,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_total_impuesto_2 = nombr[1];
+                        factura.facturas[0].valor_factura.valor_total_impuesto_2 = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -522,7 +522,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].valor_factura.valor_total_impuesto_2 = "";
+                    factura.facturas[0].valor_factura.valor_total_impuesto_2 = "";
                 }
             }
             else if (nombr[0] == "valor_total_impuesto_3")
@@ -531,7 +531,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_total_impuesto_3 = nombr[1];
+                        factura.facturas[0].valor_factura.valor_total_impuesto_3 = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -543,7 +543,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].valor_factura.valor_total_impuesto_3 = "";
+                    factura.facturas[0].valor_factura.valor_total_impuesto_3 = "";
                 }
             }
             else if (nombr[0] == "valor_total_impuesto_4")
@@ -552,7 +552,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.valor_total_impuesto_4 = nombr[1];
+                        factura.facturas[0].valor_factura.valor_total_impuesto_4 = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -564,7 +564,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].valor_factura.valor_total_impuesto_4 = "";
+                    factura.facturas[0].valor_factura.valor_total_impuesto_4 = "";
                 }
             }
             else if (nombr[0] == "total_factura")
@@ -573,7 +573,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].valor_factura.total_factura = nombr[1];
+                        factura.facturas[0].valor_factura.total_factura = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -585,7 +585,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].valor_factura.total_factura = "";
+                    factura.facturas[0].valor_factura.total_factura = "";
                 }
             }
         }
@@ -596,11 +596,11 @@ if (x95 == 0)
         // Each ';' group is one surcharge. The last piece after the final ';' is dropped, so
         // recargos must end with ';'.
         string[] recar = recargos.Split(';');
-        b.facturas[0].recargos = new Recargos[recar.Length - 1];
+        factura.facturas[0].recargos = new Recargos[recar.Length - 1];
 
         for (int j = 0; j < recar.Length - 1; j++)
         {
-            b.facturas[0].recargos[j] = new Recargos();
+            factura.facturas[0].recargos[j] = new Recargos();
 
             string[] recard = recar[j].Split('|');
             // Inner pairs are read to the end, so unlike the outer lists a trailing '|' here
@@ -615,7 +615,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].recargos[j].nombre_recargo = nombr[1];
+                            factura.facturas[0].recargos[j].nombre_recargo = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -633,7 +633,7 @@ if (x95 == 0)
 
                         try
                         {
-                            b.facturas[0].recargos[j].porcentaje_recargo = nombr[1];
+                            factura.facturas[0].recargos[j].porcentaje_recargo = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -650,7 +650,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].recargos[j].valor_base_calculo_recargo = nombr[1];
+                            factura.facturas[0].recargos[j].valor_base_calculo_recargo = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -667,7 +667,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].recargos[j].valor_total_recargo = nombr[1];
+                            factura.facturas[0].recargos[j].valor_total_recargo = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -687,10 +687,10 @@ if (x95 == 0)
         // Document-level withholdings use the same ';'-terminated grouping. "N/A" leaves the array
         // null in the JSON.
         string[] rete = retenciones.Split(';');
-        b.facturas[0].retenciones = new Retencion_Detalle[rete.Length - 1];
+        factura.facturas[0].retenciones = new Retencion_Detalle[rete.Length - 1];
         for (int j = 0; j < rete.Length - 1; j++)
         {
-            b.facturas[0].retenciones[j] = new Retencion_Detalle();
+            factura.facturas[0].retenciones[j] = new Retencion_Detalle();
             string[] rced = rete[j].Split('|');
             for (int i = 0; i < rced.Length; i++)
             {
@@ -703,7 +703,7 @@ if (x95 == 0)
                         {
                             // Convert.ToInt32 throws on non-numeric text. The value is then logged
                             // and codigo keeps its default.
-                            b.facturas[0].retenciones[j].codigo = Convert.ToInt32(nombr[1]);
+                            factura.facturas[0].retenciones[j].codigo = Convert.ToInt32(nombr[1]);
                         }
                         catch (Exception e)
                         {
@@ -720,7 +720,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].retenciones[j].porcentaje = nombr[1];
+                            factura.facturas[0].retenciones[j].porcentaje = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -737,7 +737,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].retenciones[j].valor_base = nombr[1];
+                            factura.facturas[0].retenciones[j].valor_base = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -754,7 +754,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].retenciones[j].valor_retenido = nombr[1];
+                            factura.facturas[0].retenciones[j].valor_retenido = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -774,11 +774,11 @@ if (x95 == 0)
         // Discount groups follow the same layout as surcharges. An input with no ';' gives an
         // empty array rather than null.
         string[] desc = descuentos.Split(';');
-        b.facturas[0].descuentos = new Descuentos[desc.Length - 1];
+        factura.facturas[0].descuentos = new Descuentos[desc.Length - 1];
         for (int j = 0; j < desc.Length - 1; j++)
         {
 
-            b.facturas[0].descuentos[j] = new Descuentos();
+            factura.facturas[0].descuentos[j] = new Descuentos();
             string[] desd = desc[j].Split('|');
             for (int i = 0; i < desd.Length; i++)
             {
@@ -791,7 +791,7 @@ if (x95 == 0)
                         {
                             // The discount code is converted to an integer. Text that fails to
                             // convert leaves the default and is only recorded in log.txt.
-                            b.facturas[0].descuentos[j].codigo_descuento = Convert.ToInt32(nombr[1]);
+                            factura.facturas[0].descuentos[j].codigo_descuento = Convert.ToInt32(nombr[1]);
                         }
                         catch (Exception e)
                         {
@@ -808,7 +808,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].descuentos[j].porcentaje_descuento = nombr[1];
+                            factura.facturas[0].descuentos[j].porcentaje_descuento = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -825,7 +825,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].descuentos[j].valor_base_calculo_descuento = nombr[1];
+                            factura.facturas[0].descuentos[j].valor_base_calculo_descuento = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -842,7 +842,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].descuentos[j].valor_total_descuento = nombr[1];
+                            factura.facturas[0].descuentos[j].valor_total_descuento = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -874,7 +874,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.tipo_ambiente_dian = Convert.ToInt32(nombr[1]);
+                        factura.generalidades.tipo_ambiente_dian = Convert.ToInt32(nombr[1]);
                     }
                     catch (Exception e)
                     {
@@ -891,7 +891,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.version = Convert.ToInt32(nombr[1]);
+                        factura.generalidades.version = Convert.ToInt32(nombr[1]);
                     }
                     catch (Exception e)
                     {
@@ -908,7 +908,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.identificador_transmision = nombr[1];
+                        factura.generalidades.identificador_transmision = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -925,7 +925,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.rg_tipo = nombr[1];
+                        factura.generalidades.rg_tipo = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -939,7 +939,7 @@ if (x95 == 0)
                 {
                     // "N/A" for rg_tipo is sent as an empty string, while the other rg_ keys keep
                     // their default on "N/A".
-                    b.generalidades.rg_tipo = "";
+                    factura.generalidades.rg_tipo = "";
                 }
             }
             else if (nombr[0] == "rg_base_64")
@@ -950,7 +950,7 @@ if (x95 == 0)
                     {
                         // The value is passed through base64(), defined elsewhere in this class,
                         // before it is stored.
-                        b.generalidades.rg_base_64 = base64(nombr[1]);
+                        factura.generalidades.rg_base_64 = base64(nombr[1]);
                     }
                     catch (Exception e)
                     {
@@ -970,7 +970,7 @@ if (x95 == 0)
                         // The pixel coordinates and sizes are kept as text. rg_px_qr and
                         // rg_px_cufe were created earlier, so these assignments never meet a null
                         // object.
-                        b.generalidades.rg_px_qr.x = nombr[1];
+                        factura.generalidades.rg_px_qr.x = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -987,7 +987,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.rg_px_qr.y = nombr[1];
+                        factura.generalidades.rg_px_qr.y = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -1004,7 +1004,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.rg_px_qr.size = nombr[1];
+                        factura.generalidades.rg_px_qr.size = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -1021,7 +1021,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.rg_px_cufe.x = nombr[1];
+                        factura.generalidades.rg_px_cufe.x = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -1038,7 +1038,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.rg_px_cufe.y = nombr[1];
+                        factura.generalidades.rg_px_cufe.y = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -1055,7 +1055,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.rg_px_cufe.size = nombr[1];
+                        factura.generalidades.rg_px_cufe.size = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -1072,7 +1072,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.notificacion.es_automatico = nombr[1];
+                        factura.generalidades.notificacion.es_automatico = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -1089,7 +1089,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.notificacion.correo_obligado = nombr[1];
+                        factura.generalidades.notificacion.correo_obligado = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -1106,7 +1106,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.notificacion.asunto = nombr[1];
+                        factura.generalidades.notificacion.asunto = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -1123,7 +1123,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.notificacion.con_copia = nombr[1];
+                        factura.generalidades.notificacion.con_copia = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -1140,7 +1140,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.integrador.nombre = nombr[1];
+                        factura.generalidades.integrador.nombre = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -1157,7 +1157,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.generalidades.integrador.tipo = nombr[1];
+                        factura.generalidades.integrador.tipo = nombr[1];
                     }
                     catch (Exception e)
                     {
@@ -1181,9 +1181,9 @@ if (x95 == 0)
         {
             // RUT and nombre are created per mandate before parsing, so rut_resp and the nombre_*
             // keys can assign into them.
-            b.facturas[0].informacion_mandantes[i] = new Informacion_Mandantevp();
-            b.facturas[0].informacion_mandantes[i].RUT = new rut();
-            b.facturas[0].informacion_mandantes[i].nombre = new Nombre();
+            factura.facturas[0].informacion_mandantes[i] = new Informacion_Mandantevp();
+            factura.facturas[0].informacion_mandantes[i].RUT = new rut();
+            factura.facturas[0].informacion_mandantes[i].nombre = new Nombre();
 
             string[] informacion_mandantesp = informacion_mandantes[i].Split('|');
 
@@ -1201,7 +1201,7 @@ if (x95 == 0)
                         {
 
 
-                            b.facturas[0].informacion_mandantes[i].tipo_contribuyente = Convert.ToInt32(informaciom_mand[1]);
+                            factura.facturas[0].informacion_mandantes[i].tipo_contribuyente = Convert.ToInt32(informaciom_mand[1]);
                         }
 
                         catch (Exception e)
@@ -1216,7 +1216,7 @@ if (x95 == 0)
                     {
                         // "N/A" for a numeric mandate field gives 0, while "N/A" for
                         // identificacion gives the string "0".
-                        b.facturas[0].informacion_mandantes[i].tipo_contribuyente = 0;
+                        factura.facturas[0].informacion_mandantes[i].tipo_contribuyente = 0;
                     }
                 }
                 else if (informaciom_mand[0] == "tipo_regimen")
@@ -1225,7 +1225,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].informacion_mandantes[i].tipo_regimen = Convert.ToInt32(informaciom_mand[1]);
+                            factura.facturas[0].informacion_mandantes[i].tipo_regimen = Convert.ToInt32(informaciom_mand[1]);
                         }
                         catch (Exception e)
                         {
@@ -1237,7 +1237,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].tipo_regimen = 0;
+                        factura.facturas[0].informacion_mandantes[i].tipo_regimen = 0;
                     }
                 }
                 else if (informaciom_mand[0] == "tipo_identificacion")
@@ -1248,7 +1248,7 @@ if (x95 == 0)
                         {
 
 
-                            b.facturas[0].informacion_mandantes[i].tipo_identificacion = Convert.ToInt32(informaciom_mand[1]);
+                            factura.facturas[0].informacion_mandantes[i].tipo_identificacion = Convert.ToInt32(informaciom_mand[1]);
                         }
                         catch (Exception e)
                         {
@@ -1260,7 +1260,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].tipo_identificacion = 0;
+                        factura.facturas[0].informacion_mandantes[i].tipo_identificacion = 0;
                     }
                 }
                 else if (informaciom_mand[0] == "identificacion")
@@ -1272,7 +1272,7 @@ if (x95 == 0)
                         {
 
 
-                            b.facturas[0].informacion_mandantes[i].identificacion = informaciom_mand[1];
+                            factura.facturas[0].informacion_mandantes[i].identificacion = informaciom_mand[1];
                         }
                         catch (Exception e)
                         {
@@ -1284,7 +1284,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].identificacion = "0";
+                        factura.facturas[0].informacion_mandantes[i].identificacion = "0";
                     }
                 }
                 else if (informaciom_mand[0] == "correo_electronico")
@@ -1295,7 +1295,7 @@ if (x95 == 0)
                         try
                         {
 
-                            b.facturas[0].informacion_mandantes[i].correo_electronico = informaciom_mand[1];
+                            factura.facturas[0].informacion_mandantes[i].correo_electronico = informaciom_mand[1];
                         }
                         catch (Exception e)
                         {
@@ -1307,7 +1307,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].correo_electronico = "";
+                        factura.facturas[0].informacion_mandantes[i].correo_electronico = "";
                     }
                 }
                 else if (informaciom_mand[0] == "numero_movil")
@@ -1316,7 +1316,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].informacion_mandantes[i].numero_movil = informaciom_mand[1];
+                            factura.facturas[0].informacion_mandantes[i].numero_movil = informaciom_mand[1];
                         }
                         catch (Exception e)
                         {
@@ -1328,7 +1328,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].numero_movil = "";
+                        factura.facturas[0].informacion_mandantes[i].numero_movil = "";
                     }
                 }
                 else if (informaciom_mand[0] == "nombre_razon_social")
@@ -1337,7 +1337,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].informacion_mandantes[i].nombre.razon_social = informaciom_mand[1];
+                            factura.facturas[0].informacion_mandantes[i].nombre.razon_social = informaciom_mand[1];
                         }
                         catch (Exception e)
                         {
@@ -1349,7 +1349,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].nombre.razon_social = "";
+                        factura.facturas[0].informacion_mandantes[i].nombre.razon_social = "";
                     }
                 }
                 else if (informaciom_mand[0] == "nombre_primer_nombre")
@@ -1358,7 +1358,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].informacion_mandantes[i].nombre.primer_nombre = informaciom_mand[1];
+                            factura.facturas[0].informacion_mandantes[i].nombre.primer_nombre = informaciom_mand[1];
                         }
                         catch (Exception e)
                         {
@@ -1370,7 +1370,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].nombre.primer_nombre = "";
+                        factura.facturas[0].informacion_mandantes[i].nombre.primer_nombre = "";
                     }
                 }
                 else if (informaciom_mand[0] == "nombre_segundo_nombre")
@@ -1379,7 +1379,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].informacion_mandantes[i].nombre.segundo_nombre = informaciom_mand[1];
+                            factura.facturas[0].informacion_mandantes[i].nombre.segundo_nombre = informaciom_mand[1];
                         }
                         catch (Exception e)
                         {
@@ -1391,7 +1391,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].nombre.segundo_nombre = "";
+                        factura.facturas[0].informacion_mandantes[i].nombre.segundo_nombre = "";
                     }
                 }
                 else if (informaciom_mand[0] == "nombre_apellido")
@@ -1400,7 +1400,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].informacion_mandantes[i].nombre.apellido = informaciom_mand[1];
+                            factura.facturas[0].informacion_mandantes[i].nombre.apellido = informaciom_mand[1];
                         }
                         catch (Exception e)
                         {
@@ -1413,7 +1413,7 @@ if (x95 == 0)
 
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].nombre.apellido = "";
+                        factura.facturas[0].informacion_mandantes[i].nombre.apellido = "";
                     }
                 }
                 else if (informaciom_mand[0] == "departamento")
@@ -1423,7 +1423,7 @@ if (x95 == 0)
 
                         try
                         {
-                            b.facturas[0].informacion_mandantes[i].departamento = informaciom_mand[1];
+                            factura.facturas[0].informacion_mandantes[i].departamento = informaciom_mand[1];
                         }
                         catch (Exception e)
                         {
@@ -1435,7 +1435,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].departamento = "";
+                        factura.facturas[0].informacion_mandantes[i].departamento = "";
                     }
                 }
                 else if (informaciom_mand[0] == "zona")
@@ -1444,7 +1444,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].informacion_mandantes[i].zona = informaciom_mand[1];
+                            factura.facturas[0].informacion_mandantes[i].zona = informaciom_mand[1];
                         }
                         catch (Exception e)
                         {
@@ -1456,7 +1456,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].zona = "";
+                        factura.facturas[0].informacion_mandantes[i].zona = "";
                     }
                 }
                 else if (informaciom_mand[0] == "ciudad")
@@ -1465,7 +1465,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].informacion_mandantes[i].ciudad = informaciom_mand[1];
+                            factura.facturas[0].informacion_mandantes[i].ciudad = informaciom_mand[1];
                         }
                         catch (Exception e)
                         {
@@ -1477,7 +1477,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].ciudad = "";
+                        factura.facturas[0].informacion_mandantes[i].ciudad = "";
                     }
                 }
                 else if (informaciom_mand[0] == "direccion")
@@ -1486,7 +1486,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].informacion_mandantes[i].direccion = informaciom_mand[1];
+                            factura.facturas[0].informacion_mandantes[i].direccion = informaciom_mand[1];
                         }
                         catch (Exception e)
                         {
@@ -1498,7 +1498,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].direccion = "";
+                        factura.facturas[0].informacion_mandantes[i].direccion = "";
                     }
                 }
                 else if (informaciom_mand[0] == "pais")
@@ -1507,7 +1507,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].informacion_mandantes[i].pais = informaciom_mand[1];
+                            factura.facturas[0].informacion_mandantes[i].pais = informaciom_mand[1];
                         }
                         catch (Exception e)
                         {
@@ -1519,7 +1519,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].informacion_mandantes[i].pais = "";
+                        factura.facturas[0].informacion_mandantes[i].pais = "";
                     }
                 }
                 else if (informaciom_mand[0] == "rut_resp")
@@ -1530,8 +1530,8 @@ if (x95 == 0)
                     // "N/A" check here.
                     try
                     {
-                        b.facturas[0].informacion_mandantes[i].RUT.resp_calidades_atributos = new String[1];
-                        b.facturas[0].informacion_mandantes[i].RUT.resp_calidades_atributos[0] = informaciom_mand[1];
+                        factura.facturas[0].informacion_mandantes[i].RUT.resp_calidades_atributos = new String[1];
+                        factura.facturas[0].informacion_mandantes[i].RUT.resp_calidades_atributos[0] = informaciom_mand[1];
                     }
                     catch (Exception e)
                     {
@@ -1547,8 +1547,8 @@ if (x95 == 0)
 
                     try
                     {
-                        b.facturas[0].informacion_mandantes[i].RUT.usuario_aduanero = new String[1];
-                        b.facturas[0].informacion_mandantes[i].RUT.usuario_aduanero[0] = informaciom_mand[1];
+                        factura.facturas[0].informacion_mandantes[i].RUT.usuario_aduanero = new String[1];
+                        factura.facturas[0].informacion_mandantes[i].RUT.usuario_aduanero[0] = informaciom_mand[1];
                     }
                     catch (Exception e)
                     {
@@ -1580,11 +1580,11 @@ if (x95 == 0)
 
 
                 // A mandate whose contract group has no '!' gets a zero-length contratos array.
-                b.facturas[0].informacion_mandantes[i].contratos = new Contrato[contratos_add.Length - 1];
+                factura.facturas[0].informacion_mandantes[i].contratos = new Contrato[contratos_add.Length - 1];
 
                 for (int j = 0; j < contratos_add.Length - 1; j++)
                 {
-                    b.facturas[0].informacion_mandantes[i].contratos[j] = new Contrato();
+                    factura.facturas[0].informacion_mandantes[i].contratos[j] = new Contrato();
 
 
 
@@ -1601,7 +1601,7 @@ if (x95 == 0)
                             {
                                 try
                                 {
-                                    b.facturas[0].informacion_mandantes[i].contratos[j].numero = contrato_params[1];
+                                    factura.facturas[0].informacion_mandantes[i].contratos[j].numero = contrato_params[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -1613,7 +1613,7 @@ if (x95 == 0)
                             }
                             else
                             {
-                                b.facturas[0].informacion_mandantes[i].contratos[j].numero = "";
+                                factura.facturas[0].informacion_mandantes[i].contratos[j].numero = "";
                             }
                         }
                         else if (contrato_params[0] == "fecha")
@@ -1622,7 +1622,7 @@ if (x95 == 0)
                             {
                                 try
                                 {
-                                    b.facturas[0].informacion_mandantes[i].contratos[j].fecha = contrato_params[1];
+                                    factura.facturas[0].informacion_mandantes[i].contratos[j].fecha = contrato_params[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -1634,7 +1634,7 @@ if (x95 == 0)
                             }
                             else
                             {
-                                b.facturas[0].informacion_mandantes[i].contratos[j].fecha = "";
+                                factura.facturas[0].informacion_mandantes[i].contratos[j].fecha = "";
                             }
                         }
                         else if (contrato_params[0] == "tipo")
@@ -1643,7 +1643,7 @@ if (x95 == 0)
                             {
                                 try
                                 {
-                                    b.facturas[0].informacion_mandantes[i].contratos[j].tipo = contrato_params[1];
+                                    factura.facturas[0].informacion_mandantes[i].contratos[j].tipo = contrato_params[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -1655,7 +1655,7 @@ if (x95 == 0)
                             }
                             else
                             {
-                                b.facturas[0].informacion_mandantes[i].contratos[j].tipo = "";
+                                factura.facturas[0].informacion_mandantes[i].contratos[j].tipo = "";
                             }
                         }
 
@@ -1670,10 +1670,10 @@ if (x95 == 0)
         string[] impues = impuestos.Split(';');
         // Tax groups use the ';'-terminated layout. Fields marked "N/A" become 0 or an empty
         // string rather than being left out.
-        b.facturas[0].impuestos = new Impuestos[impues.Length - 1];
+        factura.facturas[0].impuestos = new Impuestos[impues.Length - 1];
         for (int j = 0; j < impues.Length - 1; j++)
         {
-            b.facturas[0].impuestos[j] = new Impuestos();
+            factura.facturas[0].impuestos[j] = new Impuestos();
             string[] imp = impues[j].Split('|');
             for (int i = 0; i < imp.Length; i++)
             {
@@ -1684,7 +1684,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].impuestos[j].codigo_impuesto = Convert.ToInt32(nombr[1]);
+                            factura.facturas[0].impuestos[j].codigo_impuesto = Convert.ToInt32(nombr[1]);
                         }
                         catch (Exception e)
                         {
@@ -1696,7 +1696,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].impuestos[j].codigo_impuesto = 0;
+                        factura.facturas[0].impuestos[j].codigo_impuesto = 0;
                     }
                 }
                 else if (nombr[0] == "porcentaje_impuesto")
@@ -1705,7 +1705,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].impuestos[j].porcentaje_impuesto = nombr[1];
+                            factura.facturas[0].impuestos[j].porcentaje_impuesto = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -1717,7 +1717,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].impuestos[j].porcentaje_impuesto = "";
+                        factura.facturas[0].impuestos[j].porcentaje_impuesto = "";
                     }
                 }
                 else if (nombr[0] == "valor_base_calculo_impuesto")
@@ -1726,7 +1726,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].impuestos[j].valor_base_calculo_impuesto = nombr[1];
+                            factura.facturas[0].impuestos[j].valor_base_calculo_impuesto = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -1738,7 +1738,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].impuestos[j].valor_base_calculo_impuesto = "";
+                        factura.facturas[0].impuestos[j].valor_base_calculo_impuesto = "";
                     }
                 }
                 else if (nombr[0] == "valor_total_impuesto")
@@ -1747,7 +1747,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].impuestos[j].valor_total_impuesto = nombr[1];
+                            factura.facturas[0].impuestos[j].valor_total_impuesto = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -1759,7 +1759,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].impuestos[j].valor_total_impuesto = "";
+                        factura.facturas[0].impuestos[j].valor_total_impuesto = "";
                     }
                 }
             }
@@ -1774,21 +1774,8 @@ if (x95 == 0)
         {
             string[] nota = notas.Split(';');
 
-            // largoi is computed but not used afterwards.
-            int largoi = 1;
-
-            if (nota.Length > 1)
-            {
-                largoi = nota.Length - 1;
-            }
-            else
-            {
-                largoi = nota.Length;
-            }
-
-
-            b.facturas[0].encabezado.nota = new String[1];
-            b.facturas[0].encabezado.nota[0] = "";
+            factura.facturas[0].encabezado.nota = new String[1];
+            factura.facturas[0].encabezado.nota[0] = "";
             // One pair per name and value. For example, "a:1" becomes 'a':'1'.
             string nombr2 = "";
             string nombr3 = "";
@@ -1805,7 +1792,7 @@ if (x95 == 0)
                 
                 Cadena notas_final = new Cadena();
                 notas_final.Relleno = "";
-                b.facturas[0].encabezado.nota[0] = notas_final.Relleno;
+                factura.facturas[0].encabezado.nota[0] = notas_final.Relleno;
 
                 for (int i = 0; i < notas1.Length; i++) {
                     // The empty piece after a group's last '|' holds no pair.
@@ -1821,23 +1808,20 @@ if (x95 == 0)
                 // has no ';', the loop never runs and nota[0] stays empty.
                 nom_final = "{" + nombr3.TrimEnd(',') + "}";
 
-                b.facturas[0].encabezado.nota[0] = nom_final;
+                factura.facturas[0].encabezado.nota[0] = nom_final;
 
                 // "<pyc>" stands in for ';' inside note values because ';' already separates note
                 // groups.
-                b.facturas[0].encabezado.nota[0] = b.facturas[0].encabezado.nota[0].Replace("<pyc>", ";");
+                factura.facturas[0].encabezado.nota[0] = factura.facturas[0].encabezado.nota[0].Replace("<pyc>", ";");
             }
         }
         else
         {
-            b.facturas[0].encabezado.nota = new String[1];
-            b.facturas[0].encabezado.nota[0] = "";
+            factura.facturas[0].encabezado.nota = new String[1];
+            factura.facturas[0].encabezado.nota[0] = "";
             Cadena notas_final = new Cadena();
             notas_final.Relleno = "";
-            b.facturas[0].encabezado.nota[0] = notas_final.Relleno;
-
-            // b3 is not used.
-            OtrosNotas b3 = new OtrosNotas();
+            factura.facturas[0].encabezado.nota[0] = notas_final.Relleno;
         }
 
         notass = encabezado.Split('|');
@@ -1852,7 +1836,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].encabezado.id_factura = notasd[1];
+                        factura.facturas[0].encabezado.id_factura = notasd[1];
                     }
                     catch (Exception e)
                     {
@@ -1864,7 +1848,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].encabezado.id_factura = "";
+                    factura.facturas[0].encabezado.id_factura = "";
                 }
             }
             else if (notasd[0] == "fecha")
@@ -1873,7 +1857,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].encabezado.fecha = notasd[1];
+                        factura.facturas[0].encabezado.fecha = notasd[1];
                     }
                     catch (Exception e)
                     {
@@ -1885,7 +1869,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].encabezado.fecha = "";
+                    factura.facturas[0].encabezado.fecha = "";
                 }
             }
             else if (notasd[0] == "hora")
@@ -1894,7 +1878,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].encabezado.hora = notasd[1];
+                        factura.facturas[0].encabezado.hora = notasd[1];
                     }
                     catch (Exception e)
                     {
@@ -1906,7 +1890,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].encabezado.hora = "";
+                    factura.facturas[0].encabezado.hora = "";
                 }
             }
             else if (notasd[0] == "moneda")
@@ -1915,7 +1899,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].encabezado.moneda = notasd[1];
+                        factura.facturas[0].encabezado.moneda = notasd[1];
                     }
                     catch (Exception e)
                     {
@@ -1927,7 +1911,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].encabezado.moneda = "";
+                    factura.facturas[0].encabezado.moneda = "";
                 }
             }
             else if (notasd[0] == "tipo_factura")
@@ -1936,7 +1920,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].encabezado.tipo_factura = Convert.ToInt32(notasd[1]);
+                        factura.facturas[0].encabezado.tipo_factura = Convert.ToInt32(notasd[1]);
                     }
                     catch (Exception e)
                     {
@@ -1948,7 +1932,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].encabezado.tipo_factura = 0;
+                    factura.facturas[0].encabezado.tipo_factura = 0;
                 }
             }
             else if (notasd[0] == "metodo_de_pago")
@@ -1957,7 +1941,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].encabezado.metodo_de_pago = Convert.ToInt32(notasd[1]);
+                        factura.facturas[0].encabezado.metodo_de_pago = Convert.ToInt32(notasd[1]);
                     }
                     catch (Exception e)
                     {
@@ -1970,7 +1954,7 @@ if (x95 == 0)
                 else
                 {
                     // "N/A" for metodo_de_pago and tipo_de_pago falls back to 41 rather than 0.
-                    b.facturas[0].encabezado.metodo_de_pago = 41;
+                    factura.facturas[0].encabezado.metodo_de_pago = 41;
                 }
             }
             else if (notasd[0] == "tipo_de_pago")
@@ -1979,7 +1963,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].encabezado.tipo_de_pago = Convert.ToInt32(notasd[1]);
+                        factura.facturas[0].encabezado.tipo_de_pago = Convert.ToInt32(notasd[1]);
                     }
                     catch (Exception e)
                     {
@@ -1991,7 +1975,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].encabezado.tipo_de_pago = 41;
+                    factura.facturas[0].encabezado.tipo_de_pago = 41;
                 }
             }
             else if (notasd[0] == "identificador_de_pago")
@@ -2000,7 +1984,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].encabezado.identificador_de_pago = notasd[1];
+                        factura.facturas[0].encabezado.identificador_de_pago = notasd[1];
                     }
                     catch (Exception e)
                     {
@@ -2012,7 +1996,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].encabezado.identificador_de_pago = "";
+                    factura.facturas[0].encabezado.identificador_de_pago = "";
                 }
             }
             else if (notasd[0] == "numero_resolucion_facturacion")
@@ -2021,7 +2005,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].encabezado.numero_resolucion_facturacion = notasd[1];
+                        factura.facturas[0].encabezado.numero_resolucion_facturacion = notasd[1];
                     }
                     catch (Exception e)
                     {
@@ -2033,7 +2017,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].encabezado.numero_resolucion_facturacion = "";
+                    factura.facturas[0].encabezado.numero_resolucion_facturacion = "";
                 }
             }
             else if (notasd[0] == "fecha_vencimiento")
@@ -2042,7 +2026,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].encabezado.fecha_vencimiento = notasd[1];
+                        factura.facturas[0].encabezado.fecha_vencimiento = notasd[1];
                     }
                     catch (Exception e)
                     {
@@ -2054,7 +2038,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].encabezado.fecha_vencimiento = "";
+                    factura.facturas[0].encabezado.fecha_vencimiento = "";
                 }
             }
             else if (notasd[0] == "numero_orden")
@@ -2063,7 +2047,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].encabezado.numero_orden = notasd[1];
+                        factura.facturas[0].encabezado.numero_orden = notasd[1];
                     }
                     catch (Exception e)
                     {
@@ -2075,7 +2059,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].encabezado.numero_orden = "";
+                    factura.facturas[0].encabezado.numero_orden = "";
                 }
             }
             else if (notasd[0] == "prefijo")
@@ -2084,7 +2068,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].encabezado.prefijo = notasd[1];
+                        factura.facturas[0].encabezado.prefijo = notasd[1];
                     }
                     catch (Exception e)
                     {
@@ -2096,7 +2080,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].encabezado.prefijo = "";
+                    factura.facturas[0].encabezado.prefijo = "";
                 }
             }
 
@@ -2110,7 +2094,7 @@ if (x95 == 0)
         }
         // Runs after the loop, so numero_orden must have been set. If encabezado has no
         // numero_orden key, it is null here and Replace throws.
-        b.facturas[0].encabezado.numero_orden = b.facturas[0].encabezado.numero_orden.Replace("<pyc>", ";");
+        factura.facturas[0].encabezado.numero_orden = factura.facturas[0].encabezado.numero_orden.Replace("<pyc>", ";");
     }
 
     if (informacion_adquiriente != "N/A")
@@ -2123,31 +2107,31 @@ if (x95 == 0)
         {
             string[] rcal_atr = resp_calidades_atributos.Split('|');
 
-            b.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new String[rcal_atr.Length - 1];
+            factura.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new String[rcal_atr.Length - 1];
 
             for (int j = 0; j < rcal_atr.Length - 1; j++)
             {
-                b.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[j] = rcal_atr[j];
+                factura.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[j] = rcal_atr[j];
             }
         }
         else
         {
             // "N/A" still sends a one-element array holding an empty string, rather than omitting
             // the list.
-            b.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new String[1];
-            b.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[0] = "";
+            factura.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new String[1];
+            factura.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[0] = "";
         }
 
         if (usuario_aduanero != "N/A")
         {
             string[] usad_ad = usuario_aduanero.Split('|');
 
-            b.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new String[usad_ad.Length - 1];
+            factura.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new String[usad_ad.Length - 1];
             for (int j = 0; j < usad_ad.Length - 1; j++)
             {
                 try
                 {
-                    b.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[j] = usad_ad[j];
+                    factura.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[j] = usad_ad[j];
                 }
                 catch (Exception e)
                 {
@@ -2160,8 +2144,8 @@ if (x95 == 0)
         }
         else
         {
-            b.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new String[1];
-            b.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[0] = "";
+            factura.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new String[1];
+            factura.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[0] = "";
         }
 
 
@@ -2169,7 +2153,7 @@ if (x95 == 0)
         // The buyer's pairs must end with '|'. The nombre object is created here because only this
         // block fills it.
         info_adq = informacion_adquiriente.Split('|');
-        b.facturas[0].informacion_adquiriente.nombre = new Nombre();
+        factura.facturas[0].informacion_adquiriente.nombre = new Nombre();
 
         for (int j = 0; j < info_adq.Length - 1; j++)
         {
@@ -2181,7 +2165,7 @@ if (x95 == 0)
 
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.tipo_contribuyente = Convert.ToInt32(info_ad_s[1]);
+                        factura.facturas[0].informacion_adquiriente.tipo_contribuyente = Convert.ToInt32(info_ad_s[1]);
                     }
                     catch (Exception e)
                     {
@@ -2193,7 +2177,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.tipo_contribuyente = 0;
+                    factura.facturas[0].informacion_adquiriente.tipo_contribuyente = 0;
                 }
             }
             else if (info_ad_s[0] == "tipo_regimen")
@@ -2202,7 +2186,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.tipo_regimen = Convert.ToInt32(info_ad_s[1]);
+                        factura.facturas[0].informacion_adquiriente.tipo_regimen = Convert.ToInt32(info_ad_s[1]);
                     }
                     catch (Exception e)
                     {
@@ -2214,7 +2198,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.tipo_regimen = 0;
+                    factura.facturas[0].informacion_adquiriente.tipo_regimen = 0;
                 }
             }
             else if (info_ad_s[0] == "tipo_identificacion")
@@ -2223,7 +2207,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.tipo_identificacion = Convert.ToInt32(info_ad_s[1]);
+                        factura.facturas[0].informacion_adquiriente.tipo_identificacion = Convert.ToInt32(info_ad_s[1]);
                     }
                     catch (Exception e)
                     {
@@ -2235,7 +2219,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.tipo_identificacion = 0;
+                    factura.facturas[0].informacion_adquiriente.tipo_identificacion = 0;
                 }
             }
             else if (info_ad_s[0] == "identificacion")
@@ -2244,7 +2228,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.identificacion = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.identificacion = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2256,7 +2240,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.identificacion = "0";
+                    factura.facturas[0].informacion_adquiriente.identificacion = "0";
                 }
             }
             else if (info_ad_s[0] == "correo_electronico")
@@ -2266,7 +2250,7 @@ if (x95 == 0)
 
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.correo_electronico = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.correo_electronico = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2278,7 +2262,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.correo_electronico = "";
+                    factura.facturas[0].informacion_adquiriente.correo_electronico = "";
                 }
             }
             else if (info_ad_s[0] == "numero_movil")
@@ -2287,7 +2271,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.numero_movil = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.numero_movil = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2299,7 +2283,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.numero_movil = "";
+                    factura.facturas[0].informacion_adquiriente.numero_movil = "";
                 }
             }
             else if (info_ad_s[0] == "nombre_ciudad")
@@ -2308,7 +2292,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.nombre_ciudad = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.nombre_ciudad = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2320,7 +2304,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.nombre_ciudad = "";
+                    factura.facturas[0].informacion_adquiriente.nombre_ciudad = "";
                 }
             }
             else if (info_ad_s[0] == "nombre_departamento")
@@ -2329,7 +2313,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.nombre_departamento = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.nombre_departamento = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2341,7 +2325,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.nombre_departamento = "";
+                    factura.facturas[0].informacion_adquiriente.nombre_departamento = "";
                 }
             }
             else if (info_ad_s[0] == "nombre_pais")
@@ -2350,7 +2334,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.nombre_pais = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.nombre_pais = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2362,7 +2346,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.nombre_pais = "";
+                    factura.facturas[0].informacion_adquiriente.nombre_pais = "";
                 }
             }
             else if (info_ad_s[0] == "departamento")
@@ -2371,7 +2355,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.departamento = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.departamento = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2383,7 +2367,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.departamento = "";
+                    factura.facturas[0].informacion_adquiriente.departamento = "";
                 }
             }
             else if (info_ad_s[0] == "zona")
@@ -2392,7 +2376,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.zona = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.zona = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2404,7 +2388,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.zona = "";
+                    factura.facturas[0].informacion_adquiriente.zona = "";
                 }
             }
             else if (info_ad_s[0] == "ciudad")
@@ -2413,7 +2397,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.ciudad = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.ciudad = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2425,7 +2409,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.ciudad = "";
+                    factura.facturas[0].informacion_adquiriente.ciudad = "";
                 }
             }
             else if (info_ad_s[0] == "direccion")
@@ -2434,7 +2418,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.direccion = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.direccion = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2446,7 +2430,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.direccion = "";
+                    factura.facturas[0].informacion_adquiriente.direccion = "";
                 }
             }
             else if (info_ad_s[0] == "pais")
@@ -2455,7 +2439,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.pais = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.pais = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2467,7 +2451,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.pais = "";
+                    factura.facturas[0].informacion_adquiriente.pais = "";
                 }
             }
             else if (info_ad_s[0] == "razon_social")
@@ -2476,7 +2460,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.nombre.razon_social = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.nombre.razon_social = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2488,7 +2472,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.nombre.razon_social = "";
+                    factura.facturas[0].informacion_adquiriente.nombre.razon_social = "";
                 }
             }
             else if (info_ad_s[0] == "primer_nombre")
@@ -2497,7 +2481,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.nombre.primer_nombre = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.nombre.primer_nombre = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2509,7 +2493,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.nombre.primer_nombre = "";
+                    factura.facturas[0].informacion_adquiriente.nombre.primer_nombre = "";
                 }
             }
             else if (info_ad_s[0] == "segundo_nombre")
@@ -2518,7 +2502,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.nombre.segundo_nombre = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.nombre.segundo_nombre = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2530,7 +2514,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.nombre.segundo_nombre = "";
+                    factura.facturas[0].informacion_adquiriente.nombre.segundo_nombre = "";
                 }
             }
             else if (info_ad_s[0] == "apellido")
@@ -2539,7 +2523,7 @@ if (x95 == 0)
                 {
                     try
                     {
-                        b.facturas[0].informacion_adquiriente.nombre.apellido = info_ad_s[1];
+                        factura.facturas[0].informacion_adquiriente.nombre.apellido = info_ad_s[1];
                     }
                     catch (Exception e)
                     {
@@ -2551,7 +2535,7 @@ if (x95 == 0)
                 }
                 else
                 {
-                    b.facturas[0].informacion_adquiriente.nombre.apellido = "";
+                    factura.facturas[0].informacion_adquiriente.nombre.apellido = "";
                 }
             }
         }
@@ -2567,17 +2551,17 @@ if (x95 == 0)
         // Line withholdings are matched to invoice lines by position; a line with no ';' group of
         // its own ("N/A", or fewer groups than lines) gets none. It is split without an "N/A" check.
         string[] ret_det = retenciones_detalle.Split(';');
-        b.facturas[0].detalle_factura = new Detalle_FacturaMavp[detalle_factu.Length - 1];
+        factura.facturas[0].detalle_factura = new Detalle_FacturaMavp[detalle_factu.Length - 1];
         for (int j = 0; j < detalle_factu.Length - 1; j++)
         {
-            b.facturas[0].detalle_factura[j] = new Detalle_FacturaMavp();
+            factura.facturas[0].detalle_factura[j] = new Detalle_FacturaMavp();
             // Within one line, withholdings are separated by '!' and the list must end with '!'. A
             // group with no '!' gives that line an empty array.
             string[] ret_det_a = (j < ret_det.Length ? ret_det[j] : "").Split('!');
-            b.facturas[0].detalle_factura[j].retenciones_detalle = new Retencion_Detalle[ret_det_a.Length - 1];
+            factura.facturas[0].detalle_factura[j].retenciones_detalle = new Retencion_Detalle[ret_det_a.Length - 1];
             for (int k = 0; k < ret_det_a.Length - 1; k++)
             {
-                b.facturas[0].detalle_factura[j].retenciones_detalle[k] = new Retencion_Detalle();
+                factura.facturas[0].detalle_factura[j].retenciones_detalle[k] = new Retencion_Detalle();
                 string[] ret_det_d = ret_det_a[k].Split('|');
                 for (int r = 0; r < ret_det_d.Length; r++)
                 {
@@ -2588,7 +2572,7 @@ if (x95 == 0)
                         {
                             try
                             {
-                                b.facturas[0].detalle_factura[j].retenciones_detalle[k].codigo = Convert.ToInt32(nombr[1]);
+                                factura.facturas[0].detalle_factura[j].retenciones_detalle[k].codigo = Convert.ToInt32(nombr[1]);
                             }
                             catch (Exception e)
                             {
@@ -2605,7 +2589,7 @@ if (x95 == 0)
                         {
                             try
                             {
-                                b.facturas[0].detalle_factura[j].retenciones_detalle[k].porcentaje = nombr[1];
+                                factura.facturas[0].detalle_factura[j].retenciones_detalle[k].porcentaje = nombr[1];
                             }
                             catch (Exception e)
                             {
@@ -2622,7 +2606,7 @@ if (x95 == 0)
                         {
                             try
                             {
-                                b.facturas[0].detalle_factura[j].retenciones_detalle[k].valor_base = nombr[1];
+                                factura.facturas[0].detalle_factura[j].retenciones_detalle[k].valor_base = nombr[1];
                             }
                             catch (Exception e)
                             {
@@ -2639,7 +2623,7 @@ if (x95 == 0)
                         {
                             try
                             {
-                                b.facturas[0].detalle_factura[j].retenciones_detalle[k].valor_retenido = nombr[1];
+                                factura.facturas[0].detalle_factura[j].retenciones_detalle[k].valor_retenido = nombr[1];
                             }
                             catch (Exception e)
                             {
@@ -2662,12 +2646,12 @@ if (x95 == 0)
         {
             // Every line gets these nested objects even when its keys are absent, so they always
             // appear in the JSON.
-            b.facturas[0].detalle_factura[j].valores_unitarios = new Valores_Unitariosvp();
-            b.facturas[0].detalle_factura[j].impuestos_detalle = new Impuestos_Detalle();
-            b.facturas[0].detalle_factura[j].cargo_descuento = new Cargo_Descuento();
-            b.facturas[0].detalle_factura[j].regalo = new Regalo();
-            b.facturas[0].detalle_factura[j].datos_mandante = new Dato_Mandante();
-            b.facturas[0].detalle_factura[j].codificacion_estandar = new Codificacion_Estandar();
+            factura.facturas[0].detalle_factura[j].valores_unitarios = new Valores_Unitariosvp();
+            factura.facturas[0].detalle_factura[j].impuestos_detalle = new Impuestos_Detalle();
+            factura.facturas[0].detalle_factura[j].cargo_descuento = new Cargo_Descuento();
+            factura.facturas[0].detalle_factura[j].regalo = new Regalo();
+            factura.facturas[0].detalle_factura[j].datos_mandante = new Dato_Mandante();
+            factura.facturas[0].detalle_factura[j].codificacion_estandar = new Codificacion_Estandar();
             string[] detalle_factur = detalle_factu[j].Split('|');
             for (int i = 0; i < detalle_factur.Length; i++)
             {
@@ -2678,7 +2662,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].marca = nombr[1];
+                            factura.facturas[0].detalle_factura[j].marca = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2690,7 +2674,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].detalle_factura[j].marca = "";
+                        factura.facturas[0].detalle_factura[j].marca = "";
                     }
                 }
                 else if (nombr[0] == "modelo")
@@ -2699,7 +2683,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].modelo = nombr[1];
+                            factura.facturas[0].detalle_factura[j].modelo = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2711,7 +2695,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].detalle_factura[j].modelo = "";
+                        factura.facturas[0].detalle_factura[j].modelo = "";
                     }
                 }
                 else if (nombr[0] == "cod_grupo_bien_servicio")
@@ -2720,7 +2704,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].codificacion_estandar.cod_grupo_bien_servicio = Convert.ToInt32(nombr[1]);
+                            factura.facturas[0].detalle_factura[j].codificacion_estandar.cod_grupo_bien_servicio = Convert.ToInt32(nombr[1]);
                         }
                         catch (Exception e)
                         {
@@ -2733,7 +2717,7 @@ if (x95 == 0)
                     else
                     {
                         // A missing group code becomes 999.
-                        b.facturas[0].detalle_factura[j].codificacion_estandar.cod_grupo_bien_servicio = 999;
+                        factura.facturas[0].detalle_factura[j].codificacion_estandar.cod_grupo_bien_servicio = 999;
                     }
                 }
                 else if (nombr[0] == "nombre_grupo_bien_servicio")
@@ -2742,7 +2726,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].codificacion_estandar.nombre_grupo_bien_servicio = nombr[1];
+                            factura.facturas[0].detalle_factura[j].codificacion_estandar.nombre_grupo_bien_servicio = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2754,7 +2738,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].detalle_factura[j].codificacion_estandar.nombre_grupo_bien_servicio = "";
+                        factura.facturas[0].detalle_factura[j].codificacion_estandar.nombre_grupo_bien_servicio = "";
                     }
                 }
                 else if (nombr[0] == "cod_segmento_bien_servicio")
@@ -2764,7 +2748,7 @@ if (x95 == 0)
 
                         try
                         {
-                            b.facturas[0].detalle_factura[j].codificacion_estandar.cod_segmento_bien_servicio = nombr[1];
+                            factura.facturas[0].detalle_factura[j].codificacion_estandar.cod_segmento_bien_servicio = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2776,7 +2760,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].detalle_factura[j].codificacion_estandar.cod_segmento_bien_servicio = "";
+                        factura.facturas[0].detalle_factura[j].codificacion_estandar.cod_segmento_bien_servicio = "";
                     }
                 }
                 else if (nombr[0] == "cod_bien_servicio")
@@ -2786,7 +2770,7 @@ if (x95 == 0)
 
                         try
                         {
-                            b.facturas[0].detalle_factura[j].codificacion_estandar.cod_bien_servicio = nombr[1];
+                            factura.facturas[0].detalle_factura[j].codificacion_estandar.cod_bien_servicio = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2798,7 +2782,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].detalle_factura[j].codificacion_estandar.cod_bien_servicio = "";
+                        factura.facturas[0].detalle_factura[j].codificacion_estandar.cod_bien_servicio = "";
                     }
                 }
                 else if (nombr[0] == "datos_mandante_numero_contrato")
@@ -2807,7 +2791,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].datos_mandante.numero_contrato = nombr[1];
+                            factura.facturas[0].detalle_factura[j].datos_mandante.numero_contrato = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2825,7 +2809,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].datos_mandante.tipo_identificacion_mandante = Convert.ToInt32(nombr[1]);
+                            factura.facturas[0].detalle_factura[j].datos_mandante.tipo_identificacion_mandante = Convert.ToInt32(nombr[1]);
                         }
                         catch (Exception e)
                         {
@@ -2844,7 +2828,7 @@ if (x95 == 0)
 
                         try
                         {
-                            b.facturas[0].detalle_factura[j].datos_mandante.identificacion_mandante = nombr[1];
+                            factura.facturas[0].detalle_factura[j].datos_mandante.identificacion_mandante = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2862,7 +2846,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].datos_mandante.nombre_mandante = nombr[1];
+                            factura.facturas[0].detalle_factura[j].datos_mandante.nombre_mandante = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2882,7 +2866,7 @@ if (x95 == 0)
 
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valor_total_detalle_con_cargo_descuento = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valor_total_detalle_con_cargo_descuento = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2901,7 +2885,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valores_unitarios.valor_a_pagar = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valores_unitarios.valor_a_pagar = nombr[1];
 
                         }
                         catch (Exception e)
@@ -2920,7 +2904,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valores_unitarios.valor_reteica = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valores_unitarios.valor_reteica = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2939,7 +2923,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valores_unitarios.valor_retefuente = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valores_unitarios.valor_retefuente = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2958,7 +2942,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valores_unitarios.valor_reteiva = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valores_unitarios.valor_reteiva = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2975,7 +2959,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valores_unitarios.valor_impuesto_4 = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valores_unitarios.valor_impuesto_4 = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -2994,7 +2978,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valores_unitarios.valor_impuesto_3 = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valores_unitarios.valor_impuesto_3 = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3013,7 +2997,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valores_unitarios.valor_impuesto_2 = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valores_unitarios.valor_impuesto_2 = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3031,7 +3015,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valores_unitarios.valor_impuesto_1 = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valores_unitarios.valor_impuesto_1 = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3049,7 +3033,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valores_unitarios.valor_con_descuento = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valores_unitarios.valor_con_descuento = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3067,7 +3051,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valores_unitarios.valor_descuento = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valores_unitarios.valor_descuento = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3085,7 +3069,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].impuestos_detalle.valor_impuesto = nombr[1];
+                            factura.facturas[0].detalle_factura[j].impuestos_detalle.valor_impuesto = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3103,7 +3087,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].impuestos_detalle.valor_base_impuesto = nombr[1];
+                            factura.facturas[0].detalle_factura[j].impuestos_detalle.valor_base_impuesto = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3121,7 +3105,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].impuestos_detalle.porcentaje_impuesto = nombr[1];
+                            factura.facturas[0].detalle_factura[j].impuestos_detalle.porcentaje_impuesto = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3139,7 +3123,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].impuestos_detalle.codigo_impuesto = Convert.ToInt32(nombr[1]);
+                            factura.facturas[0].detalle_factura[j].impuestos_detalle.codigo_impuesto = Convert.ToInt32(nombr[1]);
                         }
                         catch (Exception e)
                         {
@@ -3157,7 +3141,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].cargo_descuento.valor_cargo_descuento = nombr[1];
+                            factura.facturas[0].detalle_factura[j].cargo_descuento.valor_cargo_descuento = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3175,7 +3159,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].cargo_descuento.valor_base_cargo_descuento = nombr[1];
+                            factura.facturas[0].detalle_factura[j].cargo_descuento.valor_base_cargo_descuento = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3193,7 +3177,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].cargo_descuento.porcentaje_cargo_descuento = nombr[1];
+                            factura.facturas[0].detalle_factura[j].cargo_descuento.porcentaje_cargo_descuento = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3211,7 +3195,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].cargo_descuento.es_descuento = Convert.ToBoolean(nombr[1]);
+                            factura.facturas[0].detalle_factura[j].cargo_descuento.es_descuento = Convert.ToBoolean(nombr[1]);
                         }
                         catch (Exception e)
                         {
@@ -3229,7 +3213,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].regalo.precio_referencia = nombr[1];
+                            factura.facturas[0].detalle_factura[j].regalo.precio_referencia = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3247,7 +3231,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].regalo.cod_precio_referencia = Convert.ToInt32(nombr[1]);
+                            factura.facturas[0].detalle_factura[j].regalo.cod_precio_referencia = Convert.ToInt32(nombr[1]);
                         }
                         catch (Exception e)
                         {
@@ -3265,7 +3249,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].regalo.es_regalo = Convert.ToBoolean(nombr[1]);
+                            factura.facturas[0].detalle_factura[j].regalo.es_regalo = Convert.ToBoolean(nombr[1]);
                         }
                         catch (Exception e)
                         {
@@ -3283,7 +3267,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].numero_linea = Convert.ToInt32(nombr[1]);
+                            factura.facturas[0].detalle_factura[j].numero_linea = Convert.ToInt32(nombr[1]);
                         }
                         catch (Exception e)
                         {
@@ -3296,7 +3280,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].detalle_factura[j].numero_linea = 0;
+                        factura.facturas[0].detalle_factura[j].numero_linea = 0;
                     }
                 }
                 else if (nombr[0] == "cantidad")
@@ -3308,7 +3292,7 @@ if (x95 == 0)
                             // The input always uses '.' for decimals. It is swapped for
                             // SeparadorDecimal so that decimal.Parse, which uses the current
                             // culture, reads it correctly.
-                            b.facturas[0].detalle_factura[j].cantidad = decimal.Parse(nombr[1].Replace(".", SeparadorDecimal));
+                            factura.facturas[0].detalle_factura[j].cantidad = decimal.Parse(nombr[1].Replace(".", SeparadorDecimal));
                         }
                         catch (Exception e)
                         {
@@ -3321,7 +3305,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].detalle_factura[j].cantidad = 0;
+                        factura.facturas[0].detalle_factura[j].cantidad = 0;
                     }
                 }
                 else if (nombr[0] == "unidad_de_cantidad")
@@ -3330,7 +3314,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].unidad_de_cantidad = nombr[1];
+                            factura.facturas[0].detalle_factura[j].unidad_de_cantidad = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3343,7 +3327,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].detalle_factura[j].unidad_de_cantidad = "";
+                        factura.facturas[0].detalle_factura[j].unidad_de_cantidad = "";
                     }
                 }
                 else if (nombr[0] == "valor_unitario")
@@ -3352,7 +3336,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valor_unitario = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valor_unitario = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3365,7 +3349,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].detalle_factura[j].valor_unitario = "";
+                        factura.facturas[0].detalle_factura[j].valor_unitario = "";
                     }
                 }
                 else if (nombr[0] == "descripcion")
@@ -3379,7 +3363,7 @@ if (x95 == 0)
                             // Markup tokens in the description are expanded into the separators
                             // and line breaks the service expects. "~*~" ends up the same as
                             // "<intercalado>".
-                            b.facturas[0].detalle_factura[j].descripcion = reemplazo2.Replace("<inicio>", " ~|~~|~ ").Replace("<intercalado>", " ~|~ ").Replace("<salto>", " \r\n ").Replace("~*~", " ~|~ ");
+                            factura.facturas[0].detalle_factura[j].descripcion = reemplazo2.Replace("<inicio>", " ~|~~|~ ").Replace("<intercalado>", " ~|~ ").Replace("<salto>", " \r\n ").Replace("~*~", " ~|~ ");
                         }
                         catch (Exception e)
                         {
@@ -3392,7 +3376,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].detalle_factura[j].descripcion = "";
+                        factura.facturas[0].detalle_factura[j].descripcion = "";
                     }
                 }
                 else if (nombr[0] == "valor_total_detalle")
@@ -3401,7 +3385,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].valor_total_detalle = nombr[1];
+                            factura.facturas[0].detalle_factura[j].valor_total_detalle = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3414,7 +3398,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].detalle_factura[j].valor_total_detalle = "";
+                        factura.facturas[0].detalle_factura[j].valor_total_detalle = "";
                     }
                 }
                 else if (nombr[0] == "nota_detalle")
@@ -3423,7 +3407,7 @@ if (x95 == 0)
                     {
                         try
                         {
-                            b.facturas[0].detalle_factura[j].nota_detalle = nombr[1];
+                            factura.facturas[0].detalle_factura[j].nota_detalle = nombr[1];
                         }
                         catch (Exception e)
                         {
@@ -3436,7 +3420,7 @@ if (x95 == 0)
                     }
                     else
                     {
-                        b.facturas[0].detalle_factura[j].nota_detalle = "";
+                        factura.facturas[0].detalle_factura[j].nota_detalle = "";
                     }
                 }
             }
@@ -3446,23 +3430,21 @@ if (x95 == 0)
 
     /*  CONSTRUIMOS LA PETICION */
 
-    string tokef = token;
-
     // The model is serialized once, written to json.json in the current directory (overwritten on
     // every call), and then embedded in the form body.
-    string fquerys = JsonConvert.SerializeObject(b, Formatting.None).Trim();
+    string json_factura = JsonConvert.SerializeObject(factura, Formatting.None).Trim();
 
 
     using (StreamWriter w = new StreamWriter("json.json", false))
     {
 
-        w.WriteLine(fquerys);
+        w.WriteLine(json_factura);
 
     }
 
 
     // The header value is " Bearer " plus the token, with a leading space.
-    string token1 = " Bearer " + tokef;
+    string token1 = " Bearer " + token;
 
     var client = new RestClient(urlp);
 
@@ -3479,7 +3461,7 @@ if (x95 == 0)
 
     // Order matters: the JSON is inserted first, so any "documentoobligado" inside the invoice
     // data is also replaced by the next line.
-    body = body.Replace("factura", fquerys);
+    body = body.Replace("factura", json_factura);
     body = body.Replace("documentoobligado", documento_obligado);
 
     if (testid == "")
@@ -3490,7 +3472,7 @@ if (x95 == 0)
     {
         // The test body adds a testSetId part.
         string bodyH = "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--";
-        bodyH = bodyH.Replace("factura", fquerys);
+        bodyH = bodyH.Replace("factura", json_factura);
         bodyH = bodyH.Replace("documentoobligado", documento_obligado);
         bodyH = bodyH.Replace("TESTID", testid);
         request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", bodyH, ParameterType.RequestBody);
@@ -3532,9 +3514,9 @@ if (x95 == 0)
             string fullPath1d = path + "\\" + errorC8d;
             using (FileStream fs = File.Create(fullPath1d))
             {
-                using (var streamm = new StreamWriter(fs))
+                using (var writer = new StreamWriter(fs))
                 {
-                    streamm.Write("En Espera");
+                    writer.Write("En Espera");
                 }
             }
         }
@@ -3555,24 +3537,24 @@ if (x95 == 0)
 
                     string fullPath2f = path + "\\" + error01d;
 
-                    Registro_Error m = new Registro_Error();
+                    Registro_Error error = new Registro_Error();
 
                     using (FileStream fs = File.Create(fullPath2f))
                     {
-                        using (var streamm = new StreamWriter(fs))
+                        using (var writer = new StreamWriter(fs))
                         {
-                            streamm.Write("Procesado");
+                            writer.Write("Procesado");
                         }
                     }
 
-                    m.codigo_error = "1";
-                    m.descripcion_error = "Ya esta procesada Factura_" + prefF.Trim() + idF.Trim() + "";
-                    Resultado[] rsds = new Resultado[1];
-                    rsds[0] = new Resultado();
-                    rsds[0].propiedad = "";
-                    rsds[0].descripcion = "";
-                    m.resultado = rsds;
-                    resultado = JsonConvert.SerializeObject(m, Formatting.None).Trim();
+                    error.codigo_error = "1";
+                    error.descripcion_error = "Ya esta procesada Factura_" + prefF.Trim() + idF.Trim() + "";
+                    Resultado[] resultados = new Resultado[1];
+                    resultados[0] = new Resultado();
+                    resultados[0].propiedad = "";
+                    resultados[0].descripcion = "";
+                    error.resultado = resultados;
+                    resultado = JsonConvert.SerializeObject(error, Formatting.None).Trim();
                 }
                 else
                 {
@@ -3587,9 +3569,9 @@ if (x95 == 0)
                         // limit starts being checked from the second failure onward.
                         using (FileStream fs = File.Create(fullPath3f))
                         {
-                            using (var streamm = new StreamWriter(fs))
+                            using (var writer = new StreamWriter(fs))
                             {
-                                streamm.Write("1|");
+                                writer.Write("1|");
                             }
                         }
                     }
@@ -3628,15 +3610,15 @@ if (x95 == 0)
                                 }
                             }
 
-                            Registro_Error m = new Registro_Error();
-                            m.codigo_error = "99";
-                            m.descripcion_error = "Excedio intentos Factura_" + prefF.Trim() + idF.Trim() + " Control belritro.dll";
-                            Resultado[] rsds = new Resultado[1];
-                            rsds[0] = new Resultado();
-                            rsds[0].propiedad = "";
-                            rsds[0].descripcion = "";
-                            m.resultado = rsds;
-                            resultado = JsonConvert.SerializeObject(m, Formatting.None).Trim();
+                            Registro_Error error = new Registro_Error();
+                            error.codigo_error = "99";
+                            error.descripcion_error = "Excedio intentos Factura_" + prefF.Trim() + idF.Trim() + " Control belritro.dll";
+                            Resultado[] resultados = new Resultado[1];
+                            resultados[0] = new Resultado();
+                            resultados[0].propiedad = "";
+                            resultados[0].descripcion = "";
+                            error.resultado = resultados;
+                            resultado = JsonConvert.SerializeObject(error, Formatting.None).Trim();
                         }
 
                     }
