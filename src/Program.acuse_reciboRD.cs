@@ -26,17 +26,17 @@ namespace belritro
         /// </summary>
         public string acuse_reciboRD(string urlp, string token, string documento_obligado, string cufe, string quienRecibio, string generalidades)
         {
-            acuse_recibo x = new acuse_recibo();
-            x.evento = new evento_acuse_recibo[1];
-            x.evento[0] = new evento_acuse_recibo();
-            x.generalidades = new Generalidades_Acuserecibo();
-            x.evento[0].informacion_documento_referencia = new Informacion_Documento_Referencia();
-            x.evento[0].quien_recibio_documento = new Quien_Recibio_Documento();
+            acuse_recibo acuse = new acuse_recibo();
+            acuse.evento = new evento_acuse_recibo[1];
+            acuse.evento[0] = new evento_acuse_recibo();
+            acuse.generalidades = new Generalidades_Acuserecibo();
+            acuse.evento[0].informacion_documento_referencia = new Informacion_Documento_Referencia();
+            acuse.evento[0].quien_recibio_documento = new Quien_Recibio_Documento();
 
             // An empty cufe leaves the reference field unset, so it is serialized as null.
             if (cufe != "")
             {
-                x.evento[0].informacion_documento_referencia.cufe = cufe;
+                acuse.evento[0].informacion_documento_referencia.cufe = cufe;
             }
 
             if (quienRecibio != "")
@@ -58,27 +58,27 @@ namespace belritro
                             {
                                 claveValor[1] = "0";
                             }
-                            x.evento[0].quien_recibio_documento.tipo_identificacion = Convert.ToInt32(claveValor[1]);
+                            acuse.evento[0].quien_recibio_documento.tipo_identificacion = Convert.ToInt32(claveValor[1]);
                         }
                         else if (claveValor[0] == "identificacion")
                         {
-                            x.evento[0].quien_recibio_documento.identificacion = claveValor[1];
+                            acuse.evento[0].quien_recibio_documento.identificacion = claveValor[1];
                         }
                         else if (claveValor[0] == "nombres")
                         {
-                            x.evento[0].quien_recibio_documento.nombres = claveValor[1];
+                            acuse.evento[0].quien_recibio_documento.nombres = claveValor[1];
                         }
                         else if (claveValor[0] == "apellidos")
                         {
-                            x.evento[0].quien_recibio_documento.apellidos = claveValor[1];
+                            acuse.evento[0].quien_recibio_documento.apellidos = claveValor[1];
                         }
                         else if (claveValor[0] == "cargo")
                         {
-                            x.evento[0].quien_recibio_documento.cargo = claveValor[1];
+                            acuse.evento[0].quien_recibio_documento.cargo = claveValor[1];
                         }
                         else if (claveValor[0] == "area")
                         {
-                            x.evento[0].quien_recibio_documento.area = claveValor[1];
+                            acuse.evento[0].quien_recibio_documento.area = claveValor[1];
                         }
                     }
                 }
@@ -88,7 +88,7 @@ namespace belritro
             {
                 // The integrator object exists only when generalidades is non-empty, so otherwise
                 // it serializes as null.
-                x.generalidades.integrador = new Integrador();
+                acuse.generalidades.integrador = new Integrador();
 
                 string[] partes = generalidades.Split('|');
                 for (int i = 0; i < partes.Length; i++)
@@ -98,11 +98,11 @@ namespace belritro
                     string[] claveValor = partes[i].Split('=');
                     if (claveValor[0] == "nombre")
                     {
-                        x.generalidades.integrador.nombre = claveValor[1];
+                        acuse.generalidades.integrador.nombre = claveValor[1];
                     }
                     else if (claveValor[0] == "tipo")
                     {
-                        x.generalidades.integrador.tipo = claveValor[1];
+                        acuse.generalidades.integrador.tipo = claveValor[1];
                     }
                     else if (claveValor[0] == "tipo_ambiente_dian")
                     {
@@ -110,16 +110,16 @@ namespace belritro
                         {
                             claveValor[1] = "0";
                         }
-                        x.generalidades.tipo_ambiente_dian = Convert.ToInt32(claveValor[1]);
+                        acuse.generalidades.tipo_ambiente_dian = Convert.ToInt32(claveValor[1]);
                     }
                     else if (claveValor[0] == "identificador_transmision")
                     {
-                        x.generalidades.identificador_transmision = claveValor[1];
+                        acuse.generalidades.identificador_transmision = claveValor[1];
                     }
                 }
             }
             string bearer = token;
-            var json = JsonConvert.SerializeObject(x, Newtonsoft.Json.Formatting.None).Trim();
+            var json = JsonConvert.SerializeObject(acuse, Newtonsoft.Json.Formatting.None).Trim();
             // Leading space before "Bearer" is part of the header value as sent.
             var authorization = " Bearer " + bearer;
             var client = new RestClient(urlp);

@@ -59,29 +59,29 @@ namespace belritro
 
 
             // Only one invoice is ever built, so everything below writes to facturas[0].
-            Datafacds x = new Datafacds();
-            x.generalidades = new Generalidadesvp();
-            x.facturas = new Facturasds[1];
-            x.facturas[0] = new Facturasds();
+            Datafacds documento_soporte = new Datafacds();
+            documento_soporte.generalidades = new Generalidadesvp();
+            documento_soporte.facturas = new Facturasds[1];
+            documento_soporte.facturas[0] = new Facturasds();
 
-            x.facturas[0].valor_factura = new Valor_Facturads();
-            x.facturas[0].encabezado = new Encabezadods();
+            documento_soporte.facturas[0].valor_factura = new Valor_Facturads();
+            documento_soporte.facturas[0].encabezado = new Encabezadods();
             
 
             // These sub-objects are created up front so the section parsers can assign fields
             // directly. If a section is "N/A", its object is still serialized with default values
             // rather than as null.
-            x.facturas[0].cambio_de_moneda = new Cambio_De_Monedavp();
+            documento_soporte.facturas[0].cambio_de_moneda = new Cambio_De_Monedavp();
 
 
 
-            x.facturas[0].informacion_adquiriente = new Informacion_Adquirienteds();
-            x.facturas[0].informacion_adquiriente.RUT = new rut();
+            documento_soporte.facturas[0].informacion_adquiriente = new Informacion_Adquirienteds();
+            documento_soporte.facturas[0].informacion_adquiriente.RUT = new rut();
 
-            x.generalidades.notificacion = new Notificacion();
-            x.generalidades.integrador = new Integrador();
-            x.generalidades.rg_px_cufe = new Rg_coordenadas();
-            x.generalidades.rg_px_qr = new Rg_coordenadas();
+            documento_soporte.generalidades.notificacion = new Notificacion();
+            documento_soporte.generalidades.integrador = new Integrador();
+            documento_soporte.generalidades.rg_px_cufe = new Rg_coordenadas();
+            documento_soporte.generalidades.rg_px_qr = new Rg_coordenadas();
 
 
 
@@ -103,15 +103,15 @@ namespace belritro
 
                     if (subpartescambiomoneda[0] == "codigo")
                     {
-                        x.facturas[0].cambio_de_moneda.codigo = subpartescambiomoneda[1];
+                        documento_soporte.facturas[0].cambio_de_moneda.codigo = subpartescambiomoneda[1];
                     }
                     else if (subpartescambiomoneda[0] == "fecha_cambio")
                     {
-                        x.facturas[0].cambio_de_moneda.fecha_cambio = subpartescambiomoneda[1];
+                        documento_soporte.facturas[0].cambio_de_moneda.fecha_cambio = subpartescambiomoneda[1];
                     }
                     else if (subpartescambiomoneda[0] == "valor_base_trm")
                     {
-                        x.facturas[0].cambio_de_moneda.valor_base_trm = subpartescambiomoneda[1];
+                        documento_soporte.facturas[0].cambio_de_moneda.valor_base_trm = subpartescambiomoneda[1];
                     }
                 }
             }
@@ -119,10 +119,10 @@ namespace belritro
             {
                 // With no exchange data, the document defaults to pesos with a zero base rate,
                 // dated with today's local date as yyyy-MM-dd.
-                x.facturas[0].cambio_de_moneda.codigo = "COP";
-                x.facturas[0].cambio_de_moneda.valor_base_trm = "0.00";
+                documento_soporte.facturas[0].cambio_de_moneda.codigo = "COP";
+                documento_soporte.facturas[0].cambio_de_moneda.valor_base_trm = "0.00";
                 DateTime _localDate = DateTime.Now;
-                x.facturas[0].cambio_de_moneda.fecha_cambio = _localDate.ToString("yyyy-MM-dd");
+                documento_soporte.facturas[0].cambio_de_moneda.fecha_cambio = _localDate.ToString("yyyy-MM-dd");
             }
 
 
@@ -137,11 +137,11 @@ namespace belritro
 
                 // The array size is Length - 1 to match the trailing ';'. An input of just ";"
                 // gives an empty array, and an input with no ';' at all gives an empty array too.
-                x.facturas[0].recargos = new Recargos[partesrecargos.Length - 1];
+                documento_soporte.facturas[0].recargos = new Recargos[partesrecargos.Length - 1];
 
                 for (int j = 0; j < partesrecargos.Length - 1; j++)
                 {
-                    x.facturas[0].recargos[j] = new Recargos();
+                    documento_soporte.facturas[0].recargos[j] = new Recargos();
 
                     string[] subpartesrecargos = partesrecargos[j].Split('|');
 
@@ -157,7 +157,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].recargos[j].nombre_recargo = subsubpartesrecargos[1];
+                                    documento_soporte.facturas[0].recargos[j].nombre_recargo = subsubpartesrecargos[1];
 
                                 }
                                 catch (Exception ex)
@@ -178,7 +178,7 @@ namespace belritro
                                 try
                                 {
 
-                                    x.facturas[0].recargos[j].porcentaje_recargo = subsubpartesrecargos[1];
+                                    documento_soporte.facturas[0].recargos[j].porcentaje_recargo = subsubpartesrecargos[1];
 
                                 }
                                 catch (Exception ex)
@@ -197,7 +197,7 @@ namespace belritro
                                 try
                                 {
 
-                                    x.facturas[0].recargos[j].valor_base_calculo_recargo = subsubpartesrecargos[1];
+                                    documento_soporte.facturas[0].recargos[j].valor_base_calculo_recargo = subsubpartesrecargos[1];
 
                                 }
                                 catch (Exception ex)
@@ -216,7 +216,7 @@ namespace belritro
                                 try
                                 {
 
-                                    x.facturas[0].recargos[j].valor_total_recargo = subsubpartesrecargos[1];
+                                    documento_soporte.facturas[0].recargos[j].valor_total_recargo = subsubpartesrecargos[1];
 
                                 }
                                 catch (Exception ex)
@@ -242,12 +242,12 @@ namespace belritro
             {
                 string[] partesretenciones = retenciones.Split(';');
 
-                x.facturas[0].retenciones = new Retencion_Detalle[partesretenciones.Length - 1];
+                documento_soporte.facturas[0].retenciones = new Retencion_Detalle[partesretenciones.Length - 1];
 
 
                 for (int j = 0; j < partesretenciones.Length - 1; j++)
                 {
-                    x.facturas[0].retenciones[j] = new Retencion_Detalle();
+                    documento_soporte.facturas[0].retenciones[j] = new Retencion_Detalle();
 
                     string[] subpartesretenciones = partesretenciones[j].Split('|');
 
@@ -266,7 +266,7 @@ namespace belritro
                                     // If the code is not a valid integer, the exception is logged
                                     // to log.txt and codigo keeps its default value, so parsing of
                                     // the other fields continues.
-                                    x.facturas[0].retenciones[j].codigo = Convert.ToInt32(subsubpartesretenciones[1]);
+                                    documento_soporte.facturas[0].retenciones[j].codigo = Convert.ToInt32(subsubpartesretenciones[1]);
 
                                 }
                                 catch (Exception ex)
@@ -285,7 +285,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].retenciones[j].porcentaje = subsubpartesretenciones[1];
+                                    documento_soporte.facturas[0].retenciones[j].porcentaje = subsubpartesretenciones[1];
 
                                 }
                                 catch (Exception ex)
@@ -305,7 +305,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].retenciones[j].valor_base = subsubpartesretenciones[1];
+                                    documento_soporte.facturas[0].retenciones[j].valor_base = subsubpartesretenciones[1];
 
                                 }
                                 catch (Exception ex)
@@ -325,7 +325,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].retenciones[j].valor_retenido = subsubpartesretenciones[1];
+                                    documento_soporte.facturas[0].retenciones[j].valor_retenido = subsubpartesretenciones[1];
 
                                 }
                                 catch (Exception ex)
@@ -351,11 +351,11 @@ namespace belritro
             {
                 string[] partesdescuentos = descuentos.Split(';');
 
-                x.facturas[0].descuentos = new Descuentos[partesdescuentos.Length - 1];
+                documento_soporte.facturas[0].descuentos = new Descuentos[partesdescuentos.Length - 1];
 
                 for (int j = 0; j < partesdescuentos.Length - 1; j++)
                 {
-                    x.facturas[0].descuentos[j] = new Descuentos();
+                    documento_soporte.facturas[0].descuentos[j] = new Descuentos();
 
                     string[] subpartesdescuentos = partesdescuentos[j].Split('|');
 
@@ -372,7 +372,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].descuentos[j].codigo_descuento = Convert.ToInt32(subsubpartesdescuentos[1]);
+                                    documento_soporte.facturas[0].descuentos[j].codigo_descuento = Convert.ToInt32(subsubpartesdescuentos[1]);
 
                                 }
                                 catch (Exception ex)
@@ -392,7 +392,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].descuentos[j].porcentaje_descuento = subsubpartesdescuentos[1];
+                                    documento_soporte.facturas[0].descuentos[j].porcentaje_descuento = subsubpartesdescuentos[1];
 
                                 }
                                 catch (Exception ex)
@@ -411,7 +411,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].descuentos[j].valor_base_calculo_descuento = subsubpartesdescuentos[1];
+                                    documento_soporte.facturas[0].descuentos[j].valor_base_calculo_descuento = subsubpartesdescuentos[1];
 
                                 }
                                 catch (Exception ex)
@@ -431,7 +431,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].descuentos[j].valor_total_descuento = subsubpartesdescuentos[1];
+                                    documento_soporte.facturas[0].descuentos[j].valor_total_descuento = subsubpartesdescuentos[1];
 
                                 }
                                 catch (Exception ex)
@@ -455,8 +455,8 @@ namespace belritro
             if (generalidades != "N/A")
             {
                 string[] partesvp = generalidades.Split('|');
-                x.generalidades.integrador = new Integrador();
-                x.generalidades.notificacion = new Notificacion();
+                documento_soporte.generalidades.integrador = new Integrador();
+                documento_soporte.generalidades.notificacion = new Notificacion();
                 
 
                 for (int j = 0; j < partesvp.Length - 1; j++)
@@ -474,7 +474,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.integrador.tipo = subpartesvp[1];
+                                documento_soporte.generalidades.integrador.tipo = subpartesvp[1];
 
                             }
                             catch (Exception ex)
@@ -493,7 +493,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.integrador.nombre = subpartesvp[1];
+                                documento_soporte.generalidades.integrador.nombre = subpartesvp[1];
 
                             }
                             catch (Exception ex)
@@ -514,7 +514,7 @@ namespace belritro
 
                                 // If the number is non-numeric, it is logged and the default is
                                 // left in place. The API then receives that default environment.
-                                x.generalidades.tipo_ambiente_dian = Convert.ToInt32(subpartesvp[1]);
+                                documento_soporte.generalidades.tipo_ambiente_dian = Convert.ToInt32(subpartesvp[1]);
 
                             }
                             catch (Exception ex)
@@ -533,7 +533,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.version = Convert.ToInt32(subpartesvp[1]);
+                                documento_soporte.generalidades.version = Convert.ToInt32(subpartesvp[1]);
 
                             }
                             catch (Exception ex)
@@ -552,7 +552,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.identificador_transmision = subpartesvp[1];
+                                documento_soporte.generalidades.identificador_transmision = subpartesvp[1];
 
                             }
                             catch (Exception ex)
@@ -573,7 +573,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.rg_tipo = subpartesvp[1];
+                                documento_soporte.generalidades.rg_tipo = subpartesvp[1];
 
                             }
                             catch (Exception ex)
@@ -588,7 +588,7 @@ namespace belritro
                         {
                             // "N/A" becomes an empty string instead of being left null, so the key
                             // is serialized with a value.
-                            x.generalidades.rg_tipo = "";
+                            documento_soporte.generalidades.rg_tipo = "";
                         }   
                     }
                     else if (subpartesvp[0] == "rg_base_64")
@@ -600,7 +600,7 @@ namespace belritro
 
                                 // The raw value passes through @base64 before being stored. What
                                 // that helper does is defined elsewhere in the class.
-                                x.generalidades.rg_base_64 = @base64(subpartesvp[1]); 
+                                documento_soporte.generalidades.rg_base_64 = @base64(subpartesvp[1]); 
 
                             }
                             catch (Exception ex)
@@ -612,7 +612,7 @@ namespace belritro
                             }
                         }
                         else
-                            x.generalidades.rg_base_64 = "";
+                            documento_soporte.generalidades.rg_base_64 = "";
                     }
                     else if (subpartesvp[0] == "rg_px_qr_x")
                     {
@@ -621,7 +621,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.rg_px_qr.x = subpartesvp[1];
+                                documento_soporte.generalidades.rg_px_qr.x = subpartesvp[1];
 
                             }
                             catch (Exception ex)
@@ -640,7 +640,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.rg_px_qr.y = subpartesvp[1];
+                                documento_soporte.generalidades.rg_px_qr.y = subpartesvp[1];
 
                             }
                             catch (Exception ex)
@@ -659,7 +659,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.rg_px_qr.size = subpartesvp[1];
+                                documento_soporte.generalidades.rg_px_qr.size = subpartesvp[1];
 
                             }
                             catch (Exception ex)
@@ -679,7 +679,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.rg_px_cufe.x = subpartesvp[1];
+                                documento_soporte.generalidades.rg_px_cufe.x = subpartesvp[1];
 
                             }
                             catch (Exception ex)
@@ -699,7 +699,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.rg_px_cufe.y = subpartesvp[1];
+                                documento_soporte.generalidades.rg_px_cufe.y = subpartesvp[1];
 
                             }
                             catch (Exception ex)
@@ -718,7 +718,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.rg_px_cufe.size = subpartesvp[1];
+                                documento_soporte.generalidades.rg_px_cufe.size = subpartesvp[1];
 
                             }
                             catch (Exception ex)
@@ -738,7 +738,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.notificacion.es_automatico = subpartesvp[1];
+                                documento_soporte.generalidades.notificacion.es_automatico = subpartesvp[1];
                                 
 
                             }
@@ -759,7 +759,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.notificacion.correo_obligado = subpartesvp[1];
+                                documento_soporte.generalidades.notificacion.correo_obligado = subpartesvp[1];
 
 
                             }
@@ -779,7 +779,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.notificacion.asunto = subpartesvp[1];
+                                documento_soporte.generalidades.notificacion.asunto = subpartesvp[1];
 
 
                             }
@@ -800,7 +800,7 @@ namespace belritro
                             try
                             {
 
-                                x.generalidades.notificacion.con_copia = subpartesvp[1];
+                                documento_soporte.generalidades.notificacion.con_copia = subpartesvp[1];
 
                             }
                             catch (Exception ex)
@@ -813,7 +813,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.generalidades.notificacion.con_copia = "";
+                            documento_soporte.generalidades.notificacion.con_copia = "";
                         }   
                     }
                 }
@@ -825,7 +825,7 @@ namespace belritro
             // replacing the empty one built above.
             if (valor_factura != "N/A")
             {
-                x.facturas[0].valor_factura = new Valor_Facturads();
+                documento_soporte.facturas[0].valor_factura = new Valor_Facturads();
 
                 string[] partesvalorfactura = valor_factura.Split('|');
 
@@ -840,7 +840,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].valor_factura.valor_total_a_pagar = subpartesvalorfactura[1];
+                                documento_soporte.facturas[0].valor_factura.valor_total_a_pagar = subpartesvalorfactura[1];
 
 
                             }
@@ -860,7 +860,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].valor_factura.valor_total_reterenta = subpartesvalorfactura[1];
+                                documento_soporte.facturas[0].valor_factura.valor_total_reterenta = subpartesvalorfactura[1];
 
                             }
                             catch (Exception ex)
@@ -880,7 +880,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].valor_factura.valor_total_reteiva = subpartesvalorfactura[1];
+                                documento_soporte.facturas[0].valor_factura.valor_total_reteiva = subpartesvalorfactura[1];
 
                             }
                             catch (Exception ex)
@@ -901,7 +901,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].valor_factura.valor_base_mas_impuestos = subpartesvalorfactura[1];
+                                documento_soporte.facturas[0].valor_factura.valor_base_mas_impuestos = subpartesvalorfactura[1];
 
                             }
                             catch (Exception ex)
@@ -921,7 +921,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].valor_factura.valor_base = subpartesvalorfactura[1];
+                                documento_soporte.facturas[0].valor_factura.valor_base = subpartesvalorfactura[1];
 
                             }
                             catch (Exception ex)
@@ -936,7 +936,7 @@ namespace belritro
                         {
                             // For these totals, "N/A" maps to an empty string rather than leaving
                             // the field unset.
-                            x.facturas[0].valor_factura.valor_base = "";
+                            documento_soporte.facturas[0].valor_factura.valor_base = "";
                         }
                         
                     }
@@ -947,7 +947,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].valor_factura.valor_base_calculo_impuestos = subpartesvalorfactura[1];
+                                documento_soporte.facturas[0].valor_factura.valor_base_calculo_impuestos = subpartesvalorfactura[1];
 
                             }
                             catch (Exception ex)
@@ -960,7 +960,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].valor_factura.valor_base_calculo_impuestos = "";
+                            documento_soporte.facturas[0].valor_factura.valor_base_calculo_impuestos = "";
                         }
                        
                     }
@@ -971,7 +971,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].valor_factura.valor_anticipo = subpartesvalorfactura[1];
+                                documento_soporte.facturas[0].valor_factura.valor_anticipo = subpartesvalorfactura[1];
 
                             }
                             catch (Exception ex)
@@ -984,7 +984,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].valor_factura.valor_anticipo = "";
+                            documento_soporte.facturas[0].valor_factura.valor_anticipo = "";
                         }
                        
                     }
@@ -995,7 +995,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].valor_factura.valor_descuento_total = subpartesvalorfactura[1];
+                                documento_soporte.facturas[0].valor_factura.valor_descuento_total = subpartesvalorfactura[1];
 
                             }
                             catch (Exception ex)
@@ -1008,7 +1008,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].valor_factura.valor_descuento_total = "";
+                            documento_soporte.facturas[0].valor_factura.valor_descuento_total = "";
                         }
                        
                     }
@@ -1019,7 +1019,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].valor_factura.valor_total_recargos = subpartesvalorfactura[1];
+                                documento_soporte.facturas[0].valor_factura.valor_total_recargos = subpartesvalorfactura[1];
 
                             }
                             catch (Exception ex)
@@ -1032,7 +1032,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].valor_factura.valor_total_recargos = "";
+                            documento_soporte.facturas[0].valor_factura.valor_total_recargos = "";
                         }
                         
                     }
@@ -1043,7 +1043,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].valor_factura.valor_total_impuesto_1 = subpartesvalorfactura[1];
+                                documento_soporte.facturas[0].valor_factura.valor_total_impuesto_1 = subpartesvalorfactura[1];
 
                             }
                             catch (Exception ex)
@@ -1056,7 +1056,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].valor_factura.valor_total_impuesto_1 = "";
+                            documento_soporte.facturas[0].valor_factura.valor_total_impuesto_1 = "";
                         }
                         
                     }
@@ -1067,7 +1067,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].valor_factura.total_factura = subpartesvalorfactura[1];
+                                documento_soporte.facturas[0].valor_factura.total_factura = subpartesvalorfactura[1];
 
                             }
                             catch (Exception ex)
@@ -1080,7 +1080,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].valor_factura.total_factura = "";
+                            documento_soporte.facturas[0].valor_factura.total_factura = "";
                         }
                        
                     }
@@ -1095,11 +1095,11 @@ namespace belritro
             {
                 string[] partesimpuestos = impuestos.Split(';');
 
-                x.facturas[0].impuestos = new Impuestos[partesimpuestos.Length - 1];
+                documento_soporte.facturas[0].impuestos = new Impuestos[partesimpuestos.Length - 1];
 
                 for (int j = 0; j < partesimpuestos.Length - 1; j++)
                 {
-                    x.facturas[0].impuestos[j] = new Impuestos();
+                    documento_soporte.facturas[0].impuestos[j] = new Impuestos();
 
                     string[] subpartesimpuestos = partesimpuestos[j].Split('|');
 
@@ -1113,7 +1113,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].impuestos[j].codigo_impuesto = Convert.ToInt32(subsubpartesimpuestos[1]);
+                                    documento_soporte.facturas[0].impuestos[j].codigo_impuesto = Convert.ToInt32(subsubpartesimpuestos[1]);
 
                                 }
                                 catch (Exception ex)
@@ -1126,7 +1126,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].impuestos[j].codigo_impuesto = 0;
+                                documento_soporte.facturas[0].impuestos[j].codigo_impuesto = 0;
                             }
                         }
 
@@ -1137,7 +1137,7 @@ namespace belritro
                                 try
                                 {
 
-                                    x.facturas[0].impuestos[j].porcentaje_impuesto = subsubpartesimpuestos[1];
+                                    documento_soporte.facturas[0].impuestos[j].porcentaje_impuesto = subsubpartesimpuestos[1];
 
                                 }
                                 catch (Exception ex)
@@ -1150,7 +1150,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].impuestos[j].porcentaje_impuesto = "";
+                                documento_soporte.facturas[0].impuestos[j].porcentaje_impuesto = "";
                             }
                         }
                         else if (subsubpartesimpuestos[0] == "valor_base_calculo_impuesto")
@@ -1160,7 +1160,7 @@ namespace belritro
                                 try
                                 {
 
-                                    x.facturas[0].impuestos[j].valor_base_calculo_impuesto = subsubpartesimpuestos[1];
+                                    documento_soporte.facturas[0].impuestos[j].valor_base_calculo_impuesto = subsubpartesimpuestos[1];
 
                                 }
                                 catch (Exception ex)
@@ -1173,7 +1173,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].impuestos[j].valor_base_calculo_impuesto = "";
+                                documento_soporte.facturas[0].impuestos[j].valor_base_calculo_impuesto = "";
                             }
                         }
                         else if (subsubpartesimpuestos[0] == "valor_total_impuesto")
@@ -1183,7 +1183,7 @@ namespace belritro
                                 try
                                 {
 
-                                    x.facturas[0].impuestos[j].valor_total_impuesto = subsubpartesimpuestos[1];
+                                    documento_soporte.facturas[0].impuestos[j].valor_total_impuesto = subsubpartesimpuestos[1];
 
                                 }
                                 catch (Exception ex)
@@ -1196,7 +1196,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].impuestos[j].valor_total_impuesto = "";
+                                documento_soporte.facturas[0].impuestos[j].valor_total_impuesto = "";
                             }
                         }
 
@@ -1212,7 +1212,7 @@ namespace belritro
             {
 
 
-                x.facturas[0].encabezado = new Encabezadods();
+                documento_soporte.facturas[0].encabezado = new Encabezadods();
 
 
 
@@ -1236,8 +1236,8 @@ namespace belritro
 
 
                     // The note array always has exactly one entry, starting empty.
-                    x.facturas[0].encabezado.nota = new string[1];
-                    x.facturas[0].encabezado.nota[0] = "";
+                    documento_soporte.facturas[0].encabezado.nota = new string[1];
+                    documento_soporte.facturas[0].encabezado.nota[0] = "";
 
                     string variablesub3 = "";
                     for (int i = 0; i < partesnotas.Length - 1; i++)
@@ -1249,7 +1249,7 @@ namespace belritro
 
                         Cadena notaauxiliar = new Cadena();
                         notaauxiliar.Relleno = "";
-                        x.facturas[0].encabezado.nota[0] = notaauxiliar.Relleno;
+                        documento_soporte.facturas[0].encabezado.nota[0] = notaauxiliar.Relleno;
 
                         // One JSON-like pair per key and value; every note's pairs are
                         // gathered, so "a:1|b:2|;c:3|;" produces {'a':'1','b':'2','c':'3'}.
@@ -1272,7 +1272,7 @@ namespace belritro
                         variablesub4 = "{" + variablesub3.TrimEnd(',') + "}";
                         // ';' is reserved as the note separator, so a literal semicolon travels as
                         // <puntoycoma> and is restored here.
-                        x.facturas[0].encabezado.nota[0] = variablesub4.Replace("<puntoycoma>", ";");
+                        documento_soporte.facturas[0].encabezado.nota[0] = variablesub4.Replace("<puntoycoma>", ";");
 
                      
 
@@ -1286,12 +1286,12 @@ namespace belritro
                 {
                     // When there are no notes, a single empty note is still sent so the field is
                     // present.
-                    x.facturas[0].encabezado.nota = new string[1];
+                    documento_soporte.facturas[0].encabezado.nota = new string[1];
 
-                    x.facturas[0].encabezado.nota[0] = "";
+                    documento_soporte.facturas[0].encabezado.nota[0] = "";
                     Cadena notaauxiliar = new Cadena();
                     notaauxiliar.Relleno = "";
-                    x.facturas[0].encabezado.nota[0] = notaauxiliar.Relleno;
+                    documento_soporte.facturas[0].encabezado.nota[0] = notaauxiliar.Relleno;
                     OtrosNotas notasotras = new OtrosNotas();
                 }
 
@@ -1316,7 +1316,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].encabezado.id_factura = subpartesencabezads[1];
+                                documento_soporte.facturas[0].encabezado.id_factura = subpartesencabezads[1];
 
                             }
                             catch (Exception ex)
@@ -1329,7 +1329,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].encabezado.id_factura = "";
+                            documento_soporte.facturas[0].encabezado.id_factura = "";
                         }
                     }
                     else if (subpartesencabezads[0] == "fecha")
@@ -1339,7 +1339,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].encabezado.fecha = subpartesencabezads[1];
+                                documento_soporte.facturas[0].encabezado.fecha = subpartesencabezads[1];
 
                             }
                             catch (Exception ex)
@@ -1352,7 +1352,7 @@ namespace belritro
                         } 
                         else
                         {
-                            x.facturas[0].encabezado.fecha = "";
+                            documento_soporte.facturas[0].encabezado.fecha = "";
                         }
                          
                     }
@@ -1363,7 +1363,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].encabezado.hora = subpartesencabezads[1];
+                                documento_soporte.facturas[0].encabezado.hora = subpartesencabezads[1];
 
                             }
                             catch (Exception ex)
@@ -1376,7 +1376,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].encabezado.hora = "";
+                            documento_soporte.facturas[0].encabezado.hora = "";
                         }
                     }
                     else if (subpartesencabezads[0] == "moneda")
@@ -1386,7 +1386,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].encabezado.moneda = subpartesencabezads[1];
+                                documento_soporte.facturas[0].encabezado.moneda = subpartesencabezads[1];
 
                             }
                             catch (Exception ex)
@@ -1399,7 +1399,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].encabezado.moneda = "";
+                            documento_soporte.facturas[0].encabezado.moneda = "";
                         }
                            
                     }
@@ -1410,7 +1410,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].encabezado.tipo_factura = Convert.ToInt32(subpartesencabezads[1]);
+                                documento_soporte.facturas[0].encabezado.tipo_factura = Convert.ToInt32(subpartesencabezads[1]);
                             }
                             catch (Exception ex)
                             {
@@ -1422,7 +1422,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].encabezado.tipo_factura = 0;
+                            documento_soporte.facturas[0].encabezado.tipo_factura = 0;
                         }
                             
                     }
@@ -1433,7 +1433,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].encabezado.metodo_de_pago = Convert.ToInt32(subpartesencabezads[1]);
+                                documento_soporte.facturas[0].encabezado.metodo_de_pago = Convert.ToInt32(subpartesencabezads[1]);
 
                             }
                             catch (Exception ex)
@@ -1453,7 +1453,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].encabezado.tipo_de_pago = Convert.ToInt32(subpartesencabezads[1]);
+                                documento_soporte.facturas[0].encabezado.tipo_de_pago = Convert.ToInt32(subpartesencabezads[1]);
 
                             }
                             catch (Exception ex)
@@ -1467,7 +1467,7 @@ namespace belritro
                         else
                         {
                             // When no payment type is given, it defaults to 41.
-                            x.facturas[0].encabezado.tipo_de_pago =41;
+                            documento_soporte.facturas[0].encabezado.tipo_de_pago =41;
                         }
                            
                     }
@@ -1478,7 +1478,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].encabezado.identificador_de_pago = subpartesencabezads[1];
+                                documento_soporte.facturas[0].encabezado.identificador_de_pago = subpartesencabezads[1];
 
                             }
                             catch (Exception ex)
@@ -1491,7 +1491,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].encabezado.identificador_de_pago = "";
+                            documento_soporte.facturas[0].encabezado.identificador_de_pago = "";
                         }
                            
                     }
@@ -1502,7 +1502,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].encabezado.numero_resolucion_facturacion = subpartesencabezads[1];
+                                documento_soporte.facturas[0].encabezado.numero_resolucion_facturacion = subpartesencabezads[1];
 
 
 
@@ -1517,7 +1517,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].encabezado.numero_resolucion_facturacion = "";
+                            documento_soporte.facturas[0].encabezado.numero_resolucion_facturacion = "";
                         }
                             
                     }
@@ -1528,7 +1528,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].encabezado.fecha_vencimiento = subpartesencabezads[1];
+                                documento_soporte.facturas[0].encabezado.fecha_vencimiento = subpartesencabezads[1];
 
                             }
                             catch (Exception ex)
@@ -1541,7 +1541,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].encabezado.fecha_vencimiento = "";
+                            documento_soporte.facturas[0].encabezado.fecha_vencimiento = "";
                         }
                            
                     }
@@ -1552,7 +1552,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].encabezado.prefijo = subpartesencabezads[1];
+                                documento_soporte.facturas[0].encabezado.prefijo = subpartesencabezads[1];
 
                             }
                             catch (Exception ex)
@@ -1565,7 +1565,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].encabezado.prefijo = "";
+                            documento_soporte.facturas[0].encabezado.prefijo = "";
                         }
                             
                     }
@@ -1586,11 +1586,11 @@ namespace belritro
                     // This is a plain '|' list of codes with a trailing '|', copied as-is. "a|b|"
                     // yields two entries.
                     string[] partes_resp_calidades_atributos = resp_calidades_atributos.Split('|');
-                    x.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new string[partes_resp_calidades_atributos.Length - 1];
+                    documento_soporte.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new string[partes_resp_calidades_atributos.Length - 1];
 
                     for (int j = 0; j < partes_resp_calidades_atributos.Length - 1; j++)
                     {
-                        x.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[j] = partes_resp_calidades_atributos[j];
+                        documento_soporte.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[j] = partes_resp_calidades_atributos[j];
 
                        
                     }
@@ -1599,26 +1599,26 @@ namespace belritro
                 {
                     // "N/A" still sends a one-element array holding an empty string, not an empty
                     // array.
-                    x.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new string[1];
-                    x.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[0] = "";
+                    documento_soporte.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new string[1];
+                    documento_soporte.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[0] = "";
                 }
 
                 if (usuario_aduanero != "N/A")
                 {
                     string[] partes_usuario_aduanero = usuario_aduanero.Split('|');
-                    x.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new string[partes_usuario_aduanero.Length-1];
+                    documento_soporte.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new string[partes_usuario_aduanero.Length-1];
 
                     for (int j = 0; j < partes_usuario_aduanero.Length - 1; j++)
                     {
-                        x.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[j] = partes_usuario_aduanero[j];
+                        documento_soporte.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[j] = partes_usuario_aduanero[j];
 
                        
                     }
                 }
                 else
                 {
-                    x.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new string[1];
-                    x.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[0] = "";
+                    documento_soporte.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new string[1];
+                    documento_soporte.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[0] = "";
                 }
 
 
@@ -1626,7 +1626,7 @@ namespace belritro
                 {
                     
                     string[] partesnombre = nombre.Split('|');
-                    x.facturas[0].informacion_adquiriente.nombre = new Nombre();
+                    documento_soporte.facturas[0].informacion_adquiriente.nombre = new Nombre();
                     // Unlike most single-object sections, this loop reads every '|' segment, so a
                     // trailing '|' is optional. A trailing empty segment has no '=', though, and
                     // makes the [1] read throw.
@@ -1642,7 +1642,7 @@ namespace belritro
                                 try
                                 {
 
-                                    x.facturas[0].informacion_adquiriente.nombre.razon_social = subpartesnombreinfo[1];
+                                    documento_soporte.facturas[0].informacion_adquiriente.nombre.razon_social = subpartesnombreinfo[1];
 
 
                                 }
@@ -1656,7 +1656,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].informacion_adquiriente.nombre.razon_social = "";
+                                documento_soporte.facturas[0].informacion_adquiriente.nombre.razon_social = "";
                             }
                                
 
@@ -1669,7 +1669,7 @@ namespace belritro
                                 try
                                 {
 
-                                    x.facturas[0].informacion_adquiriente.nombre.primer_nombre = subpartesnombreinfo[1];
+                                    documento_soporte.facturas[0].informacion_adquiriente.nombre.primer_nombre = subpartesnombreinfo[1];
 
                                 }
                                 catch (Exception ex)
@@ -1682,7 +1682,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].informacion_adquiriente.nombre.primer_nombre = "";
+                                documento_soporte.facturas[0].informacion_adquiriente.nombre.primer_nombre = "";
                             }
                                
                         }
@@ -1693,7 +1693,7 @@ namespace belritro
                                 try
                                 {
 
-                                    x.facturas[0].informacion_adquiriente.nombre.segundo_nombre = subpartesnombreinfo[1];
+                                    documento_soporte.facturas[0].informacion_adquiriente.nombre.segundo_nombre = subpartesnombreinfo[1];
 
                                 }
                                 catch (Exception ex)
@@ -1706,7 +1706,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].informacion_adquiriente.nombre.segundo_nombre = "";
+                                documento_soporte.facturas[0].informacion_adquiriente.nombre.segundo_nombre = "";
                             }
                                 
                         }
@@ -1718,7 +1718,7 @@ namespace belritro
                                 try
                                 {
 
-                                    x.facturas[0].informacion_adquiriente.nombre.apellido = subpartesnombreinfo[1];
+                                    documento_soporte.facturas[0].informacion_adquiriente.nombre.apellido = subpartesnombreinfo[1];
 
 
                                 }
@@ -1732,7 +1732,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].informacion_adquiriente.nombre.apellido = "";
+                                documento_soporte.facturas[0].informacion_adquiriente.nombre.apellido = "";
                             }
                                
                         }
@@ -1761,7 +1761,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.tipo_contribuyente = Convert.ToInt32(subpartesinformacion_adquiriente[1]);
+                                documento_soporte.facturas[0].informacion_adquiriente.tipo_contribuyente = Convert.ToInt32(subpartesinformacion_adquiriente[1]);
 
 
                             }
@@ -1775,7 +1775,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.tipo_contribuyente = 0;
+                            documento_soporte.facturas[0].informacion_adquiriente.tipo_contribuyente = 0;
                         }
                           
 
@@ -1787,7 +1787,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.tipo_regimen = Convert.ToInt32(subpartesinformacion_adquiriente[1]);
+                                documento_soporte.facturas[0].informacion_adquiriente.tipo_regimen = Convert.ToInt32(subpartesinformacion_adquiriente[1]);
 
 
                             }
@@ -1801,7 +1801,7 @@ namespace belritro
                         }  
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.tipo_regimen = 0;
+                            documento_soporte.facturas[0].informacion_adquiriente.tipo_regimen = 0;
                         }
                     }
                     else if (subpartesinformacion_adquiriente[0] == "tipo_identificacion")
@@ -1811,7 +1811,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.tipo_identificacion = Convert.ToInt32(subpartesinformacion_adquiriente[1]);
+                                documento_soporte.facturas[0].informacion_adquiriente.tipo_identificacion = Convert.ToInt32(subpartesinformacion_adquiriente[1]);
 
 
                             }
@@ -1826,7 +1826,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.tipo_identificacion = 0;
+                            documento_soporte.facturas[0].informacion_adquiriente.tipo_identificacion = 0;
                         }
 
                         
@@ -1840,7 +1840,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.identificacion = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.identificacion = subpartesinformacion_adquiriente[1];
 
 
                             }
@@ -1854,7 +1854,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.identificacion = "0";
+                            documento_soporte.facturas[0].informacion_adquiriente.identificacion = "0";
                         }
                          
 
@@ -1867,7 +1867,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.procedencia = Convert.ToInt32(subpartesinformacion_adquiriente[1]);
+                                documento_soporte.facturas[0].informacion_adquiriente.procedencia = Convert.ToInt32(subpartesinformacion_adquiriente[1]);
 
                             }
                             catch (Exception ex)
@@ -1880,7 +1880,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.procedencia = Convert.ToInt32("0");
+                            documento_soporte.facturas[0].informacion_adquiriente.procedencia = Convert.ToInt32("0");
                         }
                            
 
@@ -1893,7 +1893,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.correo_electronico = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.correo_electronico = subpartesinformacion_adquiriente[1];
 
                             }
                             catch (Exception ex)
@@ -1906,7 +1906,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.correo_electronico = "";
+                            documento_soporte.facturas[0].informacion_adquiriente.correo_electronico = "";
                         }  
 
 
@@ -1919,7 +1919,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.numero_movil = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.numero_movil = subpartesinformacion_adquiriente[1];
 
                             }
                             catch (Exception ex)
@@ -1932,7 +1932,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.numero_movil = "";
+                            documento_soporte.facturas[0].informacion_adquiriente.numero_movil = "";
                         }
                             
 
@@ -1945,7 +1945,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.nombre_ciudad = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.nombre_ciudad = subpartesinformacion_adquiriente[1];
 
                             }
                             catch (Exception ex)
@@ -1958,7 +1958,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.nombre_ciudad = "";
+                            documento_soporte.facturas[0].informacion_adquiriente.nombre_ciudad = "";
                         }
                             
 
@@ -1971,7 +1971,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.nombre_departamento = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.nombre_departamento = subpartesinformacion_adquiriente[1];
 
                             }
                             catch (Exception ex)
@@ -1985,7 +1985,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.nombre_departamento = "";
+                            documento_soporte.facturas[0].informacion_adquiriente.nombre_departamento = "";
                         }
                     }
                     else
@@ -1996,7 +1996,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.nombre_pais = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.nombre_pais = subpartesinformacion_adquiriente[1];
 
                             }
                             catch (Exception ex)
@@ -2009,7 +2009,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.nombre_pais = "";
+                            documento_soporte.facturas[0].informacion_adquiriente.nombre_pais = "";
                         }
                             
 
@@ -2022,7 +2022,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.departamento = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.departamento = subpartesinformacion_adquiriente[1];
 
                             }
                             catch (Exception ex)
@@ -2035,7 +2035,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.departamento = "";
+                            documento_soporte.facturas[0].informacion_adquiriente.departamento = "";
                         }
                            
 
@@ -2048,7 +2048,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.zona = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.zona = subpartesinformacion_adquiriente[1];
 
                             }
                             catch (Exception ex)
@@ -2061,7 +2061,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.zona = "";
+                            documento_soporte.facturas[0].informacion_adquiriente.zona = "";
                         }
                             
 
@@ -2074,7 +2074,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.ciudad = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.ciudad = subpartesinformacion_adquiriente[1];
 
                             }
                             catch (Exception ex)
@@ -2087,7 +2087,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.ciudad = "";
+                            documento_soporte.facturas[0].informacion_adquiriente.ciudad = "";
                         }
                             
 
@@ -2100,7 +2100,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.direccion = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.direccion = subpartesinformacion_adquiriente[1];
 
                             }
                             catch (Exception ex)
@@ -2113,7 +2113,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.direccion = "";
+                            documento_soporte.facturas[0].informacion_adquiriente.direccion = "";
                         }
                             
 
@@ -2126,7 +2126,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.codigo_postal = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.codigo_postal = subpartesinformacion_adquiriente[1];
 
                             }
                             catch (Exception ex)
@@ -2139,7 +2139,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.codigo_postal = "";
+                            documento_soporte.facturas[0].informacion_adquiriente.codigo_postal = "";
                         }
                             
 
@@ -2152,7 +2152,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.detalles_tributarios = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.detalles_tributarios = subpartesinformacion_adquiriente[1];
 
                             }
                             catch (Exception ex)
@@ -2166,7 +2166,7 @@ namespace belritro
                         else
                         {
                             // When no tax details are given, the value defaults to "ZZ".
-                            x.facturas[0].informacion_adquiriente.detalles_tributarios = "ZZ";
+                            documento_soporte.facturas[0].informacion_adquiriente.detalles_tributarios = "ZZ";
                         }
                                 
 
@@ -2180,7 +2180,7 @@ namespace belritro
                             try
                             {
 
-                                x.facturas[0].informacion_adquiriente.pais = subpartesinformacion_adquiriente[1];
+                                documento_soporte.facturas[0].informacion_adquiriente.pais = subpartesinformacion_adquiriente[1];
 
                             }
                             catch (Exception ex)
@@ -2193,7 +2193,7 @@ namespace belritro
                         }
                         else
                         {
-                            x.facturas[0].informacion_adquiriente.pais = "";
+                            documento_soporte.facturas[0].informacion_adquiriente.pais = "";
                         }
                             
 
@@ -2211,21 +2211,21 @@ namespace belritro
 
                 string[] partesdetalle_factura = detalle_factura.Split(';');
                 string[] partesdetalle_factura_retenciones = retenciones_detalle.Split(';');
-                x.facturas[0].detalle_factura = new Detalle_Facturads[partesdetalle_factura.Length - 1];
+                documento_soporte.facturas[0].detalle_factura = new Detalle_Facturads[partesdetalle_factura.Length - 1];
 
                 for (int j = 0; j < partesdetalle_factura.Length - 1; j++)
                 {
-                    x.facturas[0].detalle_factura[j] = new Detalle_Facturads();
+                    documento_soporte.facturas[0].detalle_factura[j] = new Detalle_Facturads();
 
                     // Within one line, withholdings are separated by '!' and need a trailing '!'.
                     // An empty segment produces an empty array, so a line with no withholdings
                     // still gets a non-null array.
                     string[] subpartesdetalle_factura_retenciones = (j < partesdetalle_factura_retenciones.Length ? partesdetalle_factura_retenciones[j] : "").Split('!');
-                    x.facturas[0].detalle_factura[j].retenciones_detalle = new Retencion_Detalle[subpartesdetalle_factura_retenciones.Length - 1];
+                    documento_soporte.facturas[0].detalle_factura[j].retenciones_detalle = new Retencion_Detalle[subpartesdetalle_factura_retenciones.Length - 1];
 
                     for (int o = 0; o < subpartesdetalle_factura_retenciones.Length - 1; o++)
                     {
-                        x.facturas[0].detalle_factura[j].retenciones_detalle[o] = new Retencion_Detalle();
+                        documento_soporte.facturas[0].detalle_factura[j].retenciones_detalle[o] = new Retencion_Detalle();
 
                         string[] subsubpartesdetalle_factura_retenciones = subpartesdetalle_factura_retenciones[o].Split('|');
 
@@ -2239,7 +2239,7 @@ namespace belritro
                                 {
                                     try
                                     {
-                                        x.facturas[0].detalle_factura[j].retenciones_detalle[o].codigo = Convert.ToInt32(subsubpartes2detalle_factura_retenciones[1]);
+                                        documento_soporte.facturas[0].detalle_factura[j].retenciones_detalle[o].codigo = Convert.ToInt32(subsubpartes2detalle_factura_retenciones[1]);
 
                                     }
                                     catch (Exception ex)
@@ -2258,7 +2258,7 @@ namespace belritro
                                 {
                                     try
                                     {
-                                        x.facturas[0].detalle_factura[j].retenciones_detalle[o].porcentaje = subsubpartes2detalle_factura_retenciones[1];
+                                        documento_soporte.facturas[0].detalle_factura[j].retenciones_detalle[o].porcentaje = subsubpartes2detalle_factura_retenciones[1];
 
                                     }
                                     catch (Exception ex)
@@ -2276,7 +2276,7 @@ namespace belritro
                                 {
                                     try
                                     {
-                                        x.facturas[0].detalle_factura[j].retenciones_detalle[o].valor_base = subsubpartes2detalle_factura_retenciones[1];
+                                        documento_soporte.facturas[0].detalle_factura[j].retenciones_detalle[o].valor_base = subsubpartes2detalle_factura_retenciones[1];
 
                                     }
                                     catch (Exception ex)
@@ -2294,7 +2294,7 @@ namespace belritro
                                 {
                                     try
                                     {
-                                        x.facturas[0].detalle_factura[j].retenciones_detalle[o].valor_retenido = subsubpartes2detalle_factura_retenciones[1];
+                                        documento_soporte.facturas[0].detalle_factura[j].retenciones_detalle[o].valor_retenido = subsubpartes2detalle_factura_retenciones[1];
 
                                     }
                                     catch (Exception ex)
@@ -2319,10 +2319,10 @@ namespace belritro
                 {
                     
 
-                    x.facturas[0].detalle_factura[j].impuestos_detalle = new Impuestos_Detalle();
-                    x.facturas[0].detalle_factura[j].cargo_descuento = new Cargo_Descuento();
-                    x.facturas[0].detalle_factura[j].regalo = new Regalo();
-                    x.facturas[0].detalle_factura[j].codificacion_estandar = new Codificacion_Estandar();
+                    documento_soporte.facturas[0].detalle_factura[j].impuestos_detalle = new Impuestos_Detalle();
+                    documento_soporte.facturas[0].detalle_factura[j].cargo_descuento = new Cargo_Descuento();
+                    documento_soporte.facturas[0].detalle_factura[j].regalo = new Regalo();
+                    documento_soporte.facturas[0].detalle_factura[j].codificacion_estandar = new Codificacion_Estandar();
 
 
 
@@ -2346,7 +2346,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].marca = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].marca = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2359,7 +2359,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].marca = "";
+                                documento_soporte.facturas[0].detalle_factura[j].marca = "";
                             }
                              
                         }
@@ -2370,7 +2370,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].modelo = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].modelo = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2384,7 +2384,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].modelo = "";
+                                documento_soporte.facturas[0].detalle_factura[j].modelo = "";
                             }
                         }
                         else if (subpartes2detalle_factura[0] == "cod_grupo_bien_servicio")
@@ -2393,7 +2393,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].codificacion_estandar.cod_grupo_bien_servicio = Convert.ToInt32(subpartes2detalle_factura[1]);
+                                    documento_soporte.facturas[0].detalle_factura[j].codificacion_estandar.cod_grupo_bien_servicio = Convert.ToInt32(subpartes2detalle_factura[1]);
 
                                 }
                                 catch (Exception ex)
@@ -2407,7 +2407,7 @@ namespace belritro
                             else
                             {
                                 // When no group code is given, it defaults to 999.
-                                x.facturas[0].detalle_factura[j].codificacion_estandar.cod_grupo_bien_servicio = 999;
+                                documento_soporte.facturas[0].detalle_factura[j].codificacion_estandar.cod_grupo_bien_servicio = 999;
                             }
                         }
                         else if (subpartes2detalle_factura[0] == "nombre_grupo_bien_servicio")
@@ -2416,7 +2416,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].codificacion_estandar.nombre_grupo_bien_servicio = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].codificacion_estandar.nombre_grupo_bien_servicio = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2429,7 +2429,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].codificacion_estandar.nombre_grupo_bien_servicio = "";
+                                documento_soporte.facturas[0].detalle_factura[j].codificacion_estandar.nombre_grupo_bien_servicio = "";
                             }
                         }
                         else if (subpartes2detalle_factura[0] == "cod_segmento_bien_servicio")
@@ -2438,7 +2438,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].codificacion_estandar.cod_segmento_bien_servicio = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].codificacion_estandar.cod_segmento_bien_servicio = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2451,7 +2451,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].codificacion_estandar.cod_segmento_bien_servicio = "";
+                                documento_soporte.facturas[0].detalle_factura[j].codificacion_estandar.cod_segmento_bien_servicio = "";
                             }
                         }
                         else if (subpartes2detalle_factura[0] == "cod_bien_servicio")
@@ -2460,7 +2460,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].codificacion_estandar.cod_bien_servicio = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].codificacion_estandar.cod_bien_servicio = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2473,7 +2473,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].codificacion_estandar.cod_bien_servicio = "";
+                                documento_soporte.facturas[0].detalle_factura[j].codificacion_estandar.cod_bien_servicio = "";
                             }
                         }
                         else if (subpartes2detalle_factura[0] == "valor_total_detalle_con_cargo_descuento")
@@ -2482,7 +2482,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].valor_total_detalle_con_cargo_descuento = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].valor_total_detalle_con_cargo_descuento = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2500,7 +2500,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].impuestos_detalle.valor_impuesto = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].impuestos_detalle.valor_impuesto = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2518,7 +2518,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].impuestos_detalle.valor_base_impuesto = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].impuestos_detalle.valor_base_impuesto = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2536,7 +2536,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].impuestos_detalle.porcentaje_impuesto = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].impuestos_detalle.porcentaje_impuesto = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2555,7 +2555,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].impuestos_detalle.codigo_impuesto = Convert.ToInt32(subpartes2detalle_factura[1]);
+                                    documento_soporte.facturas[0].detalle_factura[j].impuestos_detalle.codigo_impuesto = Convert.ToInt32(subpartes2detalle_factura[1]);
 
                                 }
                                 catch (Exception ex)
@@ -2574,7 +2574,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].cargo_descuento.valor_cargo_descuento = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].cargo_descuento.valor_cargo_descuento = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2592,7 +2592,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].cargo_descuento.valor_base_cargo_descuento = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].cargo_descuento.valor_base_cargo_descuento = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2610,7 +2610,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].cargo_descuento.porcentaje_cargo_descuento = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].cargo_descuento.porcentaje_cargo_descuento = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2631,7 +2631,7 @@ namespace belritro
                                     // Convert.ToBoolean accepts only "True" or "False"
                                     // (case-insensitive). Any other text is logged, and the field
                                     // keeps its default.
-                                    x.facturas[0].detalle_factura[j].cargo_descuento.es_descuento = Convert.ToBoolean(subpartes2detalle_factura[1]);
+                                    documento_soporte.facturas[0].detalle_factura[j].cargo_descuento.es_descuento = Convert.ToBoolean(subpartes2detalle_factura[1]);
 
                                 }
                                 catch (Exception ex)
@@ -2649,7 +2649,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].regalo.precio_referencia = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].regalo.precio_referencia = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2667,7 +2667,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].regalo.cod_precio_referencia = Convert.ToInt32(subpartes2detalle_factura[1]);
+                                    documento_soporte.facturas[0].detalle_factura[j].regalo.cod_precio_referencia = Convert.ToInt32(subpartes2detalle_factura[1]);
 
                                 }
                                 catch (Exception ex)
@@ -2685,7 +2685,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].regalo.es_regalo = Convert.ToBoolean(subpartes2detalle_factura[1]);
+                                    documento_soporte.facturas[0].detalle_factura[j].regalo.es_regalo = Convert.ToBoolean(subpartes2detalle_factura[1]);
 
                                 }
                                 catch (Exception ex)
@@ -2704,7 +2704,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].numero_linea = Convert.ToInt32(subpartes2detalle_factura[1]);
+                                    documento_soporte.facturas[0].detalle_factura[j].numero_linea = Convert.ToInt32(subpartes2detalle_factura[1]);
 
                                 }
                                 catch (Exception ex)
@@ -2717,7 +2717,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].numero_linea =0;
+                                documento_soporte.facturas[0].detalle_factura[j].numero_linea =0;
                             }
                              
                         }
@@ -2734,7 +2734,7 @@ namespace belritro
                                         // succeeds under the current culture. For example, with
                                         // "," as the separator, "2.5" becomes "2,5" and parses as
                                         // 2.5.
-                                        x.facturas[0].detalle_factura[j].cantidad = decimal.Parse(subpartes2detalle_factura[1].Replace(".", SeparadorDecimal));
+                                        documento_soporte.facturas[0].detalle_factura[j].cantidad = decimal.Parse(subpartes2detalle_factura[1].Replace(".", SeparadorDecimal));
 
                                     }
                                     catch (Exception ex)
@@ -2748,7 +2748,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].cantidad = 0;
+                                documento_soporte.facturas[0].detalle_factura[j].cantidad = 0;
                             }
                                
                             
@@ -2759,7 +2759,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].unidad_de_cantidad = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].unidad_de_cantidad = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2772,7 +2772,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].unidad_de_cantidad = "";
+                                documento_soporte.facturas[0].detalle_factura[j].unidad_de_cantidad = "";
                             }
                                 
 
@@ -2783,7 +2783,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].valor_unitario = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].valor_unitario = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2796,7 +2796,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].valor_unitario = "";
+                                documento_soporte.facturas[0].detalle_factura[j].valor_unitario = "";
                             }
                                
 
@@ -2811,7 +2811,7 @@ namespace belritro
                                     // Markers stand in for characters the delimiters reserve.
                                     // <salto> becomes a CRLF, and <inicio>, <intercalado> and ~*~
                                     // become ~|~ separators.
-                                    x.facturas[0].detalle_factura[j].descripcion = aux.Replace("<inicio>", " ~|~~|~ ").Replace("<intercalado>", " ~|~ ").Replace("<salto>", " \r\n ").Replace("~*~", " ~|~ ");
+                                    documento_soporte.facturas[0].detalle_factura[j].descripcion = aux.Replace("<inicio>", " ~|~~|~ ").Replace("<intercalado>", " ~|~ ").Replace("<salto>", " \r\n ").Replace("~*~", " ~|~ ");
 
                                 }
                                 catch (Exception ex)
@@ -2824,7 +2824,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].descripcion = "";
+                                documento_soporte.facturas[0].detalle_factura[j].descripcion = "";
                             }
                             
 
@@ -2835,7 +2835,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].valor_total_detalle = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].valor_total_detalle = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2848,7 +2848,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].valor_total_detalle = "";
+                                documento_soporte.facturas[0].detalle_factura[j].valor_total_detalle = "";
                             }
                                 
 
@@ -2859,7 +2859,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].nota_detalle = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].nota_detalle = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2872,7 +2872,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].nota_detalle = "";
+                                documento_soporte.facturas[0].detalle_factura[j].nota_detalle = "";
                             }
                                 
                         }
@@ -2882,7 +2882,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].fecha_compra = subpartes2detalle_factura[1];
+                                    documento_soporte.facturas[0].detalle_factura[j].fecha_compra = subpartes2detalle_factura[1];
 
                                 }
                                 catch (Exception ex)
@@ -2895,7 +2895,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[j].fecha_compra = "";
+                                documento_soporte.facturas[0].detalle_factura[j].fecha_compra = "";
                             }
                                 
                         }
@@ -2905,7 +2905,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[j].codigo_forma_compra = Convert.ToInt32(subpartes2detalle_factura[1]);
+                                    documento_soporte.facturas[0].detalle_factura[j].codigo_forma_compra = Convert.ToInt32(subpartes2detalle_factura[1]);
 
                                 }
                                 catch (Exception ex)
@@ -2920,7 +2920,7 @@ namespace belritro
                             {
 
                                 // When no purchase-form code is given, it defaults to 1.
-                                x.facturas[0].detalle_factura[j].codigo_forma_compra = Convert.ToInt32("1");
+                                documento_soporte.facturas[0].detalle_factura[j].codigo_forma_compra = Convert.ToInt32("1");
                             }
                                 
                         }
@@ -2941,7 +2941,7 @@ namespace belritro
             string rutavk = token;
             // The whole object graph is serialized on one line. Unset string fields appear as
             // null.
-            var datacompleta = JsonConvert.SerializeObject(x, Formatting.None).Trim();
+            var datacompleta = JsonConvert.SerializeObject(documento_soporte, Formatting.None).Trim();
 
             // The token is sent as the bearer credential in the authorization header.
             string tokenenvio = " Bearer " + rutavk;

@@ -3130,14 +3130,14 @@ namespace belritro
 
                     // The answer is read as a dynamic object only to look at codigo_error. For an
                     // empty answer, or one that is not JSON such as a gateway's HTML error page,
-                    // dynObj1 stays null, no marker is written and the answer is returned.
-                    dynamic dynObj1 = null;
-                    try { dynObj1 = JsonConvert.DeserializeObject<dynamic>(json_respuesta); } catch (JsonException) { }
-                    if (dynObj1 != null) { 
+                    // respuesta_json stays null, no marker is written and the answer is returned.
+                    dynamic respuesta_json = null;
+                    try { respuesta_json = JsonConvert.DeserializeObject<dynamic>(json_respuesta); } catch (JsonException) { }
+                    if (respuesta_json != null) { 
                         // Codes 28 and 98 mark the invoice as waiting. The Error_8 file then
                         // blocks it for the rest of today, and line 147 clears the marker on a
                         // later day.
-                        if (dynObj1.codigo_error == "28" || dynObj1.codigo_error == "98")
+                        if (respuesta_json.codigo_error == "28" || respuesta_json.codigo_error == "98")
                         {
                             var nombrearchivoError5 = "Error_8_Factura_" + prefijo.Trim() + id_factura.Trim() + ".txt";
                             var archivoError5 = pathaux + "\\" + nombrearchivoError5;
@@ -3149,7 +3149,7 @@ namespace belritro
                         }
                         else
                         {
-                            if (dynObj1.codigo_error != "0")
+                            if (respuesta_json.codigo_error != "0")
                             {
                                 // The text checks leave out the first letter so they match either
                                 // letter case. "rocesado" matches Procesado or procesado, and

@@ -28,28 +28,28 @@ namespace belritro
                 urlp = urlServicio("https://servicios-habilitacion.belritro.example/api/vp/factura_nacional");
             }
             //importante no cambiar el valor "|" por otro caracter ya que es el ajuste para completar la cadena json
-            Datafacvp x = new Datafacvp();
+            Datafacvp factura = new Datafacvp();
             // Every nested object is created up front, so each one serializes as an object with
             // default members instead of null, even when its input block is "N/A".
-            x.generalidades = new Generalidadesvp();
+            factura.generalidades = new Generalidadesvp();
             // The payload always carries exactly one invoice. All later code writes to
             // facturas[0].
-            x.facturas = new Facturasvp[1];
-            x.facturas[0] = new Facturasvp();
-            x.facturas[0].valor_factura = new Valor_Facturavp();
-            x.facturas[0].encabezado = new Encabezadovp();
-            x.facturas[0].cambio_de_moneda = new Cambio_De_Monedavp();
-            x.facturas[0].informacion_adquiriente = new Informacion_Adquirientevp();
+            factura.facturas = new Facturasvp[1];
+            factura.facturas[0] = new Facturasvp();
+            factura.facturas[0].valor_factura = new Valor_Facturavp();
+            factura.facturas[0].encabezado = new Encabezadovp();
+            factura.facturas[0].cambio_de_moneda = new Cambio_De_Monedavp();
+            factura.facturas[0].informacion_adquiriente = new Informacion_Adquirientevp();
             // RUT has to exist before the resp_calidades_atributos and usuario_aduanero arrays are
             // assigned below.
-            x.facturas[0].informacion_adquiriente.RUT = new rut();
-            x.generalidades.notificacion = new Notificacion();
-            x.generalidades.integrador = new Integrador();
+            factura.facturas[0].informacion_adquiriente.RUT = new rut();
+            factura.generalidades.notificacion = new Notificacion();
+            factura.generalidades.integrador = new Integrador();
             // The QR and CUFE coordinate objects are created here because the rg_px_* keys in
             // generalidades write into them without creating them.
-            x.generalidades.rg_px_cufe = new Rg_coordenadas();
-            x.generalidades.rg_px_qr = new Rg_coordenadas();
-            x.facturas[0].documento_referencia = new Documento_Referencia();
+            factura.generalidades.rg_px_cufe = new Rg_coordenadas();
+            factura.generalidades.rg_px_qr = new Rg_coordenadas();
+            factura.facturas[0].documento_referencia = new Documento_Referencia();
 
             //CAPAS DE CONTROL DE LA DATA
             string estructura = "N/A";
@@ -65,15 +65,15 @@ namespace belritro
                     string[] arraycampos2 = arraycampos_documento[i].Split('=');
                     if (arraycampos2[0] == "fecha")
                     {
-                        x.facturas[0].documento_referencia.fecha = arraycampos2[1];
+                        factura.facturas[0].documento_referencia.fecha = arraycampos2[1];
                     }
                     else if (arraycampos2[0] == "numero_documento")
                     {
-                        x.facturas[0].documento_referencia.numero_documento = arraycampos2[1];
+                        factura.facturas[0].documento_referencia.numero_documento = arraycampos2[1];
                     }
                     else if (arraycampos2[0] == "tipo_documento")
                     {
-                        x.facturas[0].documento_referencia.tipo_documento = arraycampos2[1];
+                        factura.facturas[0].documento_referencia.tipo_documento = arraycampos2[1];
                     }
                 }
             }
@@ -81,9 +81,9 @@ namespace belritro
             {
                 // The default reference document uses today's local date as yyyy-MM-dd, an empty
                 // number and type "R1".
-                x.facturas[0].documento_referencia.fecha = DateTime.Now.ToString("yyyy-MM-dd");
-                x.facturas[0].documento_referencia.numero_documento= "";
-                x.facturas[0].documento_referencia.tipo_documento = "R1";
+                factura.facturas[0].documento_referencia.fecha = DateTime.Now.ToString("yyyy-MM-dd");
+                factura.facturas[0].documento_referencia.numero_documento= "";
+                factura.facturas[0].documento_referencia.tipo_documento = "R1";
             }
             // Expected shape is "codigo=USD|fecha_cambio=...|valor_base_trm=3900.50|". Without the
             // trailing "|", the last pair is dropped.
@@ -99,15 +99,15 @@ namespace belritro
                     string[] arraycampos2 = array[i].Split('=');
                     if (arraycampos2[0] == "codigo")
                     {
-                        x.facturas[0].cambio_de_moneda.codigo = arraycampos2[1];
+                        factura.facturas[0].cambio_de_moneda.codigo = arraycampos2[1];
                     }
                     else if (arraycampos2[0] == "fecha_cambio")
                     {
-                        x.facturas[0].cambio_de_moneda.fecha_cambio= arraycampos2[1];
+                        factura.facturas[0].cambio_de_moneda.fecha_cambio= arraycampos2[1];
                     }
                     else if (arraycampos2[0] == "valor_base_trm")
                     {
-                        x.facturas[0].cambio_de_moneda.valor_base_trm= arraycampos2[1];
+                        factura.facturas[0].cambio_de_moneda.valor_base_trm= arraycampos2[1];
                     }
                 }
             }
@@ -115,9 +115,9 @@ namespace belritro
             {
                 // With no currency block, the invoice is in COP with a base rate of "0.00" and
                 // today's date as the exchange date.
-                x.facturas[0].cambio_de_moneda.codigo = "COP";
-                x.facturas[0].cambio_de_moneda.valor_base_trm = "0.00";
-                x.facturas[0].cambio_de_moneda.fecha_cambio = DateTime.Now.ToString("yyyy-MM-dd");
+                factura.facturas[0].cambio_de_moneda.codigo = "COP";
+                factura.facturas[0].cambio_de_moneda.valor_base_trm = "0.00";
+                factura.facturas[0].cambio_de_moneda.fecha_cambio = DateTime.Now.ToString("yyyy-MM-dd");
             }
             //EN CASO DE QUE EXISTA RECARGOS
             if (recargos != "N/A")
@@ -125,12 +125,12 @@ namespace belritro
                 //capturamos por ; los recargos
                 string[] arraycamporecargo = recargos.Split(';');
                 //creamos una clase de recargo para aÃ±adir los recargos al objet ode la api
-                x.facturas[0].recargos = new Recargos[arraycamporecargo.Length - 1];
+                factura.facturas[0].recargos = new Recargos[arraycamporecargo.Length - 1];
                 //recorremos el array y asignamos la informacion de los recargos
                 for (int i = 0; i < arraycamporecargo.Length - 1; i++)
                 {
                     //tenemos que crear un objeto por cada array de recargos (cada posicion)recarc
-                    x.facturas[0].recargos[i] = new Recargos();
+                    factura.facturas[0].recargos[i] = new Recargos();
                     // Inside a surcharge, fields are split on "|" and all parts are walked, so a
                     // trailing "|" only adds an empty part that matches no key.
                     string[] arraycampo = arraycamporecargo[i].Split('|');
@@ -150,7 +150,7 @@ namespace belritro
                                 // the same shape as the numeric fields.
                                 try
                                 {
-                                    x.facturas[0].recargos[i].nombre_recargo = arraycampos2[1];
+                                    factura.facturas[0].recargos[i].nombre_recargo = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -170,7 +170,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].recargos[i].porcentaje_recargo = arraycampos2[1];
+                                    factura.facturas[0].recargos[i].porcentaje_recargo = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -189,7 +189,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].recargos[i].valor_base_calculo_recargo = arraycampos2[1];
+                                    factura.facturas[0].recargos[i].valor_base_calculo_recargo = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -209,7 +209,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].recargos[i].valor_total_recargo = arraycampos2[1];
+                                    factura.facturas[0].recargos[i].valor_total_recargo = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -235,10 +235,10 @@ namespace belritro
                 // The array size is one less than the split count. An empty string gives a
                 // zero-length array, while text without any ";" also gives an empty array and its
                 // content is lost.
-                x.facturas[0].retenciones = new Retencion_Detalle[apr.Length - 1];
+                factura.facturas[0].retenciones = new Retencion_Detalle[apr.Length - 1];
                 for (int iapr = 0; iapr < apr.Length - 1; iapr++)
                 {
-                    x.facturas[0].retenciones[iapr] = new Retencion_Detalle();
+                    factura.facturas[0].retenciones[iapr] = new Retencion_Detalle();
                     // Each withholding's fields are separated by "|" inside its group.
                     string[] arreten = apr[iapr].Split('|');
 
@@ -254,7 +254,7 @@ namespace belritro
                                 {
                                     // Convert.ToInt32 throws on non-numeric or out-of-range text.
                                     // The code then stays 0 and the error is appended to log.txt.
-                                    x.facturas[0].retenciones[iapr].codigo = Convert.ToInt32(arraycampos2[1]);
+                                    factura.facturas[0].retenciones[iapr].codigo = Convert.ToInt32(arraycampos2[1]);
                                 }
                                 catch (Exception e)
                                 {
@@ -275,7 +275,7 @@ namespace belritro
                                     // Percentages and amounts stay as text and are passed through
                                     // unchanged, so the decimal format is whatever the caller
                                     // sent.
-                                    x.facturas[0].retenciones[iapr].porcentaje = arraycampos2[1];
+                                    factura.facturas[0].retenciones[iapr].porcentaje = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -293,7 +293,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].retenciones[iapr].valor_base = arraycampos2[1];
+                                    factura.facturas[0].retenciones[iapr].valor_base = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -311,7 +311,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].retenciones[iapr].valor_retenido = arraycampos2[1];
+                                    factura.facturas[0].retenciones[iapr].valor_retenido = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -336,10 +336,10 @@ namespace belritro
 
                 // This holds one Descuentos per ";"-terminated group. Two groups need text like
                 // "...|;...|;".
-                x.facturas[0].descuentos = new Descuentos[array.Length - 1];
+                factura.facturas[0].descuentos = new Descuentos[array.Length - 1];
                 for (int i = 0; i < array.Length - 1; i++)
                 {
-                    x.facturas[0].descuentos[i] = new Descuentos();
+                    factura.facturas[0].descuentos[i] = new Descuentos();
                     string[] arraycampos = array[i].Split('|');
                     //recorremos el array enviado
                     for (int ii = 0; ii < arraycampos.Length; ii++)
@@ -353,7 +353,7 @@ namespace belritro
                                 {
                                     // codigo_descuento must be an integer. A bad value leaves 0
                                     // and logs the error.
-                                    x.facturas[0].descuentos[i].codigo_descuento = Convert.ToInt32(arraycampos2[1]);
+                                    factura.facturas[0].descuentos[i].codigo_descuento = Convert.ToInt32(arraycampos2[1]);
                                 }
                                 catch (Exception e)
                                 {
@@ -371,7 +371,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].descuentos[i].porcentaje_descuento = arraycampos2[1];
+                                    factura.facturas[0].descuentos[i].porcentaje_descuento = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -389,7 +389,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].descuentos[i].valor_base_calculo_descuento = arraycampos2[1];
+                                    factura.facturas[0].descuentos[i].valor_base_calculo_descuento = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -407,7 +407,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].descuentos[i].valor_total_descuento = arraycampos2[1];
+                                    factura.facturas[0].descuentos[i].valor_total_descuento = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -430,8 +430,8 @@ namespace belritro
                 string[] arraycamposgenerales = generalidades.Split('|');
                 // These replace the instances created at the top. Any values set on them earlier
                 // would be dropped, but none are set before this point.
-                x.generalidades.integrador = new Integrador();
-                x.generalidades.notificacion = new Notificacion();
+                factura.generalidades.integrador = new Integrador();
+                factura.generalidades.notificacion = new Notificacion();
                 // The loop stops at Length-1, like the other flat lists.
                 for (int ii = 0; ii < arraycamposgenerales.Length - 1; ii++)
                 {
@@ -443,7 +443,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.integrador.tipo = arraycampos2[1];
+                                factura.generalidades.integrador.tipo = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -461,7 +461,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.integrador.nombre = arraycampos2[1];
+                                factura.generalidades.integrador.nombre = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -481,7 +481,7 @@ namespace belritro
                             {
                                 // tipo_ambiente_dian and version are integers. An unparsable value
                                 // keeps 0 and is logged.
-                                x.generalidades.tipo_ambiente_dian = Convert.ToInt32(arraycampos2[1]);
+                                factura.generalidades.tipo_ambiente_dian = Convert.ToInt32(arraycampos2[1]);
                             }
                             catch (Exception e)
                             {
@@ -499,7 +499,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.version = Convert.ToInt32(arraycampos2[1]);
+                                factura.generalidades.version = Convert.ToInt32(arraycampos2[1]);
                             }
                             catch (Exception e)
                             {
@@ -517,7 +517,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.identificador_transmision = arraycampos2[1];
+                                factura.generalidades.identificador_transmision = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -535,7 +535,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.rg_tipo = arraycampos2[1];
+                                factura.generalidades.rg_tipo = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -546,7 +546,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.generalidades.rg_tipo = ""; }
+                        else { factura.generalidades.rg_tipo = ""; }
                     }
                     else if (arraycampos2[0] == "rg_base_64")
                     {
@@ -558,7 +558,7 @@ namespace belritro
                                 // The value is passed through base64(). What it produces depends
                                 // on that helper; an exception thrown there is logged and the
                                 // member stays unset.
-                                x.generalidades.rg_base_64 = base64(arraycampos2[1]);
+                                factura.generalidades.rg_base_64 = base64(arraycampos2[1]);
                             }
                             catch (Exception e)
                             {
@@ -569,7 +569,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else x.generalidades.rg_base_64 = "";
+                        else factura.generalidades.rg_base_64 = "";
                     }
                     else if (arraycampos2[0] == "rg_px_qr_x")
                     {
@@ -579,7 +579,7 @@ namespace belritro
                             {
                                 // Coordinates and sizes are kept as text and go into the rg_px_qr
                                 // object created at the top.
-                                x.generalidades.rg_px_qr.x = arraycampos2[1];
+                                factura.generalidades.rg_px_qr.x = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -597,7 +597,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.rg_px_qr.y = arraycampos2[1];
+                                factura.generalidades.rg_px_qr.y = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -615,7 +615,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.rg_px_qr.size = arraycampos2[1];
+                                factura.generalidades.rg_px_qr.size = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -635,7 +635,7 @@ namespace belritro
                             {
                                 // These fill rg_px_cufe, which is also created at the top because
                                 // this block never creates it.
-                                x.generalidades.rg_px_cufe.x = arraycampos2[1];
+                                factura.generalidades.rg_px_cufe.x = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -653,7 +653,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.rg_px_cufe.y = arraycampos2[1];
+                                factura.generalidades.rg_px_cufe.y = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -671,7 +671,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.rg_px_cufe.size = arraycampos2[1];
+                                factura.generalidades.rg_px_cufe.size = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -691,7 +691,7 @@ namespace belritro
                             {
                                 // es_automatico stays text. No boolean conversion is done, so the
                                 // caller's spelling is what gets sent.
-                                x.generalidades.notificacion.es_automatico = arraycampos2[1];
+                                factura.generalidades.notificacion.es_automatico = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -709,7 +709,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.notificacion.correo_obligado = arraycampos2[1];
+                                factura.generalidades.notificacion.correo_obligado = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -727,7 +727,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.notificacion.asunto = arraycampos2[1];
+                                factura.generalidades.notificacion.asunto = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -745,7 +745,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.generalidades.notificacion.con_copia = arraycampos2[1];
+                                factura.generalidades.notificacion.con_copia = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -756,7 +756,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else x.generalidades.notificacion.con_copia = "";
+                        else factura.generalidades.notificacion.con_copia = "";
                     }
                 }
             }
@@ -764,7 +764,7 @@ namespace belritro
             if (valor_factura != "N/A")
             {
                 //creamos una nueva instancia de valor factura para la estructura json(valor por defecto)
-                x.facturas[0].valor_factura = new Valor_Facturavp();
+                factura.facturas[0].valor_factura = new Valor_Facturavp();
                 // Totals form one flat "|"-separated list and must end with "|".
                 string[] arraycamposgenerales = valor_factura.Split('|');
                 for (int ii = 0; ii < arraycamposgenerales.Length - 1; ii++)
@@ -777,7 +777,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_total_a_pagar = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_total_a_pagar = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -795,7 +795,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_total_reteica = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_total_reteica = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -813,7 +813,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_total_retefuente = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_total_retefuente = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -831,7 +831,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_total_reteiva = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_total_reteiva = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -849,7 +849,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_base_mas_impuestos = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_base_mas_impuestos = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -867,7 +867,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_base = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_base = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -878,7 +878,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].valor_factura.valor_base = ""; }
+                        else { factura.facturas[0].valor_factura.valor_base = ""; }
                     }
                     else if (arraycampos2[0] == "valor_base_calculo_impuestos")
                     {
@@ -886,7 +886,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_base_calculo_impuestos = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_base_calculo_impuestos = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -897,7 +897,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].valor_factura.valor_base_calculo_impuestos = ""; }
+                        else { factura.facturas[0].valor_factura.valor_base_calculo_impuestos = ""; }
                     }
                     else if (arraycampos2[0] == "valor_anticipo")
                     {
@@ -905,7 +905,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_anticipo = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_anticipo = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -916,7 +916,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].valor_factura.valor_anticipo = ""; }
+                        else { factura.facturas[0].valor_factura.valor_anticipo = ""; }
                     }
                     else if (arraycampos2[0] == "valor_descuento_total")
                     {
@@ -924,7 +924,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_descuento_total = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_descuento_total = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -935,7 +935,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].valor_factura.valor_descuento_total = ""; }
+                        else { factura.facturas[0].valor_factura.valor_descuento_total = ""; }
                     }
                     else if (arraycampos2[0] == "valor_total_recargos")
                     {
@@ -943,7 +943,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_total_recargos = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_total_recargos = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -954,7 +954,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].valor_factura.valor_total_recargos = ""; }
+                        else { factura.facturas[0].valor_factura.valor_total_recargos = ""; }
                     }
                     else if (arraycampos2[0] == "valor_total_impuesto_1")
                     {
@@ -962,7 +962,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_total_impuesto_1 = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_total_impuesto_1 = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -973,7 +973,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].valor_factura.valor_total_impuesto_1 = ""; }
+                        else { factura.facturas[0].valor_factura.valor_total_impuesto_1 = ""; }
                     }
                     else if (arraycampos2[0] == "valor_total_impuesto_2")
                     {
@@ -981,7 +981,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_total_impuesto_2 = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_total_impuesto_2 = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -992,7 +992,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].valor_factura.valor_total_impuesto_2 = ""; }
+                        else { factura.facturas[0].valor_factura.valor_total_impuesto_2 = ""; }
                     }
                     else if (arraycampos2[0] == "valor_total_impuesto_3")
                     {
@@ -1000,7 +1000,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_total_impuesto_3 = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_total_impuesto_3 = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1011,7 +1011,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].valor_factura.valor_total_impuesto_3 = ""; }
+                        else { factura.facturas[0].valor_factura.valor_total_impuesto_3 = ""; }
                     }
                     else if (arraycampos2[0] == "valor_total_impuesto_4")
                     {
@@ -1019,7 +1019,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.valor_total_impuesto_4 = arraycampos2[1];
+                                factura.facturas[0].valor_factura.valor_total_impuesto_4 = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1030,7 +1030,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].valor_factura.valor_total_impuesto_4 = ""; }
+                        else { factura.facturas[0].valor_factura.valor_total_impuesto_4 = ""; }
                     }
                     else if (arraycampos2[0] == "total_factura")
                     {
@@ -1038,7 +1038,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].valor_factura.total_factura = arraycampos2[1];
+                                factura.facturas[0].valor_factura.total_factura = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1049,7 +1049,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].valor_factura.total_factura = ""; }
+                        else { factura.facturas[0].valor_factura.total_factura = ""; }
                     }
                 }
             }
@@ -1061,10 +1061,10 @@ namespace belritro
                 string[] arraycampoimpuesto = impuestos.Split(';');
                 // The tax array size equals the number of ";"-terminated groups. For
                 // "codigo_impuesto=1|porcentaje_impuesto=19|;" it is 1.
-                x.facturas[0].impuestos = new Impuestos[arraycampoimpuesto.Length - 1];
+                factura.facturas[0].impuestos = new Impuestos[arraycampoimpuesto.Length - 1];
                 for (int iimps = 0; iimps < arraycampoimpuesto.Length - 1; iimps++)
                 {
-                    x.facturas[0].impuestos[iimps] = new Impuestos();
+                    factura.facturas[0].impuestos[iimps] = new Impuestos();
                     string[] arraycampo = arraycampoimpuesto[iimps].Split('|');
 
                     for (int ii = 0; ii < arraycampo.Length; ii++)
@@ -1079,7 +1079,7 @@ namespace belritro
                                 {
                                     // An unparsable code keeps 0 and is logged, which is the same
                                     // value "N/A" sets in the else branch.
-                                    x.facturas[0].impuestos[iimps].codigo_impuesto = Convert.ToInt32(arraycampos2[1]);
+                                    factura.facturas[0].impuestos[iimps].codigo_impuesto = Convert.ToInt32(arraycampos2[1]);
                                 }
                                 catch (Exception e)
                                 {
@@ -1090,7 +1090,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].impuestos[iimps].codigo_impuesto = 0; }
+                            else { factura.facturas[0].impuestos[iimps].codigo_impuesto = 0; }
                         }
                         else if (arraycampos2[0] == "porcentaje_impuesto")
                         {
@@ -1098,7 +1098,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].impuestos[iimps].porcentaje_impuesto = arraycampos2[1];
+                                    factura.facturas[0].impuestos[iimps].porcentaje_impuesto = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -1109,7 +1109,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].impuestos[iimps].porcentaje_impuesto = ""; }
+                            else { factura.facturas[0].impuestos[iimps].porcentaje_impuesto = ""; }
 
                         }
                         else if (arraycampos2[0] == "valor_base_calculo_impuesto")
@@ -1118,7 +1118,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].impuestos[iimps].valor_base_calculo_impuesto = arraycampos2[1];
+                                    factura.facturas[0].impuestos[iimps].valor_base_calculo_impuesto = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -1129,7 +1129,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].impuestos[iimps].valor_base_calculo_impuesto = ""; }
+                            else { factura.facturas[0].impuestos[iimps].valor_base_calculo_impuesto = ""; }
 
                         }
                         else if (arraycampos2[0] == "valor_total_impuesto")
@@ -1138,7 +1138,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].impuestos[iimps].valor_total_impuesto = arraycampos2[1];
+                                    factura.facturas[0].impuestos[iimps].valor_total_impuesto = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -1149,7 +1149,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].impuestos[iimps].valor_total_impuesto = ""; }
+                            else { factura.facturas[0].impuestos[iimps].valor_total_impuesto = ""; }
 
                         }
                     }
@@ -1160,7 +1160,7 @@ namespace belritro
             if (encabezado != "N/A")
             {
                 //creamos una nueva instancia del encabezado para la estructura de la clase json
-                x.facturas[0].encabezado = new Encabezadovp();
+                factura.facturas[0].encabezado = new Encabezadovp();
 
                 // Notes are only read when encabezado is not "N/A", because the header object they
                 // live in is rebuilt just above.
@@ -1183,10 +1183,10 @@ namespace belritro
                     
                     // Only one note slot exists. Every ";"-terminated group's pairs are gathered
                     // into nota[0].
-                    x.facturas[0].encabezado.nota = new string[1];
+                    factura.facturas[0].encabezado.nota = new string[1];
                     for (int i = 0; i < 1; i++)
                     {
-                        x.facturas[0].encabezado.nota[i] = "";
+                        factura.facturas[0].encabezado.nota[i] = "";
                     }
                     // A notes string with no ";" leaves nota[0] as "".
                     string concatenar = "";
@@ -1195,7 +1195,7 @@ namespace belritro
                         string[] notesplit = noteguard[i].Split('|');                        
                         Cadena notca = new Cadena();
                         notca.Relleno = "";
-                        x.facturas[0].encabezado.nota[0] = notca.Relleno;
+                        factura.facturas[0].encabezado.nota[0] = notca.Relleno;
                         // Single quotes are used as written. The result is a string value that
                         // only looks like JSON, and the serializer escapes it as one string.
                         string templetefn = "";
@@ -1218,19 +1218,19 @@ namespace belritro
                         // "<puntoycoma>" stands in for ";" inside note text, because a raw ";"
                         // would already have split the groups. It is restored only after
                         // splitting.
-                        x.facturas[0].encabezado.nota[0] = concatenarOut.Replace("<puntoycoma>", ";");
+                        factura.facturas[0].encabezado.nota[0] = concatenarOut.Replace("<puntoycoma>", ";");
                     }
                 }
                 else
                 {
                     //creamos una nueva nota imputada por si ubiese error en la variable nota o sea enviada en blanco
-                    x.facturas[0].encabezado.nota = new string[1];
+                    factura.facturas[0].encabezado.nota = new string[1];
                     // With no notes, the header still sends a one-element array holding "", not
                     // null.
-                    x.facturas[0].encabezado.nota[0] = "";
+                    factura.facturas[0].encabezado.nota[0] = "";
                     Cadena notca = new Cadena();
                     notca.Relleno = "";
-                    x.facturas[0].encabezado.nota[0] = notca.Relleno;
+                    factura.facturas[0].encabezado.nota[0] = notca.Relleno;
                     OtrosNotas not = new OtrosNotas();
 
 
@@ -1250,7 +1250,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].encabezado.id_factura = arraycampos2[1];
+                                factura.facturas[0].encabezado.id_factura = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1261,7 +1261,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].encabezado.id_factura = ""; }
+                        else { factura.facturas[0].encabezado.id_factura = ""; }
                     }
                     else if (arraycampos2[0] == "fecha")
                     {
@@ -1269,7 +1269,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].encabezado.fecha = arraycampos2[1];
+                                factura.facturas[0].encabezado.fecha = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1280,7 +1280,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].encabezado.fecha = ""; }
+                        else { factura.facturas[0].encabezado.fecha = ""; }
                     }
                     else if (arraycampos2[0] == "hora")
                     {
@@ -1288,7 +1288,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].encabezado.hora = arraycampos2[1];
+                                factura.facturas[0].encabezado.hora = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1299,7 +1299,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].encabezado.hora = ""; }
+                        else { factura.facturas[0].encabezado.hora = ""; }
                     }
                     else if (arraycampos2[0] == "moneda")
                     {
@@ -1307,7 +1307,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].encabezado.moneda = arraycampos2[1];
+                                factura.facturas[0].encabezado.moneda = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1318,7 +1318,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].encabezado.moneda = ""; }
+                        else { factura.facturas[0].encabezado.moneda = ""; }
                     }
                     else if (arraycampos2[0] == "tipo_factura")
                     {
@@ -1328,7 +1328,7 @@ namespace belritro
                             {
                                 // tipo_factura must be an integer. "N/A" forces 0, while a bad
                                 // value keeps the default 0 and is logged.
-                                x.facturas[0].encabezado.tipo_factura = Convert.ToInt32(arraycampos2[1]);
+                                factura.facturas[0].encabezado.tipo_factura = Convert.ToInt32(arraycampos2[1]);
                             }
                             catch (Exception e)
                             {
@@ -1339,7 +1339,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].encabezado.tipo_factura = 0; }
+                        else { factura.facturas[0].encabezado.tipo_factura = 0; }
                     }
                     else if (arraycampos2[0] == "metodo_de_pago")
                     {
@@ -1349,7 +1349,7 @@ namespace belritro
                             {
                                 // metodo_de_pago has no else branch, so "N/A" leaves it at its
                                 // integer default of 0.
-                                x.facturas[0].encabezado.metodo_de_pago = Convert.ToInt32(arraycampos2[1]);
+                                factura.facturas[0].encabezado.metodo_de_pago = Convert.ToInt32(arraycampos2[1]);
                             }
                             catch (Exception e)
                             {
@@ -1367,7 +1367,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].encabezado.tipo_de_pago = Convert.ToInt32(arraycampos2[1]);
+                                factura.facturas[0].encabezado.tipo_de_pago = Convert.ToInt32(arraycampos2[1]);
                             }
                             catch (Exception e)
                             {
@@ -1378,7 +1378,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].encabezado.tipo_de_pago = 41; }
+                        else { factura.facturas[0].encabezado.tipo_de_pago = 41; }
                     }
                     else if (arraycampos2[0] == "identificador_de_pago")
                     {
@@ -1386,7 +1386,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].encabezado.identificador_de_pago = arraycampos2[1];
+                                factura.facturas[0].encabezado.identificador_de_pago = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1397,7 +1397,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].encabezado.identificador_de_pago = ""; }
+                        else { factura.facturas[0].encabezado.identificador_de_pago = ""; }
                     }
                     else if (arraycampos2[0] == "numero_resolucion_facturacion")
                     {
@@ -1405,7 +1405,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].encabezado.numero_resolucion_facturacion = arraycampos2[1];
+                                factura.facturas[0].encabezado.numero_resolucion_facturacion = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1416,7 +1416,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].encabezado.numero_resolucion_facturacion = ""; }
+                        else { factura.facturas[0].encabezado.numero_resolucion_facturacion = ""; }
                     }
                     else if (arraycampos2[0] == "fecha_vencimiento")
                     {
@@ -1424,7 +1424,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].encabezado.fecha_vencimiento = arraycampos2[1];
+                                factura.facturas[0].encabezado.fecha_vencimiento = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1435,7 +1435,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].encabezado.fecha_vencimiento = ""; }
+                        else { factura.facturas[0].encabezado.fecha_vencimiento = ""; }
                     }
                     else if (arraycampos2[0] == "numero_orden")
                     {
@@ -1443,7 +1443,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].encabezado.numero_orden = arraycampos2[1];
+                                factura.facturas[0].encabezado.numero_orden = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1454,7 +1454,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].encabezado.numero_orden = ""; }
+                        else { factura.facturas[0].encabezado.numero_orden = ""; }
                     }
                     else if (arraycampos2[0] == "prefijo")
                     {
@@ -1462,7 +1462,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].encabezado.prefijo = arraycampos2[1];
+                                factura.facturas[0].encabezado.prefijo = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1473,7 +1473,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].encabezado.prefijo = ""; }
+                        else { factura.facturas[0].encabezado.prefijo = ""; }
                     }
                 }
             }
@@ -1491,10 +1491,10 @@ namespace belritro
                     // and the array holds "O-13" and "O-15".
                     string[] inf13 = resp_calidades_atributos.Split('|');
                     // Text with no "|" gives a zero-length array, so its single value is lost.
-                    x.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new string[(inf13.Length) - 1];
+                    factura.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new string[(inf13.Length) - 1];
                     for (int iinf13 = 0; iinf13 < (inf13.Length) - 1; iinf13++)
                     {
-                        x.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[iinf13] = inf13[iinf13];
+                        factura.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[iinf13] = inf13[iinf13];
                     }
 
                 }
@@ -1502,8 +1502,8 @@ namespace belritro
                 {
                     // "N/A" still sends one empty entry, so the array is never null or empty in
                     // the JSON.
-                    x.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new string[1];
-                    x.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[0] = "";
+                    factura.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos = new string[1];
+                    factura.facturas[0].informacion_adquiriente.RUT.resp_calidades_atributos[0] = "";
                 }
                 //EN CASO DE QUE NO LLEGUE UN ARRAY PERO SI SU REEMPLAZO               
                 if (usuario_aduanero != "N/A")
@@ -1512,18 +1512,18 @@ namespace belritro
                     // This follows the same "|"-terminated rule as resp_calidades_atributos.
                     string[] inf2 = usuario_aduanero.Split('|');
 
-                    x.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new string[(inf2.Length) - 1];
+                    factura.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new string[(inf2.Length) - 1];
                     for (int iinf2 = 0; iinf2 < (inf2.Length) - 1; iinf2++)
                     {
-                        x.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[iinf2] = inf2[iinf2];
+                        factura.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[iinf2] = inf2[iinf2];
                     }
 
                 }
                 else
                 {
                     // "N/A" sends a single "" entry.
-                    x.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new string[1];
-                    x.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[0] = "";
+                    factura.facturas[0].informacion_adquiriente.RUT.usuario_aduanero = new string[1];
+                    factura.facturas[0].informacion_adquiriente.RUT.usuario_aduanero[0] = "";
                 }
                 //EN CASO DE QUE EXISTA NOMBRE
                 if (nombre != "N/A")
@@ -1531,7 +1531,7 @@ namespace belritro
                     // Name is only built when nombre is not "N/A"; otherwise
                     // informacion_adquiriente.nombre is left as the class default.
                     string[] nombinf = nombre.Split('|');
-                    x.facturas[0].informacion_adquiriente.nombre = new Nombre();
+                    factura.facturas[0].informacion_adquiriente.nombre = new Nombre();
                     // This loop walks every "|" part including the last one, so here, unlike the
                     // flat lists, the final field is kept even without a trailing "|".
                     for (int i = 0; i < nombinf.Length; i++)
@@ -1545,7 +1545,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].informacion_adquiriente.nombre.razon_social = arrayin[1];
+                                    factura.facturas[0].informacion_adquiriente.nombre.razon_social = arrayin[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -1556,7 +1556,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].informacion_adquiriente.nombre.razon_social = ""; }
+                            else { factura.facturas[0].informacion_adquiriente.nombre.razon_social = ""; }
                         }
                         else if (arrayin[0] == "primer_nombre")
                         {
@@ -1564,7 +1564,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].informacion_adquiriente.nombre.primer_nombre = arrayin[1];
+                                    factura.facturas[0].informacion_adquiriente.nombre.primer_nombre = arrayin[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -1575,7 +1575,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].informacion_adquiriente.nombre.primer_nombre = ""; }
+                            else { factura.facturas[0].informacion_adquiriente.nombre.primer_nombre = ""; }
                         }
                         else if (arrayin[0] == "segundo_nombre")
                         {
@@ -1583,7 +1583,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].informacion_adquiriente.nombre.segundo_nombre = arrayin[1];
+                                    factura.facturas[0].informacion_adquiriente.nombre.segundo_nombre = arrayin[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -1594,7 +1594,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].informacion_adquiriente.nombre.segundo_nombre = ""; }
+                            else { factura.facturas[0].informacion_adquiriente.nombre.segundo_nombre = ""; }
                         }
                         else if (arrayin[0] == "apellido")
                         {
@@ -1602,7 +1602,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].informacion_adquiriente.nombre.apellido = arrayin[1];
+                                    factura.facturas[0].informacion_adquiriente.nombre.apellido = arrayin[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -1613,7 +1613,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].informacion_adquiriente.nombre.apellido = ""; }
+                            else { factura.facturas[0].informacion_adquiriente.nombre.apellido = ""; }
                         }
                     }
                 }
@@ -1631,7 +1631,7 @@ namespace belritro
                             {
                                 // tipo_contribuyente, tipo_regimen and tipo_identificacion are
                                 // integers. "N/A" sets 0, and a bad value keeps 0 and is logged.
-                                x.facturas[0].informacion_adquiriente.tipo_contribuyente = Convert.ToInt32(arraycampos2[1]);
+                                factura.facturas[0].informacion_adquiriente.tipo_contribuyente = Convert.ToInt32(arraycampos2[1]);
                             }
                             catch (Exception e)
                             {
@@ -1642,7 +1642,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.tipo_contribuyente = 0; }
+                        else { factura.facturas[0].informacion_adquiriente.tipo_contribuyente = 0; }
                     }
                     else if (arraycampos2[0] == "tipo_regimen")
                     {
@@ -1650,7 +1650,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.tipo_regimen = Convert.ToInt32(arraycampos2[1]);
+                                factura.facturas[0].informacion_adquiriente.tipo_regimen = Convert.ToInt32(arraycampos2[1]);
                             }
                             catch (Exception e)
                             {
@@ -1661,7 +1661,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.tipo_regimen = 0; }
+                        else { factura.facturas[0].informacion_adquiriente.tipo_regimen = 0; }
                     }
                     else if (arraycampos2[0] == "tipo_identificacion")
                     {
@@ -1669,7 +1669,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.tipo_identificacion = Convert.ToInt32(arraycampos2[1]);
+                                factura.facturas[0].informacion_adquiriente.tipo_identificacion = Convert.ToInt32(arraycampos2[1]);
                             }
                             catch (Exception e)
                             {
@@ -1680,7 +1680,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.tipo_identificacion = 0; }
+                        else { factura.facturas[0].informacion_adquiriente.tipo_identificacion = 0; }
                     }
                     else if (arraycampos2[0] == "identificacion")
                     {
@@ -1688,7 +1688,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.identificacion = arraycampos2[1];
+                                factura.facturas[0].informacion_adquiriente.identificacion = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1699,7 +1699,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.identificacion = "0"; }
+                        else { factura.facturas[0].informacion_adquiriente.identificacion = "0"; }
                     }
                     else if (arraycampos2[0] == "correo_electronico")
                     {
@@ -1707,7 +1707,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.correo_electronico = arraycampos2[1];
+                                factura.facturas[0].informacion_adquiriente.correo_electronico = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1718,7 +1718,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.correo_electronico = ""; }
+                        else { factura.facturas[0].informacion_adquiriente.correo_electronico = ""; }
                     }
                     else if (arraycampos2[0] == "numero_movil")
                     {
@@ -1726,7 +1726,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.numero_movil = arraycampos2[1];
+                                factura.facturas[0].informacion_adquiriente.numero_movil = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1737,7 +1737,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.numero_movil = ""; }
+                        else { factura.facturas[0].informacion_adquiriente.numero_movil = ""; }
                     }
                     else if (arraycampos2[0] == "nombre_ciudad")
                     {
@@ -1745,7 +1745,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.nombre_ciudad = arraycampos2[1];
+                                factura.facturas[0].informacion_adquiriente.nombre_ciudad = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1756,7 +1756,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.nombre_ciudad = ""; }
+                        else { factura.facturas[0].informacion_adquiriente.nombre_ciudad = ""; }
                     }
                     else if (arraycampos2[0] == "nombre_departamento")
                     {
@@ -1764,7 +1764,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.nombre_departamento = arraycampos2[1];
+                                factura.facturas[0].informacion_adquiriente.nombre_departamento = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1775,7 +1775,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.nombre_departamento = ""; }
+                        else { factura.facturas[0].informacion_adquiriente.nombre_departamento = ""; }
                     }
                     else if (arraycampos2[0] == "nombre_pais")
                     {
@@ -1783,7 +1783,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.nombre_pais = arraycampos2[1];
+                                factura.facturas[0].informacion_adquiriente.nombre_pais = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1794,7 +1794,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.nombre_pais = ""; }
+                        else { factura.facturas[0].informacion_adquiriente.nombre_pais = ""; }
                     }
                     else if (arraycampos2[0] == "departamento")
                     {
@@ -1802,7 +1802,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.departamento = arraycampos2[1];
+                                factura.facturas[0].informacion_adquiriente.departamento = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1813,7 +1813,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.departamento = ""; }
+                        else { factura.facturas[0].informacion_adquiriente.departamento = ""; }
                     }
                     else if (arraycampos2[0] == "zona")
                     {
@@ -1821,7 +1821,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.zona = arraycampos2[1];
+                                factura.facturas[0].informacion_adquiriente.zona = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1832,7 +1832,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.zona = ""; }
+                        else { factura.facturas[0].informacion_adquiriente.zona = ""; }
                     }
                     else if (arraycampos2[0] == "ciudad")
                     {
@@ -1840,7 +1840,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.ciudad = arraycampos2[1];
+                                factura.facturas[0].informacion_adquiriente.ciudad = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1851,7 +1851,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.ciudad = ""; }
+                        else { factura.facturas[0].informacion_adquiriente.ciudad = ""; }
                     }
                     else if (arraycampos2[0] == "direccion")
                     {
@@ -1859,7 +1859,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.direccion = arraycampos2[1];
+                                factura.facturas[0].informacion_adquiriente.direccion = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1870,7 +1870,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.direccion = ""; }
+                        else { factura.facturas[0].informacion_adquiriente.direccion = ""; }
                     }
                     else if (arraycampos2[0] == "pais")
                     {
@@ -1878,7 +1878,7 @@ namespace belritro
                         {
                             try
                             {
-                                x.facturas[0].informacion_adquiriente.pais = arraycampos2[1];
+                                factura.facturas[0].informacion_adquiriente.pais = arraycampos2[1];
                             }
                             catch (Exception e)
                             {
@@ -1889,7 +1889,7 @@ namespace belritro
                                 }
                             }
                         }
-                        else { x.facturas[0].informacion_adquiriente.pais = ""; }
+                        else { factura.facturas[0].informacion_adquiriente.pais = ""; }
                     }
                 }
             }
@@ -1903,21 +1903,21 @@ namespace belritro
                 // fewer groups than items) gets no withholdings.
                 string[] retenciones_detalless = retenciones_detalle.Split(';');
                 // One line object is created per ";"-terminated item. Two items need "...|;...|;".
-                x.facturas[0].detalle_factura = new Detalle_Facturavp[detalleFac.Length - 1];
+                factura.facturas[0].detalle_factura = new Detalle_Facturavp[detalleFac.Length - 1];
                 for (int iimps = 0; iimps < detalleFac.Length - 1; iimps++)
                 {
 
-                    x.facturas[0].detalle_factura[iimps] = new Detalle_Facturavp();
+                    factura.facturas[0].detalle_factura[iimps] = new Detalle_Facturavp();
                     // Within a line, each withholding ends with "!". For
                     // "codigo=6|porcentaje=2.5|!" the split gives 2 parts and one withholding.
                     string[] arraycampo2 = (iimps < retenciones_detalless.Length ? retenciones_detalless[iimps] : "").Split('!');
                     //creamos instancia de retencion_detalle que es una clase de la estructura de datos de la api
-                    x.facturas[0].detalle_factura[iimps].retenciones_detalle = new Retencion_Detalle[(arraycampo2.Length) - 1];
+                    factura.facturas[0].detalle_factura[iimps].retenciones_detalle = new Retencion_Detalle[(arraycampo2.Length) - 1];
 
                     for (int ir = 0; ir < (arraycampo2.Length) - 1; ir++)
                     {
 
-                        x.facturas[0].detalle_factura[iimps].retenciones_detalle[ir] = new Retencion_Detalle();
+                        factura.facturas[0].detalle_factura[iimps].retenciones_detalle[ir] = new Retencion_Detalle();
                         // Fields inside one line withholding are separated by "|".
                         string[] arraycampo = arraycampo2[ir].Split('|');
                         //comienza el recorrido del array apartir de la expresion regular split anteriormente aplicado
@@ -1931,7 +1931,7 @@ namespace belritro
                                 {
                                     try
                                     {
-                                        x.facturas[0].detalle_factura[iimps].retenciones_detalle[ir].codigo = Convert.ToInt32(arraycampos2[1]);
+                                        factura.facturas[0].detalle_factura[iimps].retenciones_detalle[ir].codigo = Convert.ToInt32(arraycampos2[1]);
                                     }
                                     catch (Exception e)
                                     {
@@ -1949,7 +1949,7 @@ namespace belritro
                                 {
                                     try
                                     {
-                                        x.facturas[0].detalle_factura[iimps].retenciones_detalle[ir].porcentaje = arraycampos2[1];
+                                        factura.facturas[0].detalle_factura[iimps].retenciones_detalle[ir].porcentaje = arraycampos2[1];
                                     }
                                     catch (Exception e)
                                     {
@@ -1967,7 +1967,7 @@ namespace belritro
                                 {
                                     try
                                     {
-                                        x.facturas[0].detalle_factura[iimps].retenciones_detalle[ir].valor_base = arraycampos2[1];
+                                        factura.facturas[0].detalle_factura[iimps].retenciones_detalle[ir].valor_base = arraycampos2[1];
                                     }
                                     catch (Exception e)
                                     {
@@ -1985,7 +1985,7 @@ namespace belritro
                                 {
                                     try
                                     {
-                                        x.facturas[0].detalle_factura[iimps].retenciones_detalle[ir].valor_retenido = arraycampos2[1];
+                                        factura.facturas[0].detalle_factura[iimps].retenciones_detalle[ir].valor_retenido = arraycampos2[1];
                                     }
                                     catch (Exception e)
                                     {
@@ -2007,11 +2007,11 @@ namespace belritro
                 for (int iimps = 0; iimps < detalleFac.Length - 1; iimps++)
                 {
                     //creamos instancias para las clases en la detalle factura
-                    x.facturas[0].detalle_factura[iimps].valores_unitarios = new Valores_Unitariosvp();
-                    x.facturas[0].detalle_factura[iimps].impuestos_detalle = new Impuestos_Detalle();
-                    x.facturas[0].detalle_factura[iimps].cargo_descuento = new Cargo_Descuento();
-                    x.facturas[0].detalle_factura[iimps].regalo = new Regalo();
-                    x.facturas[0].detalle_factura[iimps].codificacion_estandar = new Codificacion_Estandar();
+                    factura.facturas[0].detalle_factura[iimps].valores_unitarios = new Valores_Unitariosvp();
+                    factura.facturas[0].detalle_factura[iimps].impuestos_detalle = new Impuestos_Detalle();
+                    factura.facturas[0].detalle_factura[iimps].cargo_descuento = new Cargo_Descuento();
+                    factura.facturas[0].detalle_factura[iimps].regalo = new Regalo();
+                    factura.facturas[0].detalle_factura[iimps].codificacion_estandar = new Codificacion_Estandar();
 
                     // Line fields are separated by "|", and all parts are walked.
                     string[] arraycampo = detalleFac[iimps].Split('|');
@@ -2025,7 +2025,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].marca = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].marca = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2036,7 +2036,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].detalle_factura[iimps].marca = ""; }
+                            else { factura.facturas[0].detalle_factura[iimps].marca = ""; }
                         }
                         else if (arraycampos2[0] == "modelo")
                         {
@@ -2044,7 +2044,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].modelo = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].modelo = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2055,7 +2055,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].detalle_factura[iimps].modelo = ""; }
+                            else { factura.facturas[0].detalle_factura[iimps].modelo = ""; }
                         }
                         else if (arraycampos2[0] == "cod_grupo_bien_servicio")
                         {
@@ -2065,7 +2065,7 @@ namespace belritro
                                 {
                                     // cod_grupo_bien_servicio is an integer. "N/A" sets 999, while
                                     // a bad value keeps 0 and is logged.
-                                    x.facturas[0].detalle_factura[iimps].codificacion_estandar.cod_grupo_bien_servicio = Convert.ToInt32(arraycampos2[1]);
+                                    factura.facturas[0].detalle_factura[iimps].codificacion_estandar.cod_grupo_bien_servicio = Convert.ToInt32(arraycampos2[1]);
                                 }
                                 catch (Exception e)
                                 {
@@ -2078,7 +2078,7 @@ namespace belritro
                             }
                             else
                             {
-                                x.facturas[0].detalle_factura[iimps].codificacion_estandar.cod_grupo_bien_servicio = 999;
+                                factura.facturas[0].detalle_factura[iimps].codificacion_estandar.cod_grupo_bien_servicio = 999;
                             }
                         }
                         else if (arraycampos2[0] == "nombre_grupo_bien_servicio")
@@ -2087,7 +2087,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].codificacion_estandar.nombre_grupo_bien_servicio = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].codificacion_estandar.nombre_grupo_bien_servicio = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2098,7 +2098,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].detalle_factura[iimps].codificacion_estandar.nombre_grupo_bien_servicio = ""; }
+                            else { factura.facturas[0].detalle_factura[iimps].codificacion_estandar.nombre_grupo_bien_servicio = ""; }
                         }
                         else if (arraycampos2[0] == "cod_segmento_bien_servicio")
                         {
@@ -2106,7 +2106,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].codificacion_estandar.cod_segmento_bien_servicio = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].codificacion_estandar.cod_segmento_bien_servicio = arraycampos2[1];
 
                                 }
                                 catch (Exception e)
@@ -2118,7 +2118,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].detalle_factura[iimps].codificacion_estandar.cod_segmento_bien_servicio = ""; }
+                            else { factura.facturas[0].detalle_factura[iimps].codificacion_estandar.cod_segmento_bien_servicio = ""; }
 
                         }
                         else if (arraycampos2[0] == "cod_bien_servicio")
@@ -2127,7 +2127,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].codificacion_estandar.cod_bien_servicio = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].codificacion_estandar.cod_bien_servicio = arraycampos2[1];
 
                                 }
                                 catch (Exception e)
@@ -2139,7 +2139,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].detalle_factura[iimps].codificacion_estandar.cod_bien_servicio = ""; }
+                            else { factura.facturas[0].detalle_factura[iimps].codificacion_estandar.cod_bien_servicio = ""; }
                         }
                         else if (arraycampos2[0] == "valor_total_detalle_con_cargo_descuento")
                         {
@@ -2147,7 +2147,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valor_total_detalle_con_cargo_descuento = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valor_total_detalle_con_cargo_descuento = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2165,7 +2165,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valores_unitarios.valor_a_pagar = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valores_unitarios.valor_a_pagar = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2183,7 +2183,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valores_unitarios.valor_reteica = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valores_unitarios.valor_reteica = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2201,7 +2201,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valores_unitarios.valor_retefuente = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valores_unitarios.valor_retefuente = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2219,7 +2219,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valores_unitarios.valor_reteiva = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valores_unitarios.valor_reteiva = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2237,7 +2237,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valores_unitarios.valor_impuesto_4 = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valores_unitarios.valor_impuesto_4 = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2255,7 +2255,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valores_unitarios.valor_impuesto_3 = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valores_unitarios.valor_impuesto_3 = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2273,7 +2273,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valores_unitarios.valor_impuesto_2 = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valores_unitarios.valor_impuesto_2 = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2291,7 +2291,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valores_unitarios.valor_impuesto_1 = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valores_unitarios.valor_impuesto_1 = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2309,7 +2309,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valores_unitarios.valor_con_descuento = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valores_unitarios.valor_con_descuento = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2327,7 +2327,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valores_unitarios.valor_descuento = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valores_unitarios.valor_descuento = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2345,7 +2345,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].impuestos_detalle.valor_impuesto = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].impuestos_detalle.valor_impuesto = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2363,7 +2363,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].impuestos_detalle.valor_base_impuesto = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].impuestos_detalle.valor_base_impuesto = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2381,7 +2381,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].impuestos_detalle.porcentaje_impuesto = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].impuestos_detalle.porcentaje_impuesto = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2399,7 +2399,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].impuestos_detalle.codigo_impuesto = Convert.ToInt32(arraycampos2[1]);
+                                    factura.facturas[0].detalle_factura[iimps].impuestos_detalle.codigo_impuesto = Convert.ToInt32(arraycampos2[1]);
                                 }
                                 catch (Exception e)
                                 {
@@ -2417,7 +2417,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].cargo_descuento.valor_cargo_descuento = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].cargo_descuento.valor_cargo_descuento = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2435,7 +2435,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].cargo_descuento.valor_base_cargo_descuento = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].cargo_descuento.valor_base_cargo_descuento = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2453,7 +2453,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].cargo_descuento.porcentaje_cargo_descuento = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].cargo_descuento.porcentaje_cargo_descuento = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2474,7 +2474,7 @@ namespace belritro
                                     // Convert.ToBoolean accepts "true" or "false" in any letter
                                     // case. Anything else, such as "1", throws, is logged, and
                                     // leaves false.
-                                    x.facturas[0].detalle_factura[iimps].cargo_descuento.es_descuento = Convert.ToBoolean(arraycampos2[1]);
+                                    factura.facturas[0].detalle_factura[iimps].cargo_descuento.es_descuento = Convert.ToBoolean(arraycampos2[1]);
                                 }
                                 catch (Exception e)
                                 {
@@ -2492,7 +2492,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].regalo.precio_referencia = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].regalo.precio_referencia = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2510,7 +2510,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].regalo.cod_precio_referencia = Convert.ToInt32(arraycampos2[1]);
+                                    factura.facturas[0].detalle_factura[iimps].regalo.cod_precio_referencia = Convert.ToInt32(arraycampos2[1]);
                                 }
                                 catch (Exception e)
                                 {
@@ -2528,7 +2528,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].regalo.es_regalo = Convert.ToBoolean(arraycampos2[1]);
+                                    factura.facturas[0].detalle_factura[iimps].regalo.es_regalo = Convert.ToBoolean(arraycampos2[1]);
                                 }
                                 catch (Exception e)
                                 {
@@ -2547,7 +2547,7 @@ namespace belritro
                                 try
                                 {
                                     // numero_linea must be an integer. "N/A" sets 0.
-                                    x.facturas[0].detalle_factura[iimps].numero_linea = Convert.ToInt32(arraycampos2[1]);
+                                    factura.facturas[0].detalle_factura[iimps].numero_linea = Convert.ToInt32(arraycampos2[1]);
                                 }
                                 catch (Exception e)
                                 {
@@ -2558,7 +2558,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].detalle_factura[iimps].numero_linea = 0; }
+                            else { factura.facturas[0].detalle_factura[iimps].numero_linea = 0; }
 
                         }
                         else if (arraycampos2[0] == "cantidad")
@@ -2570,7 +2570,7 @@ namespace belritro
                                     // The input always uses "." as the decimal point. It is
                                     // swapped for SeparadorDecimal before Decimal.Parse, which
                                     // reads the number using the current culture.
-                                    x.facturas[0].detalle_factura[iimps].cantidad = Decimal.Parse(arraycampos2[1].Replace(".",SeparadorDecimal));
+                                    factura.facturas[0].detalle_factura[iimps].cantidad = Decimal.Parse(arraycampos2[1].Replace(".",SeparadorDecimal));
 
                                 }
                                 catch (Exception e)
@@ -2582,7 +2582,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].detalle_factura[iimps].cantidad = 0; }
+                            else { factura.facturas[0].detalle_factura[iimps].cantidad = 0; }
                         }
                         else if (arraycampos2[0] == "unidad_de_cantidad")
                         {
@@ -2590,7 +2590,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].unidad_de_cantidad = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].unidad_de_cantidad = arraycampos2[1];
                                 }
                                 catch (Exception e)
                                 {
@@ -2601,7 +2601,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].detalle_factura[iimps].unidad_de_cantidad = ""; }
+                            else { factura.facturas[0].detalle_factura[iimps].unidad_de_cantidad = ""; }
                         }
                         else if (arraycampos2[0] == "valor_unitario")
                         {
@@ -2609,7 +2609,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valor_unitario = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valor_unitario = arraycampos2[1];
 
                                 }
                                 catch (Exception e)
@@ -2621,7 +2621,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].detalle_factura[iimps].valor_unitario = ""; }
+                            else { factura.facturas[0].detalle_factura[iimps].valor_unitario = ""; }
                         }
                         else if (arraycampos2[0] == "descripcion")
                         {
@@ -2635,7 +2635,7 @@ namespace belritro
                                     // The markers "<inicio>", "<intercalado>", "~*~" and "<salto>"
                                     // stand in for text that the separators would otherwise break.
                                     // They become spaced "~|~" runs and a CRLF line break.
-                                    x.facturas[0].detalle_factura[iimps].descripcion = d.Replace("<inicio>", " ~|~~|~ ").Replace("<intercalado>", " ~|~ ").Replace("<salto>", " \r\n ").Replace("~*~", " ~|~ ");
+                                    factura.facturas[0].detalle_factura[iimps].descripcion = d.Replace("<inicio>", " ~|~~|~ ").Replace("<intercalado>", " ~|~ ").Replace("<salto>", " \r\n ").Replace("~*~", " ~|~ ");
 
                                 }
                                 catch (Exception e)
@@ -2647,7 +2647,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].detalle_factura[iimps].descripcion = ""; }
+                            else { factura.facturas[0].detalle_factura[iimps].descripcion = ""; }
                         }
                         else if (arraycampos2[0] == "valor_total_detalle")
                         {
@@ -2655,7 +2655,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].valor_total_detalle = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].valor_total_detalle = arraycampos2[1];
 
                                 }
                                 catch (Exception e)
@@ -2667,7 +2667,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].detalle_factura[iimps].valor_total_detalle = ""; }
+                            else { factura.facturas[0].detalle_factura[iimps].valor_total_detalle = ""; }
                         }
                         else if (arraycampos2[0] == "nota_detalle")
                         {
@@ -2675,7 +2675,7 @@ namespace belritro
                             {
                                 try
                                 {
-                                    x.facturas[0].detalle_factura[iimps].nota_detalle = arraycampos2[1];
+                                    factura.facturas[0].detalle_factura[iimps].nota_detalle = arraycampos2[1];
 
                                 }
                                 catch (Exception e)
@@ -2687,7 +2687,7 @@ namespace belritro
                                     }
                                 }
                             }
-                            else { x.facturas[0].detalle_factura[iimps].nota_detalle = ""; }
+                            else { factura.facturas[0].detalle_factura[iimps].nota_detalle = ""; }
                         }
                     }
                 }
@@ -2695,7 +2695,7 @@ namespace belritro
 
             // Serialization happens after every block is filled. Members that were never set go
             // out as null and are not omitted.
-            string json = Newtonsoft.Json.JsonConvert.SerializeObject(x, Newtonsoft.Json.Formatting.None);
+            string json = Newtonsoft.Json.JsonConvert.SerializeObject(factura, Newtonsoft.Json.Formatting.None);
             json = json.Trim();
             // The token is sent with a leading space before "Bearer".
             string bearer = " Bearer " + token;

@@ -2586,12 +2586,12 @@ namespace belritro
                     // descripcion_error. An empty reply, left by a failed Execute, deserializes to
                     // null, so no marker file is touched and the method returns the empty string.
                     // A reply that is not JSON is left null too, and returned as it is.
-                    dynamic a = null;
-                    try { a = JsonConvert.DeserializeObject<dynamic>(respuestaJSON); } catch (JsonException) { }
-                    if (a != null)
+                    dynamic respuesta_json = null;
+                    try { respuesta_json = JsonConvert.DeserializeObject<dynamic>(respuestaJSON); } catch (JsonException) { }
+                    if (respuesta_json != null)
                     {
-                        var codigo_error = a.codigo_error;
-                        var descripcion_error = a.descripcion_error;
+                        var codigo_error = respuesta_json.codigo_error;
+                        var descripcion_error = respuesta_json.descripcion_error;
                         // Codes 28 and 98 put the note on hold. A fresh "Error_8" marker is
                         // written, and for the rest of that calendar day further calls answer with
                         // code 8 without contacting the service.

@@ -29,9 +29,9 @@ namespace belritro
         /// </summary>
         public string nota_creditovp(string urlp, string token, string documento_obligado, string encabezado, string notas, string informacion_adquiriente, string nombre, string detalle_factura, string impuestos_detalle, string impuestos, string valnc, string generalidades, string informacion_factura, string resp_calidades_atributos, string usuario_aduanero, string recargos, string descuentos, string testid, string cambio_de_moneda, string retenciones, string retenciones_detalle, string ruta)
         {
-            // reg is what gets returned. It stays "" if the send is skipped by no marker branch
+            // json_respuesta is what gets returned. It stays "" if the send is skipped by no marker branch
             // and the post fails, so callers can receive an empty string.
-            string reg = "";
+            string json_respuesta = "";
             // An empty ruta is refused before any file or network work and returns code 5. Every
             // marker file and the DLL version lookup are built from ruta, so nothing below could
             // run without it.
@@ -44,8 +44,8 @@ namespace belritro
                 registro_error.resultado[0] = new Resultado();
                 registro_error.resultado[0].propiedad = "";
                 registro_error.resultado[0].descripcion = "";
-                reg = JsonConvert.SerializeObject(registro_error, Newtonsoft.Json.Formatting.None).Trim();
-                return reg;
+                json_respuesta = JsonConvert.SerializeObject(registro_error, Newtonsoft.Json.Formatting.None).Trim();
+                return json_respuesta;
             }
             // The version stamped into generalidades is read from belritro.dll inside ruta. If that
             // file is missing, generalidades is passed on as given, apart from the "||" collapse
@@ -156,7 +156,7 @@ namespace belritro
             direccion_consecutivo_procesado = direccion + "\\" + consecutivo_nota_credito;
 
             // intentos is 0 when the note should be sent now, and 1 when a marker already decided
-            // the answer stored in reg.
+            // the answer stored in json_respuesta.
             int intentos = 0;
 
             // The checks run in a fixed order: retry limit, then waiting, then processed. When
@@ -171,7 +171,7 @@ namespace belritro
                 registro_error.resultado[0] = new Resultado();
                 registro_error.resultado[0].propiedad = "";
                 registro_error.resultado[0].descripcion = "";
-                reg = JsonConvert.SerializeObject(registro_error, Newtonsoft.Json.Formatting.None).Trim();
+                json_respuesta = JsonConvert.SerializeObject(registro_error, Newtonsoft.Json.Formatting.None).Trim();
             }
             else if (File.Exists(direccion_consecutivo))
             {
@@ -195,7 +195,7 @@ namespace belritro
                     registro_error.resultado[0] = new Resultado();
                     registro_error.resultado[0].propiedad = "";
                     registro_error.resultado[0].descripcion = "";
-                    reg = JsonConvert.SerializeObject(registro_error, Newtonsoft.Json.Formatting.None).Trim();
+                    json_respuesta = JsonConvert.SerializeObject(registro_error, Newtonsoft.Json.Formatting.None).Trim();
                 }
                 else
                 {
@@ -215,7 +215,7 @@ namespace belritro
                 registro_error.resultado[0] = new Resultado();
                 registro_error.resultado[0].propiedad = "";
                 registro_error.resultado[0].descripcion = "";
-                reg = JsonConvert.SerializeObject(registro_error, Newtonsoft.Json.Formatting.None).Trim();
+                json_respuesta = JsonConvert.SerializeObject(registro_error, Newtonsoft.Json.Formatting.None).Trim();
             }
             // Everything below, from building the JSON to posting it and updating the markers,
             // runs only when no marker blocked the note.
@@ -1330,10 +1330,10 @@ namespace belritro
                             {
                                 if (zz[j] != "")
                                 {
-                                    // Each piece needs a ':'. Without one, zzzz1[1] throws and the
+                                    // Each piece needs a ':'. Without one, par[1] throws and the
                                     // whole method fails. Only the first ':' splits the piece.
-                                    string[] zzzz1 = zz[j].Split(new[] { ':' }, 2);
-                                    linea = "'" + zzzz1[0] + "':'" + zzzz1[1] + "'";
+                                    string[] par = zz[j].Split(new[] { ':' }, 2);
+                                    linea = "'" + par[0] + "':'" + par[1] + "'";
                                     linea1 = linea1 + linea + ",";
                                 }
                                 else
@@ -2899,12 +2899,12 @@ namespace belritro
                 string nitapi = token;
                 // The whole request object is serialized once, unindented. The same text is both
                 // written to disk and posted.
-                string factura1 = JsonConvert.SerializeObject(vppost, Newtonsoft.Json.Formatting.None).Trim();
+                string json_nota_credito = JsonConvert.SerializeObject(vppost, Newtonsoft.Json.Formatting.None).Trim();
                 // json.json in the current directory is overwritten on every send, so it holds
                 // only the last payload posted.
                 using (StreamWriter writer = new StreamWriter("json.json", false))
                 {
-                    writer.WriteLine(factura1);
+                    writer.WriteLine(json_nota_credito);
                 }
                 // The token is sent as a bearer credential in the authorization header.
                 string bearer = " Bearer " + nitapi;
@@ -2916,20 +2916,20 @@ namespace belritro
                 // body text and the one in the content type must stay identical. The placeholder
                 // words are replaced by plain string Replace: the JSON goes in first, then
                 // documento_obligado.
-                string contenido = "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", factura1).Replace("documentoobligado", documento_obligado);
+                string contenido = "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", json_nota_credito).Replace("documentoobligado", documento_obligado);
                 // The two bodies differ only in the extra testSetId part, which is sent only in
                 // test mode.
                 if(testid=="")
-                    requestpt.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", factura1).Replace("documentoobligado", documento_obligado), ParameterType.RequestBody);
+                    requestpt.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", json_nota_credito).Replace("documentoobligado", documento_obligado), ParameterType.RequestBody);
                 else
-                    requestpt.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", factura1).Replace("documentoobligado", documento_obligado).Replace("TESTID", testid), ParameterType.RequestBody);
-                reg = "";
+                    requestpt.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"testSetId\"\r\n\r\nTESTID\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", json_nota_credito).Replace("documentoobligado", documento_obligado).Replace("TESTID", testid), ParameterType.RequestBody);
+                json_respuesta = "";
                 try
                 {
-                    // If Execute throws, the exception is appended to ErrorDll.json and reg stays
+                    // If Execute throws, the exception is appended to ErrorDll.json and json_respuesta stays
                     // "". No marker is written, so the next call will try again.
                     IRestResponse responsept = client.Execute(requestpt);
-                    reg = responsept.Content.ToString();
+                    json_respuesta = responsept.Content.ToString();
                 }
                 catch (Exception ex)
                 {
@@ -2942,11 +2942,11 @@ namespace belritro
                 }
 
                 
-                // An empty or null reg gives a null result from DeserializeObject, and all marker
+                // An empty or null json_respuesta gives a null result from DeserializeObject, and all marker
                 // handling is skipped. A reply that is not JSON is left null the same way, and
                 // returned as it is.
                 dynamic respuesta_json = null;
-                try { respuesta_json = JsonConvert.DeserializeObject(reg); } catch (JsonException) { }
+                try { respuesta_json = JsonConvert.DeserializeObject(json_respuesta); } catch (JsonException) { }
                 if (respuesta_json!=null)
                 {
                     // Codes 28 and 98 write a waiting marker and return the service's reply
@@ -2971,7 +2971,7 @@ namespace belritro
                             // letter dropped, so both capitalized and lowercase forms match. A hit
                             // means the service already holds the note: a processed marker is
                             // written and code 1 replaces the reply.
-                            if (reg.IndexOf("rocesado") != -1 || reg.IndexOf("teriormente") != -1 || reg.IndexOf("egistrado") != -1)
+                            if (json_respuesta.IndexOf("rocesado") != -1 || json_respuesta.IndexOf("teriormente") != -1 || json_respuesta.IndexOf("egistrado") != -1)
                             {
                                 consecutivo_nota_credito = "Error_01_Nota_Credito_" + fc.Trim() + ".txt";
                                 direccion_consecutivo = direccion + "\\" + consecutivo_nota_credito;
@@ -2986,7 +2986,7 @@ namespace belritro
                                 registro_error.resultado[0] = new Resultado();
                                 registro_error.resultado[0].propiedad = "";
                                 registro_error.resultado[0].descripcion = "";
-                                reg = JsonConvert.SerializeObject(registro_error, Newtonsoft.Json.Formatting.None).Trim();
+                                json_respuesta = JsonConvert.SerializeObject(registro_error, Newtonsoft.Json.Formatting.None).Trim();
 
                             }
                             else
@@ -3039,7 +3039,7 @@ namespace belritro
                                         registro_error.resultado[0] = new Resultado();
                                         registro_error.resultado[0].propiedad = "";
                                         registro_error.resultado[0].descripcion = "";
-                                        reg = JsonConvert.SerializeObject(registro_error, Newtonsoft.Json.Formatting.None).Trim();
+                                        json_respuesta = JsonConvert.SerializeObject(registro_error, Newtonsoft.Json.Formatting.None).Trim();
                                     }
                                 }
                             }
@@ -3049,7 +3049,7 @@ namespace belritro
             }
             // This is either the service's reply or the JSON built by a marker branch. It is ""
             // only when the post failed.
-            return reg;
+            return json_respuesta;
         }
     }
 }

@@ -2855,11 +2855,11 @@ TESTID
 
                     // An empty or failed body, or one that is not JSON such as a gateway's HTML
                     // error page, leaves null, so none of the marker logic runs.
-                    dynamic currencyJsonFile = null;
-                    try { currencyJsonFile = JsonConvert.DeserializeObject(res); } catch (JsonException) { }
-                    if (currencyJsonFile != null)
+                    dynamic respuesta_json = null;
+                    try { respuesta_json = JsonConvert.DeserializeObject(res); } catch (JsonException) { }
+                    if (respuesta_json != null)
                     {
-                        dynamic codigo_error = currencyJsonFile.codigo_error;
+                        dynamic codigo_error = respuesta_json.codigo_error;
                         // Codes 28 and 98 put the note on hold for the rest of the day through the
                         // waiting marker, and the server's body is returned unchanged.
                         if (codigo_error == "28" || codigo_error == "98")
