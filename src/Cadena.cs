@@ -3,7 +3,7 @@ using RestSharp;
 namespace belritro
 {
     /// <summary>
-    /// Carries one string in Relleno; nothing else is shown for this type.
+    /// Carries one string in Relleno.
     /// </summary>
     class Cadena
     {

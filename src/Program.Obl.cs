@@ -43,7 +43,7 @@ namespace belritro
             var resultado = data.resultado;
             var respuesta = data.resultado.RUT;
             var actividad_economica = data.resultado.rango_facturacion;
-            var resolicion = data.resultado.informacion_basica;
+            var informacion_basica = data.resultado.informacion_basica;
             var Token = data.resultado.token;
 
             // Every token in the array is appended, each as "token=value|", so several tokens give
@@ -140,7 +140,7 @@ namespace belritro
             }
             // informacion_basica is checked for null rather than by count, since it is read as a
             // single object, not a list.
-            if (resolicion != null)
+            if (informacion_basica != null)
             {
                 #region recorrido
                 // Each field defaults to an empty string, so every key appears in the output
@@ -164,113 +164,113 @@ namespace belritro
 
 
 
-                if (resolicion.tipo_contribuyente != null)
+                if (informacion_basica.tipo_contribuyente != null)
                 {
-                    tipo_contribuyente = resolicion.tipo_contribuyente;
+                    tipo_contribuyente = informacion_basica.tipo_contribuyente;
                 }
                 else
                 {
                     tipo_contribuyente = "";
                 }
-                if (resolicion.tipo_regimen != null)
+                if (informacion_basica.tipo_regimen != null)
                 {
-                    tipo_regimen = resolicion.tipo_regimen;
+                    tipo_regimen = informacion_basica.tipo_regimen;
                 }
                 else
                 {
                     tipo_regimen = "";
                 }
-                if (resolicion.tipo_documento != null)
+                if (informacion_basica.tipo_documento != null)
                 {
-                    tipo_documento = resolicion.tipo_documento;
+                    tipo_documento = informacion_basica.tipo_documento;
                 }
                 else
                 {
                     tipo_documento = "";
                 }
-                if (resolicion.numero_documento != null)
+                if (informacion_basica.numero_documento != null)
                 {
-                    numero_documento = resolicion.numero_documento;
+                    numero_documento = informacion_basica.numero_documento;
                 }
                 else
                 {
                     numero_documento = "";
                 }
-                if (resolicion.razon_social != null)
+                if (informacion_basica.razon_social != null)
                 {
-                    razon_social = resolicion.razon_social;
+                    razon_social = informacion_basica.razon_social;
                 }
                 else
                 {
                     razon_social = "";
                 }
-                if (resolicion.primer_nombre != null)
+                if (informacion_basica.primer_nombre != null)
                 {
-                    primer_nombre = resolicion.primer_nombre;
+                    primer_nombre = informacion_basica.primer_nombre;
                 }
                 else
                 {
                     primer_nombre = "";
                 }
-                if (resolicion.segundo_nombre != null)
+                if (informacion_basica.segundo_nombre != null)
                 {
-                    segundo_nombre = resolicion.segundo_nombre;
+                    segundo_nombre = informacion_basica.segundo_nombre;
                 }
                 else
                 {
                     segundo_nombre = "";
                 }
-                if (resolicion.apellidos != null)
+                if (informacion_basica.apellidos != null)
                 {
-                    apellidos = resolicion.apellidos;
+                    apellidos = informacion_basica.apellidos;
                 }
                 else
                 {
                     apellidos = "";
                 }
-                if (resolicion.cod_pais != null)
+                if (informacion_basica.cod_pais != null)
                 {
-                    cod_pais = resolicion.cod_pais;
+                    cod_pais = informacion_basica.cod_pais;
                 }
                 else
                 {
                     cod_pais = "";
                 }
-                if (resolicion.pais != null)
+                if (informacion_basica.pais != null)
                 {
-                    pais = resolicion.pais;
+                    pais = informacion_basica.pais;
                 }
                 else
                 {
                     pais = "";
                 }
-                if (resolicion.departamento != null)
+                if (informacion_basica.departamento != null)
                 {
-                    departamento = resolicion.departamento;
+                    departamento = informacion_basica.departamento;
                 }
                 else
                 {
                     departamento = "";
                 }
-                if (resolicion.ciudad != null)
+                if (informacion_basica.ciudad != null)
                 {
-                    ciudad = resolicion.ciudad;
+                    ciudad = informacion_basica.ciudad;
                 }
                 else
                 {
                     ciudad = "";
                 }
-                if (resolicion.zona != null)
+                if (informacion_basica.zona != null)
                 {
-                    zona = resolicion.zona;
+                    zona = informacion_basica.zona;
                 }
                 else
                 {
                     zona = "";
                 }
-                if (resolicion.direccion != null)
+                if (informacion_basica.direccion != null)
                 {
-                    direccion = resolicion.direccion;
+                    direccion = informacion_basica.direccion;
                 }
                 else
                 {

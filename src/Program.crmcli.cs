@@ -44,7 +44,7 @@ public partial class Program
 
                 
                 // Output is name=value pairs separated by '|', in this fixed order.
-                docs = (String)("codigo=" + resultado.codigo + "|nombre=" + resultado.nombre + "|documento=" + resultado.documento + "|direccion=" + resultado.direccion + "|telefono=" + resultado.telefono + "|correo_electronico=" + resultado.correo_electronico+ "|n_usuario_comercial=" + resultado.n_usuario_comercial+ "|cod_tipo_documento=" + resultado.cod_tipo_documento + "|cod_tipo_regimen=" + resultado.cod_tipo_regimen + "|cod_tipo_contribuyente=" + resultado.cod_tipo_contribuyente);
+                docs = "codigo=" + resultado.codigo + "|nombre=" + resultado.nombre + "|documento=" + resultado.documento + "|direccion=" + resultado.direccion + "|telefono=" + resultado.telefono + "|correo_electronico=" + resultado.correo_electronico+ "|n_usuario_comercial=" + resultado.n_usuario_comercial+ "|cod_tipo_documento=" + resultado.cod_tipo_documento + "|cod_tipo_regimen=" + resultado.cod_tipo_regimen + "|cod_tipo_contribuyente=" + resultado.cod_tipo_contribuyente;
               
                  
 

@@ -21,17 +21,17 @@ namespace belritro
         /// </summary>
         public string desacuse(string resultado)
         {
-            string mensage = "";
+            string mensaje = "";
             dynamic final = JsonConvert.DeserializeObject(resultado);
             if (!(final == null))
             {
-                mensage = "codigo_error=" + Convert.ToString(final.codigo_error.Value) + "|descripcion_error=" + (string)final.descripcion_error.Value + "|tiempo_ejecucion=" + final.tiempo_ejecucion.Value;
+                mensaje = "codigo_error=" + Convert.ToString(final.codigo_error.Value) + "|descripcion_error=" + (string)final.descripcion_error.Value + "|tiempo_ejecucion=" + final.tiempo_ejecucion.Value;
                 // Every field must be present; a missing one makes the dynamic access throw. The
                 // label ErrorMessgae_DIAN keeps its spelling, and entorno is appended without
                 // .Value.
-                mensage = mensage + "|cude=" + final.resultado.cude.Value + "|numero_evento=" + final.resultado.numero_evento.Value + "|url_representacion_xml=" + final.resultado.url_representacion_xml.Value + "|entorno=" + final.entorno + "|ErrorMessgae_DIAN=" + final.ErrorMessage_DIAN.Value + "|";
+                mensaje = mensaje + "|cude=" + final.resultado.cude.Value + "|numero_evento=" + final.resultado.numero_evento.Value + "|url_representacion_xml=" + final.resultado.url_representacion_xml.Value + "|entorno=" + final.entorno + "|ErrorMessgae_DIAN=" + final.ErrorMessage_DIAN.Value + "|";
             }
-            return mensage;
+            return mensaje;
         }
     }
 }

@@ -13,8 +13,8 @@ namespace belritro
         /// </summary>
         public string desrespfac(string resp){
             string x = "";
-            var jsonString = resp;// contenido del body
-            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<dynamic>(jsonString);
+            // resp es el contenido del body
+            var data = Newtonsoft.Json.JsonConvert.DeserializeObject<dynamic>(resp);
 	                                // data is dynamic, so every member access is resolved at run
 	                                // time; a missing nested member such as resultado.cufe throws
 	                                // instead of giving an empty value.

@@ -598,9 +598,9 @@ namespace belritro
                             try
                             {
 
-                                // The raw value passes through @base64 before being stored. What
-                                // that helper does is defined elsewhere in the class.
-                                documento_soporte.generalidades.rg_base_64 = @base64(subpartesvp[1]); 
+                                // The value is the path of a file, whose bytes base64 stores as a
+                                // Base64 string.
+                                documento_soporte.generalidades.rg_base_64 = base64(subpartesvp[1]); 
 
                             }
                             catch (Exception ex)

@@ -1162,8 +1162,8 @@ namespace belritro
                         for (int r = 0; r < nota_por_nota.Length - 1; r++)
                         {
                             // Only the first ':' separates name from value.
-                            string[] nombre_o_balor = nota_por_nota[r].Split(new[] { ':' }, 2);
-                            nombre3 = "'" + nombre_o_balor[0] + "':'" + nombre_o_balor[1] + "'";
+                            string[] nombre_o_valor = nota_por_nota[r].Split(new[] { ':' }, 2);
+                            nombre3 = "'" + nombre_o_valor[0] + "':'" + nombre_o_valor[1] + "'";
                             nombre4 = nombre4 + nombre3 + ",";
                         }
 

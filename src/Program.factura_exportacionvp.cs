@@ -116,7 +116,7 @@ namespace belritro
                 if (!Directory.Exists(rutaC))
                 {
                     // Creamos el directorio:
-                    DirectoryInfo di = Directory.CreateDirectory(rutaC);
+                    Directory.CreateDirectory(rutaC);
 
                 }
 

@@ -117,7 +117,7 @@ string directoryName = "\\webhook";
 string path = ruta + directoryName;
 if (!Directory.Exists(path))
 {
-    DirectoryInfo di = Directory.CreateDirectory(path);
+    Directory.CreateDirectory(path);
 }
 
 
@@ -948,8 +948,8 @@ if (envio_bloqueado == 0)
                 {
                     try
                     {
-                        // The value is passed through base64(), defined elsewhere in this class,
-                        // before it is stored.
+                        // The value is the path of a file, whose bytes base64() stores as a
+                        // Base64 string.
                         factura.generalidades.rg_base_64 = base64(nombr[1]);
                     }
                     catch (Exception e)

@@ -95,15 +95,13 @@ namespace belritro
                 }
 
                 // Marker files for every invoice are kept in this one folder.
-                var webHooke = "\\webhook";
-
-                var pathaux = ruta + webHooke;
+                var pathaux = ruta + "\\webhook";
 
                 // The folder is created on first use, so that the File.Exists checks and the
                 // CreateText calls below always have a folder to work in.
                 if (!Directory.Exists(pathaux))
                 {
-                    DirectoryInfo di = Directory.CreateDirectory(pathaux);
+                    Directory.CreateDirectory(pathaux);
                 }
 
                 string id_factura = "";
@@ -508,10 +506,10 @@ namespace belritro
                         for (int i = 0; i < lineasdescuentos.Length - 1; i++)
                         {
                             factura.facturas[0].descuentos[i] = new Descuentos();
-                            var lineaggascuentos = lineasdescuentos[i].Split('|');
-                            for (int z = 0; z < lineaggascuentos.Length; z++)
+                            var partidasdescuento = lineasdescuentos[i].Split('|');
+                            for (int z = 0; z < partidasdescuento.Length; z++)
                             {
-                                var subpartes = lineaggascuentos[z].Split('=');
+                                var subpartes = partidasdescuento[z].Split('=');
 
                                 if (subpartes[0] == "codigo_descuento")
                                 {

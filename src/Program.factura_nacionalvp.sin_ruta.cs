@@ -1198,7 +1198,7 @@ namespace belritro
                         factura.facturas[0].encabezado.nota[0] = notca.Relleno;
                         // Single quotes are used as written. The result is a string value that
                         // only looks like JSON, and the serializer escapes it as one string.
-                        string templetefn = "";
+                        string par = "";
                         string concatenarOut = "";
                         // Pairs are read up to Length-1, so each pair must end with "|"; text
                         // after the last "|" is ignored.
@@ -1207,9 +1207,9 @@ namespace belritro
                             // Name and value are split on the first ":", so a value may hold ":";
                             // a pair with no ":" throws outside any try.
                             string[] notesplitvn = notesplit[ii].Split(new[] { ':' }, 2);
-                            templetefn = "'" + notesplitvn[0] + "':'" + notesplitvn[1] + "'";
+                            par = "'" + notesplitvn[0] + "':'" + notesplitvn[1] + "'";
 
-                            concatenar = concatenar + templetefn + ",";
+                            concatenar = concatenar + par + ",";
                         }
                         Cadena paracomparar14 = new Cadena();
                         // This drops the trailing comma. Groups that hold no "name:value|" pair so

@@ -107,7 +107,7 @@ namespace belritro
                 // folder to work in.
                 if (!System.IO.Directory.Exists(path))
                 {
-                    DirectoryInfo di = Directory.CreateDirectory(path);
+                    Directory.CreateDirectory(path);
                 }
                 string ncid = ""; string orden_compra = "";
                 // This pass reads only the id so that the markers can be checked before any other

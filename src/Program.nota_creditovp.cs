@@ -115,7 +115,7 @@ namespace belritro
             // below never hit a missing directory.
             if (!Directory.Exists(direccion))
             {
-                DirectoryInfo di = System.IO.Directory.CreateDirectory(direccion);
+                System.IO.Directory.CreateDirectory(direccion);
             }
             // fc is the note id used only to name the marker files. If encabezado has no
             // id_nota_credito pair, or is "N/A", fc stays "". All such notes then share the same

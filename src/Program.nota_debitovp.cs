@@ -93,7 +93,7 @@ namespace belritro
                 // is checked or written.
                 if (!Directory.Exists(path_resultado))
                 {
-                    DirectoryInfo creardireactoriowebhook = Directory.CreateDirectory(path_resultado);
+                    Directory.CreateDirectory(path_resultado);
                 }
                 string nombre_nota_debito = "";
                 string int_documento_obligado = "";
@@ -2067,15 +2067,15 @@ namespace belritro
                                     string[] Pares_detalle_retenciones = Campos_detalle_retenciones[j].Split('|');
                                     for (int k = 0; k < Pares_detalle_retenciones.Length; k++)
                                     {
-                                        string[] pares_detallles_retenciones = Pares_detalle_retenciones[k].Split('=');
+                                        string[] pares_detalles_retenciones = Pares_detalle_retenciones[k].Split('=');
 
-                                        if (pares_detallles_retenciones[0] == "codigo")
+                                        if (pares_detalles_retenciones[0] == "codigo")
                                         {
-                                            if (pares_detallles_retenciones[1] != "N/A")
+                                            if (pares_detalles_retenciones[1] != "N/A")
                                             {
                                                 try
                                                 {
-                                                    nota_debito.nota_debito[0].detalle_factura[i].retenciones_detalle[j].codigo = Convert.ToInt32(pares_detallles_retenciones[1]);
+                                                    nota_debito.nota_debito[0].detalle_factura[i].retenciones_detalle[j].codigo = Convert.ToInt32(pares_detalles_retenciones[1]);
                                                 }
 
                                                 catch (Exception ex)
@@ -2087,13 +2087,13 @@ namespace belritro
                                                 }
                                             }
                                         }
-                                        else if (pares_detallles_retenciones[0] == "porcentaje")
+                                        else if (pares_detalles_retenciones[0] == "porcentaje")
                                         {
-                                            if (pares_detallles_retenciones[1] != "N/A")
+                                            if (pares_detalles_retenciones[1] != "N/A")
                                             {
                                                 try
                                                 {
-                                                    nota_debito.nota_debito[0].detalle_factura[i].retenciones_detalle[j].porcentaje = pares_detallles_retenciones[1];
+                                                    nota_debito.nota_debito[0].detalle_factura[i].retenciones_detalle[j].porcentaje = pares_detalles_retenciones[1];
                                                 }
 
                                                 catch (Exception ex)
@@ -2105,13 +2105,13 @@ namespace belritro
                                                 }
                                             }
                                         }
-                                        else if (pares_detallles_retenciones[0] == "valor_base")
+                                        else if (pares_detalles_retenciones[0] == "valor_base")
                                         {
-                                            if (pares_detallles_retenciones[1] != "N/A")
+                                            if (pares_detalles_retenciones[1] != "N/A")
                                             {
                                                 try
                                                 {
-                                                    nota_debito.nota_debito[0].detalle_factura[i].retenciones_detalle[j].valor_base = pares_detallles_retenciones[1];
+                                                    nota_debito.nota_debito[0].detalle_factura[i].retenciones_detalle[j].valor_base = pares_detalles_retenciones[1];
                                                 }
 
                                                 catch (Exception ex)
@@ -2123,13 +2123,13 @@ namespace belritro
                                                 }
                                             }
                                         }
-                                        else if (pares_detallles_retenciones[0] == "valor_retenido")
+                                        else if (pares_detalles_retenciones[0] == "valor_retenido")
                                         {
-                                            if (pares_detallles_retenciones[1] != "N/A")
+                                            if (pares_detalles_retenciones[1] != "N/A")
                                             {
                                                 try
                                                 {
-                                                    nota_debito.nota_debito[0].detalle_factura[i].retenciones_detalle[j].valor_retenido = pares_detallles_retenciones[1];
+                                                    nota_debito.nota_debito[0].detalle_factura[i].retenciones_detalle[j].valor_retenido = pares_detalles_retenciones[1];
                                                 }
 
                                                 catch (Exception ex)
