@@ -118,10 +118,9 @@ namespace belritro
                     }
                 }
             }
-            string bearer = token;
             var json = JsonConvert.SerializeObject(acuse, Newtonsoft.Json.Formatting.None).Trim();
             // Leading space before "Bearer" is part of the header value as sent.
-            var authorization = " Bearer " + bearer;
+            var authorization = " Bearer " + token;
             var client = new RestClient(urlp);
             var request = new RestRequest(Method.POST);
             request.AddHeader("accept", "application/json");

@@ -2938,13 +2938,12 @@ namespace belritro
 
             
          
-            string rutavk = token;
             // The whole object graph is serialized on one line. Unset string fields appear as
             // null.
             var datacompleta = JsonConvert.SerializeObject(documento_soporte, Formatting.None).Trim();
 
             // The token is sent as the bearer credential in the authorization header.
-            string tokenenvio = " Bearer " + rutavk;
+            string tokenenvio = " Bearer " + token;
 
 
 

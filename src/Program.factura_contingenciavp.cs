@@ -2693,13 +2693,12 @@ namespace belritro
                 }
             }
 
-            string token_limpio = token;
             // The whole object graph is serialized on a single line. Unset fields appear with
             // their defaults or as null.
             string json = JsonConvert.SerializeObject(datafco, Newtonsoft.Json.Formatting.None).Trim();
 
             // The header value keeps a leading space before "Bearer".
-            string bearertoken = " Bearer " + token_limpio;
+            string bearertoken = " Bearer " + token;
             var client = new RestClient(urlp);
             var request = new RestRequest(Method.POST);
             request.AddHeader("accept", "application/json");

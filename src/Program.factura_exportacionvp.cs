@@ -3009,7 +3009,6 @@ namespace belritro
                     #endregion
 
 
-                    string token2 = token;
                     //fin de la instancia 
                     string json_factura = JsonConvert.SerializeObject(factura, Newtonsoft.Json.Formatting.None);
                     json_factura = json_factura.Trim();
@@ -3022,7 +3021,7 @@ namespace belritro
 
                     }
                     // The token is sent after the word Bearer.
-                    string token3 = " Bearer " + token2;
+                    string token3 = " Bearer " + token;
 
                     var client = new RestClient(urlp);
                     var request1 = new RestRequest(Method.POST);

@@ -3057,7 +3057,6 @@ namespace belritro
                         }
                     }
 
-                    var autho = token;
                     var datos = JsonConvert.SerializeObject(factura).Trim();
                     // The serialized invoice overwrites json.json in the current directory on
                     // every send, so only the most recent request is kept there.
@@ -3069,7 +3068,7 @@ namespace belritro
 
                     // The token is sent as a Bearer authorization header, with the leading space
                     // kept as written.
-                    var auth = " Bearer " + autho;
+                    var auth = " Bearer " + token;
 
                     //API DIAN V2.1 PARAMETROS
 

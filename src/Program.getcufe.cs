@@ -24,8 +24,7 @@ namespace belritro
         /// </summary>
         public string getcufe(string urlp, string token, string documento_obligado, string numero_documento, string prefijo)
         {
-            var xtoken = token;
-            var yauth = " Bearer " + xtoken;
+            var yauth = " Bearer " + token;
 
             var client = new RestClient(urlp);
             var request = new RestRequest(Method.POST);

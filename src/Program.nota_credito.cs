@@ -1460,14 +1460,13 @@ namespace belritro
             #region POST Nota Credito
             // All sections are finished before serialization. The JSON reflects every default and
             // "" normalisation applied above.
-            string va = token;
             // The whole tree is serialized, including fields never set by the parsing above. Unset
             // strings and arrays go out as null, and unset numbers go out as 0, depending on how
             // the types declare them.
             json = JsonConvert.SerializeObject(facturacion, Newtonsoft.Json.Formatting.None); json = json.Trim();
             // The header value is " Bearer " followed by the token, with a leading space. Whatever
             // is passed in as token is sent exactly as given, with nothing trimmed or validated.
-            string auth = " Bearer " + va;
+            string auth = " Bearer " + token;
             var client = new RestClient(urlp);
             var request = new RestRequest(Method.POST);
             // The service is asked to reply with JSON, but the method returns the body as text and

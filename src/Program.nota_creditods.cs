@@ -2530,7 +2530,6 @@ namespace belritro
                         }
 
                     }
-                    var tokens = token;
                     // Newtonsoft writes null properties by default, so blocks that were skipped as
                     // "N/A" appear as null in the payload.
                     var datax_convertido = JsonConvert.SerializeObject(datitos, Newtonsoft.Json.Formatting.None).Trim();
@@ -2540,7 +2539,7 @@ namespace belritro
                     {
                         writer.WriteLine(datax_convertido);
                     }
-                    var Authorization = " Bearer " + tokens;
+                    var Authorization = " Bearer " + token;
                     var client_all = new RestSharp.RestClient(urlp);
                     var request = new RestSharp.RestRequest(RestSharp.Method.POST);
                     request.AddHeader("accept", "application/json");

@@ -2896,7 +2896,6 @@ namespace belritro
 
                     }
                 }
-                string nitapi = token;
                 // The whole request object is serialized once, unindented. The same text is both
                 // written to disk and posted.
                 string json_nota_credito = JsonConvert.SerializeObject(vppost, Newtonsoft.Json.Formatting.None).Trim();
@@ -2907,7 +2906,7 @@ namespace belritro
                     writer.WriteLine(json_nota_credito);
                 }
                 // The token is sent as a bearer credential in the authorization header.
-                string bearer = " Bearer " + nitapi;
+                string bearer = " Bearer " + token;
                 var client = new RestClient(urlp);
                 var requestpt = new RestRequest(Method.POST);
                 requestpt.AddHeader("accept", "application/json");

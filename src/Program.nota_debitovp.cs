@@ -2779,7 +2779,6 @@ namespace belritro
 
                     }
 
-                    String tokenauth = token;
                     string json_nota_debito = JsonConvert.SerializeObject(nota_debito, Newtonsoft.Json.Formatting.None).Trim();
 
                     // The payload is written to json.json in the working directory, overwriting it
@@ -2790,7 +2789,7 @@ namespace belritro
                     }
 
                     // The leading space ends up in the header value as sent.
-                    string AuthorizationToken = " Bearer " + tokenauth;
+                    string AuthorizationToken = " Bearer " + token;
 
                     var client = new RestClient(urlp);
                     var request = new RestRequest(Method.POST);

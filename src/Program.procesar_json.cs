@@ -21,9 +21,7 @@ namespace belritro
             // The file is resolved against the current working directory; a missing or unreadable
             // file throws here, before anything is sent or logged.
             var json = File.ReadAllText(path);
-            var token1 = token;
-            var json2 = json;
-            var token2 = " Bearer " + token1;
+            var token2 = " Bearer " + token;
             var client = new RestClient(urlp);
             var request = new RestRequest(Method.POST);
             request.AddHeader("accept", "application/json");
@@ -45,7 +43,7 @@ namespace belritro
                 // body. The invoice text replaces "factura" first, and "documentoobligado" is then
                 // replaced across the whole body, so any such text inside the invoice is replaced
                 // as well.
-                request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", body.Replace("factura", json2).Replace("documentoobligado", documento_obligado), ParameterType.RequestBody);
+                request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", body.Replace("factura", json).Replace("documentoobligado", documento_obligado), ParameterType.RequestBody);
             }
             else
             {
@@ -61,7 +59,7 @@ namespace belritro
                     "Content-Disposition: form-data; name=\"testSetId\"\r\n" +
                     "\r\n" +
                     "TESTID\r\n" +
-                    "--").Replace("factura", json2).Replace("documentoobligado", documento_obligado).Replace("TESTID", testSetId), ParameterType.RequestBody);
+                    "--").Replace("factura", json).Replace("documentoobligado", documento_obligado).Replace("TESTID", testSetId), ParameterType.RequestBody);
             }
             IRestResponse response;
             string jsonResp = "";
@@ -88,7 +86,7 @@ namespace belritro
             // The invoice copy is appended whether the post succeeded or failed.
             using (System.IO.StreamWriter file = new System.IO.StreamWriter("json.txt", true))
             {
-                file.WriteLine(json2);
+                file.WriteLine(json);
 
             }
 

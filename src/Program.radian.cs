@@ -213,11 +213,9 @@ namespace belritro
                 }
             }
 
-            string token_s = token;
             string factura = JsonConvert.SerializeObject(model, Formatting.None).Trim();
             // The token is sent with the Bearer prefix. Callers pass only the raw token.
-            string credencial = " Bearer " + token_s;
-            string retur_result = factura;
+            string credencial = " Bearer " + token;
             var client = new RestClient(urlp);
 
             var request = new RestRequest(Method.POST);
@@ -228,7 +226,7 @@ namespace belritro
             // The whole claim goes as one JSON string in the "data" form field. "factura" is
             // replaced first, so any occurrence of "documentoobligado" inside the serialized JSON
             // is then also replaced by the document number.
-            request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", retur_result).Replace("documentoobligado", documento_obligado), ParameterType.RequestBody);
+            request.AddParameter("multipart/form-data; boundary=----WebKitFormBoundary7MA4YWxkTrZu0gW", "------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"documento_obligado\"\r\n\r\ndocumentoobligado\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW\r\nContent-Disposition: form-data; name=\"data\"\r\n\r\nfactura\r\n------WebKitFormBoundary7MA4YWxkTrZu0gW--".Replace("factura", factura).Replace("documentoobligado", documento_obligado), ParameterType.RequestBody);
             IRestResponse response = null;
             string resultado = "";
             try
@@ -257,7 +255,6 @@ namespace belritro
         {
             string r = "";
 
-            string token1 = token;
             var client = new RestClient(urlp);
 
             var request = new RestRequest(Method.POST);

@@ -26,7 +26,6 @@ namespace belritro
 		/// </summary>
 		public string transacciones_emitidas(string documento_obligado, string token, string desde, string hasta, string prefijo, string numero, string cufe) {
 			
-			var x = token;
 			var tk="Bearer " + token;
 			var client = new RestClient(urlServicio("https://servicios.invoicing.example/api/v2/transacciones_emitidas_v3"));
 			var request = new RestRequest(Method.POST);

@@ -22,7 +22,6 @@ namespace belritro
             DateTime Desde = DateTime.Parse(desde);
             DateTime Hasta = DateTime.Parse(hasta);
 
-            string Bearer = token;
             string auth = "Bearer " + token;
             var client = new RestClient(urlServicio("https://servicios.einvoice.example/api/v2/transacciones_emitidas_v2"));
             var request = new RestRequest(Method.POST);
