@@ -21,7 +21,7 @@ namespace belritro
         /// </summary>
         public string Obl(string nit, string urlp)
         {
-            string aux2 = "";
+            string datos = "";
             string url2 = "datos_obligado";
             #region InformacionObligado
             string url = urlp + url2;
@@ -39,7 +39,7 @@ namespace belritro
             // member holding token, rango_facturacion and informacion_basica.
             dynamic data = JsonConvert.DeserializeObject(response.Content.ToString());
             // An empty body from a failed request, or an error reply, has no resultado: "".
-            if (data?.resultado == null) return aux2;
+            if (data?.resultado == null) return datos;
             var resultado = data.resultado;
             var respuesta = data.resultado.RUT;
             var actividad_economica = data.resultado.rango_facturacion;
@@ -55,7 +55,7 @@ namespace belritro
 
                 foreach (var op in Token)
                 {
-                    aux2 = aux2 + "token=" + op.token + "|";
+                    datos = datos + "token=" + op.token + "|";
 
                 }
                 #endregion
@@ -134,7 +134,7 @@ namespace belritro
                 // The range block is written only when at least one range exists; each field falls
                 // back to an empty string, so the keys are always present even when the service
                 // omits a value.
-                aux2 = aux2 + "fecha_resolucion=" + fecha_resolucion + "|" + "numero_resolucion=" + numero_resolucion + "|" + "rango_inicial=" + rango_inicial +
+                datos = datos + "fecha_resolucion=" + fecha_resolucion + "|" + "numero_resolucion=" + numero_resolucion + "|" + "rango_inicial=" + rango_inicial +
                  "|" + "rango_final=" + rango_final + "|" + "prefijo=" + prefijo + "|" + "fecha_vigencia_desde=" + fecha_vigencia_desde + "|" + "fecha_vigencia_hasta=" + fecha_vigencia_hasta + "|" + "clave_tecnica=" + clave_tecnica + "|";
                 #endregion
             }
@@ -282,7 +282,7 @@ namespace belritro
                 #endregion
                 // This is the last block, so its final pair carries no trailing "|", unlike the
                 // token and range blocks.
-                aux2 = aux2 + "tipo_contribuyente=" + tipo_contribuyente + "|" + "tipo_regimen=" + tipo_regimen + "|" + "tipo_documento=" + tipo_documento + "|" +
+                datos = datos + "tipo_contribuyente=" + tipo_contribuyente + "|" + "tipo_regimen=" + tipo_regimen + "|" + "tipo_documento=" + tipo_documento + "|" +
                     "numero_documento=" + numero_documento + "|" + "razon_social=" + razon_social + "|" + "primer_nombre=" + primer_nombre + "|" + "segundo_nombre=" + segundo_nombre + "|" +
                     "apellidos=" + apellidos + "|" + "cod_pais=" + cod_pais + "|" + "pais=" + pais + "|" + "departamento=" + departamento + "|" + "ciudad=" + ciudad + "|" + "zona=" + zona + "|" +
                     "direccion=" + direccion;
@@ -295,7 +295,7 @@ namespace belritro
             // The result is the token pairs, then the range pairs, then the basic data, in that
             // order; any section whose source is empty or missing is left out entirely, and an
             // empty string comes back when all are.
-            return aux2;
+            return datos;
         }
     }
 }

@@ -30,11 +30,7 @@ namespace belritro
             public String recibe(String entrada, String archivo)
             {
 
-                String n;
-                var escribe = entrada;
-                n = archivo;
-
-                System.IO.File.WriteAllText(n, escribe);
+                System.IO.File.WriteAllText(archivo, entrada);
 
                 return entrada;
             }

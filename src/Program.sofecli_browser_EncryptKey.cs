@@ -27,29 +27,29 @@ namespace belritro
 			var respuesta = response.Content.ToString();
 			dynamic dynObj = JsonConvert.DeserializeObject(respuesta);
 			// An empty body, from a failed request, gives no object, and so no resultado.
-			dynamic jSO_Infoxaml = dynObj?.resultado;
-			string archivo = "";
-			if (jSO_Infoxaml == null)
+			dynamic resultado = dynObj?.resultado;
+			string datos = "";
+			if (resultado == null)
 			{
-				archivo = "Cliente No registrado En SOFE";
+				datos = "Cliente No registrado En SOFE";
 			}
 			else
 			{
-				archivo = string.Concat(new object[]
+				datos = string.Concat(new object[]
 				{
 					"documento=",
-					jSO_Infoxaml.documento,
+					resultado.documento,
 					"|nombre=",
-					jSO_Infoxaml.nombre,
+					resultado.nombre,
 					"|apellido=",
-					jSO_Infoxaml.apellido,
+					resultado.apellido,
 					"|razon_social=",
-					jSO_Infoxaml.razon_social,
+					resultado.razon_social,
 					"|cant_trans_disponible=",
-					jSO_Infoxaml.cant_trans_disponible
+					resultado.cant_trans_disponible
 				});
 			}
-			return archivo;
+			return datos;
 		}
 
 		public void browser(string url)
