@@ -80,25 +80,25 @@ namespace belritro
                         // original order.
                         string generalidadesbck = generalidades;
                         generalidades = "";
-                        string[] gg = generalidadesbck.Split('|');
-                        for (int ge = 0; ge < gg.Length; ge++)
+                        string[] campos_generalidades = generalidadesbck.Split('|');
+                        for (int ge = 0; ge < campos_generalidades.Length; ge++)
                         {
                             // Empty pieces come from doubled or trailing '|'. They are dropped
                             // here, so the rebuilt string has exactly one '|' after each pair.
-                            if (gg[ge] != "")
+                            if (campos_generalidades[ge] != "")
                             {
                                 // Each non-empty piece must contain '='. A piece without one makes
-                                // ggg[1] throw below, and the exception leaves the method
+                                // par_generalidades[1] throw below, and the exception leaves the method
                                 // uncaught. Anything after a second '=' in a value is dropped,
-                                // because only ggg[1] is copied.
-                                string[] ggg = gg[ge].Split('=');
-                                if (ggg[0] == "version")
+                                // because only par_generalidades[1] is copied.
+                                string[] par_generalidades = campos_generalidades[ge].Split('=');
+                                if (par_generalidades[0] == "version")
                                 {
-                                    generalidades = generalidades + ggg[0] + "=" + Version + "|";
+                                    generalidades = generalidades + par_generalidades[0] + "=" + Version + "|";
                                 }
                                 else
                                 {
-                                    generalidades = generalidades + ggg[0] + "=" + ggg[1] + "|";
+                                    generalidades = generalidades + par_generalidades[0] + "=" + par_generalidades[1] + "|";
                                 }
                             }
                         }
@@ -128,12 +128,12 @@ namespace belritro
             {
                 if (campos_encabezado[xx] != "")
                 {
-                    string[] aa = campos_encabezado[xx].Split('=');
+                    string[] par_encabezado = campos_encabezado[xx].Split('=');
                     // If the key appears more than once, the last value wins. A piece that is
                     // exactly "id_nota_credito" with no '=' throws on aa[1].
-                    if (aa[0] == "id_nota_credito")
+                    if (par_encabezado[0] == "id_nota_credito")
                     {
-                        fc = aa[1];
+                        fc = par_encabezado[1];
                     }
                 }
             }
@@ -253,27 +253,27 @@ namespace belritro
                 // first two are read.
                 if (cambio_de_moneda != "N/A")
                 {
-                    string[] xx = cambio_de_moneda.Split('|');
-                    for (int i = 0; i < xx.Length - 1; i++)
+                    string[] campos_moneda = cambio_de_moneda.Split('|');
+                    for (int i = 0; i < campos_moneda.Length - 1; i++)
                     {
-                        // A piece whose key matches but has no '=' throws on yy[1]. Unknown keys
+                        // A piece whose key matches but has no '=' throws on par_moneda[1]. Unknown keys
                         // are ignored.
-                        string[] yy = xx[i].Split('=');
-                        if (yy[0] == "codigo")
+                        string[] par_moneda = campos_moneda[i].Split('=');
+                        if (par_moneda[0] == "codigo")
                         {
-                            vppost.nota_credito[0].cambio_de_moneda.codigo = yy[1];
+                            vppost.nota_credito[0].cambio_de_moneda.codigo = par_moneda[1];
                         }
                         else
                         {
-                            if (yy[0] == "fecha_cambio")
+                            if (par_moneda[0] == "fecha_cambio")
                             {
-                                vppost.nota_credito[0].cambio_de_moneda.fecha_cambio = yy[1];
+                                vppost.nota_credito[0].cambio_de_moneda.fecha_cambio = par_moneda[1];
                             }
                             else
                             {
-                                if (yy[0] == "valor_base_trm")
+                                if (par_moneda[0] == "valor_base_trm")
                                 {
-                                    vppost.nota_credito[0].cambio_de_moneda.valor_base_trm = yy[1];
+                                    vppost.nota_credito[0].cambio_de_moneda.valor_base_trm = par_moneda[1];
                                 }
                             }
                         }
@@ -294,41 +294,41 @@ namespace belritro
                     // pairs. The array gets one slot per ';'. For example, "r1;r2;" gives two
                     // discounts, while a string with no ';' at all gives an empty array and reads
                     // nothing.
-                    string[] PP = descuentos.Split(';');
-                    vppost.nota_credito[0].descuentos = new Descuentos[(PP.Length - 1)];
-                    for (int i = 0; i < PP.Length - 1; i++)
+                    string[] registros_descuentos = descuentos.Split(';');
+                    vppost.nota_credito[0].descuentos = new Descuentos[(registros_descuentos.Length - 1)];
+                    for (int i = 0; i < registros_descuentos.Length - 1; i++)
                     {
                         vppost.nota_credito[0].descuentos[i] = new Descuentos();
-                        string[] AA = PP[i].Split('|');
+                        string[] campos_descuentos = registros_descuentos[i].Split('|');
                         // Inside a record every piece is visited, including the empty one after a
                         // trailing '|'. That empty piece matches no key and is skipped.
-                        for (int j = 0; j < AA.Length; j++)
+                        for (int j = 0; j < campos_descuentos.Length; j++)
                         {
-                            string[] CC = AA[j].Split('=');
-                            if (CC[0] == "codigo_descuento")
+                            string[] par_descuento = campos_descuentos[j].Split('=');
+                            if (par_descuento[0] == "codigo_descuento")
                             {
                                 // This conversion has no try/catch, so a non-numeric
                                 // codigo_descuento throws out of the whole method before anything
                                 // is sent.
-                                vppost.nota_credito[0].descuentos[i].codigo_descuento = Convert.ToInt32(CC[1]);
+                                vppost.nota_credito[0].descuentos[i].codigo_descuento = Convert.ToInt32(par_descuento[1]);
                             }
                             else
                             {
-                                if (CC[0] == "porcentaje_descuento")
+                                if (par_descuento[0] == "porcentaje_descuento")
                                 {
-                                    vppost.nota_credito[0].descuentos[i].porcentaje_descuento = CC[1];
+                                    vppost.nota_credito[0].descuentos[i].porcentaje_descuento = par_descuento[1];
                                 }
                                 else
                                 {
-                                    if (CC[0] == "valor_base_calculo_descuento")
+                                    if (par_descuento[0] == "valor_base_calculo_descuento")
                                     {
-                                        vppost.nota_credito[0].descuentos[i].valor_base_calculo_descuento = CC[1];
+                                        vppost.nota_credito[0].descuentos[i].valor_base_calculo_descuento = par_descuento[1];
                                     }
                                     else
                                     {
-                                        if (CC[0] == "valor_total_descuento")
+                                        if (par_descuento[0] == "valor_total_descuento")
                                         {
-                                            vppost.nota_credito[0].descuentos[i].valor_total_descuento = CC[1];
+                                            vppost.nota_credito[0].descuentos[i].valor_total_descuento = par_descuento[1];
                                         }
                                     }
                                 }
@@ -340,40 +340,40 @@ namespace belritro
                 {
                     // Surcharges use the same layout as discounts: ';' ends each record, and the
                     // array size is the number of ';'.
-                    string[] RR = recargos.Split(';');
-                    vppost.nota_credito[0].recargos = new Recargos[(RR.Length - 1)];
-                    for (int i = 0; i < RR.Length - 1; i++)
+                    string[] registros_recargos = recargos.Split(';');
+                    vppost.nota_credito[0].recargos = new Recargos[(registros_recargos.Length - 1)];
+                    for (int i = 0; i < registros_recargos.Length - 1; i++)
                     {
                         vppost.nota_credito[0].recargos[i] = new Recargos();
-                        string[] BB = RR[i].Split('|');
-                        for (int j = 0; j < BB.Length; j++)
+                        string[] campos_recargos = registros_recargos[i].Split('|');
+                        for (int j = 0; j < campos_recargos.Length; j++)
                         {
                             // All recargos values are copied as text, unconverted, so nothing in
                             // this section converts a number. A matching key without '=' still
-                            // throws on EE[1].
-                            string[] EE = BB[j].Split('=');
+                            // throws on par_recargo[1].
+                            string[] par_recargo = campos_recargos[j].Split('=');
 
-                            if (EE[0] == "nombre_recargo")
+                            if (par_recargo[0] == "nombre_recargo")
                             {
-                                vppost.nota_credito[0].recargos[i].nombre_recargo = EE[1];
+                                vppost.nota_credito[0].recargos[i].nombre_recargo = par_recargo[1];
                             }
                             else
                             {
-                                if (EE[0] == "porcentaje_recargo")
+                                if (par_recargo[0] == "porcentaje_recargo")
                                 {
-                                    vppost.nota_credito[0].recargos[i].porcentaje_recargo = EE[1];
+                                    vppost.nota_credito[0].recargos[i].porcentaje_recargo = par_recargo[1];
                                 }
                                 else
                                 {
-                                    if (EE[0] == "valor_base_calculo_recargo")
+                                    if (par_recargo[0] == "valor_base_calculo_recargo")
                                     {
-                                        vppost.nota_credito[0].recargos[i].valor_base_calculo_recargo = EE[1];
+                                        vppost.nota_credito[0].recargos[i].valor_base_calculo_recargo = par_recargo[1];
                                     }
                                     else
                                     {
-                                        if (EE[0] == "valor_total_recargo")
+                                        if (par_recargo[0] == "valor_total_recargo")
                                         {
-                                            vppost.nota_credito[0].recargos[i].valor_total_recargo = EE[1];
+                                            vppost.nota_credito[0].recargos[i].valor_total_recargo = par_recargo[1];
                                         }
                                     }
                                 }
@@ -386,68 +386,68 @@ namespace belritro
                 // only skips the empty tail.
                 if (generalidades != "N/A")
                 {
-                    string[] XX = generalidades.Split('|');
-                    for (int i = 0; i < XX.Length - 1; i++)
+                    string[] campos_generalidades = generalidades.Split('|');
+                    for (int i = 0; i < campos_generalidades.Length - 1; i++)
                     {
-                        string[] YY = XX[i].Split('=');
+                        string[] par_generalidades = campos_generalidades[i].Split('=');
                         // For the integrador, ambiente, version, identificador_transmision and
                         // every rg_px_* and notificacion field except correo_obligado, "N/A"
                         // leaves the field unset. Only rg_tipo, rg_base_64, correo_obligado and
                         // con_copia turn "N/A" into "".
-                        if (YY[0] == "integrador_nombre")
+                        if (par_generalidades[0] == "integrador_nombre")
                         {
-                            if (YY[1] != "N/A")
+                            if (par_generalidades[1] != "N/A")
                             {
-                                vppost.generalidades.integrador.nombre = YY[1];
+                                vppost.generalidades.integrador.nombre = par_generalidades[1];
                             }
                             
                         }
                         else
                         {
-                            if (YY[0] == "integrador_tipo")
+                            if (par_generalidades[0] == "integrador_tipo")
                             {
-                                if (YY[1] != "N/A")
+                                if (par_generalidades[1] != "N/A")
                                 {
-                                    vppost.generalidades.integrador.tipo = YY[1];
+                                    vppost.generalidades.integrador.tipo = par_generalidades[1];
                                 }
                             }
                             else
                             {
-                                if (YY[0] == "tipo_ambiente_dian")
+                                if (par_generalidades[0] == "tipo_ambiente_dian")
                                 {
-                                    if (YY[1] != "N/A")
+                                    if (par_generalidades[1] != "N/A")
                                     {
                                         // This conversion is not wrapped, so a non-numeric
                                         // tipo_ambiente_dian throws out of the method before
                                         // sending.
-                                        vppost.generalidades.tipo_ambiente_dian = Convert.ToInt32(YY[1]);
+                                        vppost.generalidades.tipo_ambiente_dian = Convert.ToInt32(par_generalidades[1]);
                                     }
                                 }
                                 else
                                 {
-                                    if (YY[0] == "version")
+                                    if (par_generalidades[0] == "version")
                                     {
-                                        if (YY[1] != "N/A")
+                                        if (par_generalidades[1] != "N/A")
                                         {
                                             // Also unwrapped. It works for the value written by
                                             // the rebuild above, for example "1234", but a
                                             // caller-supplied non-numeric version throws.
-                                            vppost.generalidades.version = Convert.ToInt32(YY[1]);
+                                            vppost.generalidades.version = Convert.ToInt32(par_generalidades[1]);
                                         }
                                     }
                                       
                                     else
                                     {
-                                        if (YY[0] == "identificador_transmision")
+                                        if (par_generalidades[0] == "identificador_transmision")
                                         {
-                                            if (YY[1] != "N/A")
+                                            if (par_generalidades[1] != "N/A")
                                             {
                                                 // A failure here is appended to log.txt in the
                                                 // process's current directory and parsing continues,
                                                 // leaving the field as it was.
                                                 try
                                                 {
-                                                    vppost.generalidades.identificador_transmision = YY[1];
+                                                    vppost.generalidades.identificador_transmision = par_generalidades[1];
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -461,13 +461,13 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            if (YY[0] == "rg_tipo")
+                                            if (par_generalidades[0] == "rg_tipo")
                                             {
-                                                if (YY[1] != "N/A")
+                                                if (par_generalidades[1] != "N/A")
                                                 {
                                                     try
                                                     {
-                                                        vppost.generalidades.rg_tipo = YY[1];
+                                                        vppost.generalidades.rg_tipo = par_generalidades[1];
                                                     }
                                                     catch (Exception ex)
                                                     {
@@ -486,16 +486,16 @@ namespace belritro
                                             }
                                             else
                                             {
-                                                if (YY[0] == "rg_base_64")
+                                                if (par_generalidades[0] == "rg_base_64")
                                                 {
-                                                    if (YY[1] != "N/A")
+                                                    if (par_generalidades[1] != "N/A")
                                                     {
                                                         try
                                                         {
                                                             // The value is passed through the class's base64
                                                             // helper before it is stored. If that helper throws,
                                                             // the error is logged and rg_base_64 stays unset.
-                                                            vppost.generalidades.rg_base_64 = base64(YY[1]);
+                                                            vppost.generalidades.rg_base_64 = base64(par_generalidades[1]);
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -513,13 +513,13 @@ namespace belritro
                                                     // The QR and CUFE coordinates are kept as text
                                                     // exactly as given. Nothing here checks them for
                                                     // being numeric.
-                                                    if (YY[0] == "rg_px_qr_x")
+                                                    if (par_generalidades[0] == "rg_px_qr_x")
                                                     {
-                                                        if (YY[1] != "N/A")
+                                                        if (par_generalidades[1] != "N/A")
                                                         {
                                                             try
                                                             {
-                                                                vppost.generalidades.rg_px_qr.x = YY[1];
+                                                                vppost.generalidades.rg_px_qr.x = par_generalidades[1];
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -532,13 +532,13 @@ namespace belritro
                                                     }
                                                     else
                                                     {
-                                                        if (YY[0] == "rg_px_qr_y")
+                                                        if (par_generalidades[0] == "rg_px_qr_y")
                                                         {
-                                                            if (YY[1] != "N/A")
+                                                            if (par_generalidades[1] != "N/A")
                                                             {
                                                                 try
                                                                 {
-                                                                    vppost.generalidades.rg_px_qr.y = YY[1];
+                                                                    vppost.generalidades.rg_px_qr.y = par_generalidades[1];
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -551,13 +551,13 @@ namespace belritro
                                                         }
                                                         else
                                                         {
-                                                            if (YY[0] == "rg_px_qr_size")
+                                                            if (par_generalidades[0] == "rg_px_qr_size")
                                                             {
-                                                                if (YY[1] != "N/A")
+                                                                if (par_generalidades[1] != "N/A")
                                                                 {
                                                                     try
                                                                     {
-                                                                        vppost.generalidades.rg_px_qr.size = YY[1];
+                                                                        vppost.generalidades.rg_px_qr.size = par_generalidades[1];
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -570,13 +570,13 @@ namespace belritro
                                                             }
                                                             else
                                                             {
-                                                                if (YY[0] == "rg_px_cufe_x")
+                                                                if (par_generalidades[0] == "rg_px_cufe_x")
                                                                 {
-                                                                    if (YY[1] != "N/A")
+                                                                    if (par_generalidades[1] != "N/A")
                                                                     {
                                                                         try
                                                                         {
-                                                                            vppost.generalidades.rg_px_cufe.x = YY[1];
+                                                                            vppost.generalidades.rg_px_cufe.x = par_generalidades[1];
                                                                         }
                                                                         catch (Exception ex)
                                                                         {
@@ -589,13 +589,13 @@ namespace belritro
                                                                 }
                                                                 else
                                                                 {
-                                                                    if (YY[0] == "rg_px_cufe_y")
+                                                                    if (par_generalidades[0] == "rg_px_cufe_y")
                                                                     {
-                                                                        if (YY[1] != "N/A")
+                                                                        if (par_generalidades[1] != "N/A")
                                                                         {
                                                                             try
                                                                             {
-                                                                                vppost.generalidades.rg_px_cufe.y = YY[1];
+                                                                                vppost.generalidades.rg_px_cufe.y = par_generalidades[1];
                                                                             }
                                                                             catch (Exception ex)
                                                                             {
@@ -608,13 +608,13 @@ namespace belritro
                                                                     }
                                                                     else
                                                                     {
-                                                                        if (YY[0] == "rg_px_cufe_size")
+                                                                        if (par_generalidades[0] == "rg_px_cufe_size")
                                                                         {
-                                                                            if (YY[1] != "N/A")
+                                                                            if (par_generalidades[1] != "N/A")
                                                                             {
                                                                                 try
                                                                                 {
-                                                                                    vppost.generalidades.rg_px_cufe.size = YY[1];
+                                                                                    vppost.generalidades.rg_px_cufe.size = par_generalidades[1];
                                                                                 }
                                                                                 catch (Exception ex)
                                                                                 {
@@ -627,13 +627,13 @@ namespace belritro
                                                                         }
                                                                         else
                                                                         {
-                                                                            if (YY[0] == "notificacion_es_automatico")
+                                                                            if (par_generalidades[0] == "notificacion_es_automatico")
                                                                             {
-                                                                                if (YY[1] != "N/A")
+                                                                                if (par_generalidades[1] != "N/A")
                                                                                 {
                                                                                     try
                                                                                     {
-                                                                                        vppost.generalidades.notificacion.es_automatico = YY[1];
+                                                                                        vppost.generalidades.notificacion.es_automatico = par_generalidades[1];
                                                                                     }
                                                                                     catch (Exception ex)
                                                                                     {
@@ -646,13 +646,13 @@ namespace belritro
                                                                             }
                                                                             else
                                                                             {
-                                                                                if (YY[0] == "notificacion_correo_obligado")
+                                                                                if (par_generalidades[0] == "notificacion_correo_obligado")
                                                                                 {
-                                                                                    if (YY[1] != "N/A")
+                                                                                    if (par_generalidades[1] != "N/A")
                                                                                     {
                                                                                         try
                                                                                         {
-                                                                                            vppost.generalidades.notificacion.correo_obligado = YY[1];
+                                                                                            vppost.generalidades.notificacion.correo_obligado = par_generalidades[1];
                                                                                         }
                                                                                         catch (Exception ex)
                                                                                         {
@@ -667,13 +667,13 @@ namespace belritro
                                                                                 }
                                                                                 else
                                                                                 {
-                                                                                    if (YY[0] == "asunto")
+                                                                                    if (par_generalidades[0] == "asunto")
                                                                                     {
-                                                                                        if (YY[1] != "N/A")
+                                                                                        if (par_generalidades[1] != "N/A")
                                                                                         {
                                                                                             try
                                                                                             {
-                                                                                                vppost.generalidades.notificacion.asunto = YY[1];
+                                                                                                vppost.generalidades.notificacion.asunto = par_generalidades[1];
                                                                                             }
                                                                                             catch (Exception ex)
                                                                                             {
@@ -686,13 +686,13 @@ namespace belritro
                                                                                     }
                                                                                     else
                                                                                     {
-                                                                                        if (YY[0] == "con_copia")
+                                                                                        if (par_generalidades[0] == "con_copia")
                                                                                         {
-                                                                                            if (YY[1] != "N/A")
+                                                                                            if (par_generalidades[1] != "N/A")
                                                                                             {
                                                                                                 try
                                                                                                 {
-                                                                                                    vppost.generalidades.notificacion.con_copia = YY[1];
+                                                                                                    vppost.generalidades.notificacion.con_copia = par_generalidades[1];
                                                                                                 }
                                                                                                 catch (Exception ex)
                                                                                                 {
@@ -727,27 +727,27 @@ namespace belritro
                 // discounts: "r1;r2;" gives two entries.
                 if (retenciones != "N/A")
                 {
-                    string[] xx = retenciones.Split(';');
-                    vppost.nota_credito[0].retenciones = new Retencion_Detalle[(xx.Length - 1)];
-                    for (int i = 0; i < xx.Length - 1; i++)
+                    string[] registros_retenciones = retenciones.Split(';');
+                    vppost.nota_credito[0].retenciones = new Retencion_Detalle[(registros_retenciones.Length - 1)];
+                    for (int i = 0; i < registros_retenciones.Length - 1; i++)
                     {
                         vppost.nota_credito[0].retenciones[i] = new Retencion_Detalle();
-                        string[] aa = xx[i].Split('|');
-                        for (int j = 0; j < aa.Length; j++)
+                        string[] campos_retenciones = registros_retenciones[i].Split('|');
+                        for (int j = 0; j < campos_retenciones.Length; j++)
                         {
-                            string[] bb = aa[j].Split('=');
-                            if (bb[0] == "codigo")
+                            string[] par_retencion = campos_retenciones[j].Split('=');
+                            if (par_retencion[0] == "codigo")
                             {
                                 // In this section "N/A" leaves the field unset instead of writing
                                 // "".
-                                if (bb[1] != "N/A")
+                                if (par_retencion[1] != "N/A")
                                 {
                                     try
                                     {
                                         // Unlike the discount code, a bad retention codigo is
                                         // caught and logged, and that entry's codigo keeps its
                                         // default value.
-                                        vppost.nota_credito[0].retenciones[i].codigo = Convert.ToInt32(bb[1]);
+                                        vppost.nota_credito[0].retenciones[i].codigo = Convert.ToInt32(par_retencion[1]);
                                     }
                                     catch (Exception ex)
                                     {
@@ -761,13 +761,13 @@ namespace belritro
                             }
                             else
                             {
-                                if (bb[0] == "porcentaje")
+                                if (par_retencion[0] == "porcentaje")
                                 {
-                                    if (bb[1] != "N/A")
+                                    if (par_retencion[1] != "N/A")
                                     {
                                         try
                                         {
-                                            vppost.nota_credito[0].retenciones[i].porcentaje = bb[1];
+                                            vppost.nota_credito[0].retenciones[i].porcentaje = par_retencion[1];
                                         }
                                         catch (Exception ex)
                                         {
@@ -781,13 +781,13 @@ namespace belritro
                                 }
                                 else
                                 {
-                                    if (bb[0] == "valor_base")
+                                    if (par_retencion[0] == "valor_base")
                                     {
-                                        if (bb[1] != "N/A")
+                                        if (par_retencion[1] != "N/A")
                                         {
                                             try
                                             {
-                                                vppost.nota_credito[0].retenciones[i].valor_base = bb[1];
+                                                vppost.nota_credito[0].retenciones[i].valor_base = par_retencion[1];
                                             }
                                             catch (Exception ex)
                                             {
@@ -801,13 +801,13 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        if (bb[0] == "valor_retenido")
+                                        if (par_retencion[0] == "valor_retenido")
                                         {
-                                            if (bb[1] != "N/A")
+                                            if (par_retencion[1] != "N/A")
                                             {
                                                 try
                                                 {
-                                                    vppost.nota_credito[0].retenciones[i].valor_retenido = bb[1];
+                                                    vppost.nota_credito[0].retenciones[i].valor_retenido = par_retencion[1];
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -829,19 +829,19 @@ namespace belritro
                 // skipped. Here "N/A" is turned into "" for every known key.
                 if (valnc != "N/A")
                 {
-                    string[] XX = valnc.Split('|');
-                    for (int i = 0; i < XX.Length - 1; i++)
+                    string[] campos_valnc = valnc.Split('|');
+                    for (int i = 0; i < campos_valnc.Length - 1; i++)
                     {
-                        string[] YY = XX[i].Split('=');
+                        string[] par_valnc = campos_valnc[i].Split('=');
                         // Unknown keys fall through all the branches and are ignored. A key given
                         // twice keeps its last value.
-                        if (YY[0] == "valor_base")
+                        if (par_valnc[0] == "valor_base")
                         {
-                            if (YY[1] != "N/A")
+                            if (par_valnc[1] != "N/A")
                             {
                                 try
                                 {
-                                    vppost.nota_credito[0].valor_nota_credito.valor_base = YY[1];
+                                    vppost.nota_credito[0].valor_nota_credito.valor_base = par_valnc[1];
                                 }
                                 catch (Exception ex)
                                 {
@@ -858,13 +858,13 @@ namespace belritro
                         }
                         else
                         {
-                            if (YY[0] == "valor_base_calculo_impuestos")
+                            if (par_valnc[0] == "valor_base_calculo_impuestos")
                             {
-                                if (YY[1] != "N/A")
+                                if (par_valnc[1] != "N/A")
                                 {
                                     try
                                     {
-                                        vppost.nota_credito[0].valor_nota_credito.valor_base_calculo_impuestos = YY[1];
+                                        vppost.nota_credito[0].valor_nota_credito.valor_base_calculo_impuestos = par_valnc[1];
                                     }
                                     catch (Exception ex)
                                     {
@@ -881,13 +881,13 @@ namespace belritro
                             }
                             else
                             {
-                                if (YY[0] == "valor_base_mas_impuestos")
+                                if (par_valnc[0] == "valor_base_mas_impuestos")
                                 {
-                                    if (YY[1] != "N/A")
+                                    if (par_valnc[1] != "N/A")
                                     {
                                         try
                                         {
-                                            vppost.nota_credito[0].valor_nota_credito.valor_base_mas_impuestos = YY[1];
+                                            vppost.nota_credito[0].valor_nota_credito.valor_base_mas_impuestos = par_valnc[1];
                                         }
                                         catch (Exception ex)
                                         {
@@ -904,13 +904,13 @@ namespace belritro
                                 }
                                 else
                                 {
-                                    if (YY[0] == "valor_descuento_total")
+                                    if (par_valnc[0] == "valor_descuento_total")
                                     {
-                                        if (YY[1] != "N/A")
+                                        if (par_valnc[1] != "N/A")
                                         {
                                             try
                                             {
-                                                vppost.nota_credito[0].valor_nota_credito.valor_descuento_total = YY[1];
+                                                vppost.nota_credito[0].valor_nota_credito.valor_descuento_total = par_valnc[1];
                                             }
                                             catch (Exception ex)
                                             {
@@ -927,13 +927,13 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        if (YY[0] == "valor_total_recargos")
+                                        if (par_valnc[0] == "valor_total_recargos")
                                         {
-                                            if (YY[1] != "N/A")
+                                            if (par_valnc[1] != "N/A")
                                             {
                                                 try
                                                 {
-                                                    vppost.nota_credito[0].valor_nota_credito.valor_total_recargos = YY[1];
+                                                    vppost.nota_credito[0].valor_nota_credito.valor_total_recargos = par_valnc[1];
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -950,13 +950,13 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            if (YY[0] == "valor_total_impuesto_1")
+                                            if (par_valnc[0] == "valor_total_impuesto_1")
                                             {
-                                                if (YY[1] != "N/A")
+                                                if (par_valnc[1] != "N/A")
                                                 {
                                                     try
                                                     {
-                                                        vppost.nota_credito[0].valor_nota_credito.valor_total_impuesto_1 = YY[1];
+                                                        vppost.nota_credito[0].valor_nota_credito.valor_total_impuesto_1 = par_valnc[1];
                                                     }
                                                     catch (Exception ex)
                                                     {
@@ -973,13 +973,13 @@ namespace belritro
                                             }
                                             else
                                             {
-                                                if (YY[0] == "valor_total_impuesto_2")
+                                                if (par_valnc[0] == "valor_total_impuesto_2")
                                                 {
-                                                    if (YY[1] != "N/A")
+                                                    if (par_valnc[1] != "N/A")
                                                     {
                                                         try
                                                         {
-                                                            vppost.nota_credito[0].valor_nota_credito.valor_total_impuesto_2 = YY[1];
+                                                            vppost.nota_credito[0].valor_nota_credito.valor_total_impuesto_2 = par_valnc[1];
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -996,13 +996,13 @@ namespace belritro
                                                 }
                                                 else
                                                 {
-                                                    if (YY[0] == "valor_total_impuesto_3")
+                                                    if (par_valnc[0] == "valor_total_impuesto_3")
                                                     {
-                                                        if (YY[1] != "N/A")
+                                                        if (par_valnc[1] != "N/A")
                                                         {
                                                             try
                                                             {
-                                                                vppost.nota_credito[0].valor_nota_credito.valor_total_impuesto_3 = YY[1];
+                                                                vppost.nota_credito[0].valor_nota_credito.valor_total_impuesto_3 = par_valnc[1];
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -1019,13 +1019,13 @@ namespace belritro
                                                     }
                                                     else
                                                     {
-                                                        if (YY[0] == "valor_total_impuesto_4")
+                                                        if (par_valnc[0] == "valor_total_impuesto_4")
                                                         {
-                                                            if (YY[1] != "N/A")
+                                                            if (par_valnc[1] != "N/A")
                                                             {
                                                                 try
                                                                 {
-                                                                    vppost.nota_credito[0].valor_nota_credito.valor_total_impuesto_4 = YY[1];
+                                                                    vppost.nota_credito[0].valor_nota_credito.valor_total_impuesto_4 = par_valnc[1];
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -1042,13 +1042,13 @@ namespace belritro
                                                         }
                                                         else
                                                         {
-                                                            if (YY[0] == "valor_total_reteiva")
+                                                            if (par_valnc[0] == "valor_total_reteiva")
                                                             {
-                                                                if (YY[1] != "N/A")
+                                                                if (par_valnc[1] != "N/A")
                                                                 {
                                                                     try
                                                                     {
-                                                                        vppost.nota_credito[0].valor_nota_credito.valor_total_reteiva = YY[1];
+                                                                        vppost.nota_credito[0].valor_nota_credito.valor_total_reteiva = par_valnc[1];
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -1065,13 +1065,13 @@ namespace belritro
                                                             }
                                                             else
                                                             {
-                                                                if (YY[0] == "valor_total_retefuente")
+                                                                if (par_valnc[0] == "valor_total_retefuente")
                                                                 {
-                                                                    if (YY[1] != "N/A")
+                                                                    if (par_valnc[1] != "N/A")
                                                                     {
                                                                         try
                                                                         {
-                                                                            vppost.nota_credito[0].valor_nota_credito.valor_total_retefuente = YY[1];
+                                                                            vppost.nota_credito[0].valor_nota_credito.valor_total_retefuente = par_valnc[1];
                                                                         }
                                                                         catch (Exception ex)
                                                                         {
@@ -1088,13 +1088,13 @@ namespace belritro
                                                                 }
                                                                 else
                                                                 {
-                                                                    if (YY[0] == "valor_total_reteica")
+                                                                    if (par_valnc[0] == "valor_total_reteica")
                                                                     {
-                                                                        if (YY[1] != "N/A")
+                                                                        if (par_valnc[1] != "N/A")
                                                                         {
                                                                             try
                                                                             {
-                                                                                vppost.nota_credito[0].valor_nota_credito.valor_total_reteica = YY[1];
+                                                                                vppost.nota_credito[0].valor_nota_credito.valor_total_reteica = par_valnc[1];
                                                                             }
                                                                             catch (Exception ex)
                                                                             {
@@ -1111,13 +1111,13 @@ namespace belritro
                                                                     }
                                                                     else
                                                                     {
-                                                                        if (YY[0] == "total_nota_credito")
+                                                                        if (par_valnc[0] == "total_nota_credito")
                                                                         {
-                                                                            if (YY[1] != "N/A")
+                                                                            if (par_valnc[1] != "N/A")
                                                                             {
                                                                                 try
                                                                                 {
-                                                                                    vppost.nota_credito[0].valor_nota_credito.total_nota_credito = YY[1];
+                                                                                    vppost.nota_credito[0].valor_nota_credito.total_nota_credito = par_valnc[1];
                                                                                 }
                                                                                 catch (Exception ex)
                                                                                 {
@@ -1134,13 +1134,13 @@ namespace belritro
                                                                         }
                                                                         else
                                                                         {
-                                                                            if (YY[0] == "valor_total_a_pagar")
+                                                                            if (par_valnc[0] == "valor_total_a_pagar")
                                                                             {
-                                                                                if (YY[1] != "N/A")
+                                                                                if (par_valnc[1] != "N/A")
                                                                                 {
                                                                                     try
                                                                                     {
-                                                                                        vppost.nota_credito[0].valor_nota_credito.valor_total_a_pagar = YY[1];
+                                                                                        vppost.nota_credito[0].valor_nota_credito.valor_total_a_pagar = par_valnc[1];
                                                                                     }
                                                                                     catch (Exception ex)
                                                                                     {
@@ -1179,24 +1179,24 @@ namespace belritro
                 // Impuestos entry per ';'.
                 if (impuestos != "N/A")
                 {
-                    string[] XX = impuestos.Split(';');
-                    vppost.nota_credito[0].impuestos = new Impuestos[XX.Length - 1];
-                    for (int i = 0; i < XX.Length - 1; i++)
+                    string[] registros_impuestos = impuestos.Split(';');
+                    vppost.nota_credito[0].impuestos = new Impuestos[registros_impuestos.Length - 1];
+                    for (int i = 0; i < registros_impuestos.Length - 1; i++)
                     {
                         vppost.nota_credito[0].impuestos[i] = new Impuestos();
-                        string[] YY = XX[i].Split('|');
-                        for (int j = 0; j < YY.Length; j++)
+                        string[] campos_impuestos = registros_impuestos[i].Split('|');
+                        for (int j = 0; j < campos_impuestos.Length; j++)
                         {
-                            string[] ZZ = YY[j].Split('=');
-                            if (ZZ[0] == "codigo_impuesto")
+                            string[] par_impuesto = campos_impuestos[j].Split('=');
+                            if (par_impuesto[0] == "codigo_impuesto")
                             {
-                                if (ZZ[1] != "N/A")
+                                if (par_impuesto[1] != "N/A")
                                 {
                                     try
                                     {
                                         // A bad codigo_impuesto is logged and that entry's code
                                         // keeps its default. "N/A" sets it to 0 explicitly.
-                                        vppost.nota_credito[0].impuestos[i].codigo_impuesto = Convert.ToInt32(ZZ[1]);
+                                        vppost.nota_credito[0].impuestos[i].codigo_impuesto = Convert.ToInt32(par_impuesto[1]);
                                     }
                                     catch (Exception ex)
                                     {
@@ -1213,13 +1213,13 @@ namespace belritro
                             }
                             else
                             {
-                                if (ZZ[0] == "porcentaje_impuesto")
+                                if (par_impuesto[0] == "porcentaje_impuesto")
                                 {
-                                    if (ZZ[1] != "N/A")
+                                    if (par_impuesto[1] != "N/A")
                                     {
                                         try
                                         {
-                                            vppost.nota_credito[0].impuestos[i].porcentaje_impuesto = ZZ[1];
+                                            vppost.nota_credito[0].impuestos[i].porcentaje_impuesto = par_impuesto[1];
                                         }
                                         catch (Exception ex)
                                         {
@@ -1236,13 +1236,13 @@ namespace belritro
                                 }
                                 else
                                 {
-                                    if (ZZ[0] == "valor_base_calculo_impuesto")
+                                    if (par_impuesto[0] == "valor_base_calculo_impuesto")
                                     {
-                                        if (ZZ[1] != "N/A")
+                                        if (par_impuesto[1] != "N/A")
                                         {
                                             try
                                             {
-                                                vppost.nota_credito[0].impuestos[i].valor_base_calculo_impuesto = ZZ[1];
+                                                vppost.nota_credito[0].impuestos[i].valor_base_calculo_impuesto = par_impuesto[1];
                                             }
                                             catch (Exception ex)
                                             {
@@ -1259,13 +1259,13 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        if (ZZ[0] == "valor_total_impuesto")
+                                        if (par_impuesto[0] == "valor_total_impuesto")
                                         {
-                                            if (ZZ[1] != "N/A")
+                                            if (par_impuesto[1] != "N/A")
                                             {
                                                 try
                                                 {
-                                                    vppost.nota_credito[0].impuestos[i].valor_total_impuesto = ZZ[1];
+                                                    vppost.nota_credito[0].impuestos[i].valor_total_impuesto = par_impuesto[1];
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -1296,17 +1296,17 @@ namespace belritro
                         // Notes are ';'-terminated records, each made of "name:value|" pieces.
                         // Each record is turned into a single-quoted object text. For example,
                         // "a:1|b:2|;" gives "{'a':'1','b':'2'}".
-                        string[] xx = notas.Split(';');
+                        string[] registros_notas = notas.Split(';');
                         
                         
                         int indicenota = 1;
-                        if (xx.Length > 1)
+                        if (registros_notas.Length > 1)
                         {
-                            indicenota = xx.Length - 1;
+                            indicenota = registros_notas.Length - 1;
                         }
                         else
                         {
-                            indicenota = xx.Length;
+                            indicenota = registros_notas.Length;
                         }
                        
                         
@@ -1315,9 +1315,9 @@ namespace belritro
                         vppost.nota_credito[0].encabezado.nota = new string[1];
                         vppost.nota_credito[0].encabezado.nota[0] = "";
                         string linea1 = "";
-                        for (int i = 0; i < xx.Length - 1; i++)
+                        for (int i = 0; i < registros_notas.Length - 1; i++)
                         {
-                            string[] zz = xx[i].Split('|');
+                            string[] campos_notas = registros_notas[i].Split('|');
 
                             Cadena cadena = new Cadena();
                             cadena.Relleno = "";
@@ -1326,14 +1326,14 @@ namespace belritro
                             string linea3 = "";
                             // Reading stops at the first empty piece, so the trailing '|' of a
                             // record ends it.
-                            for (int j = 0; j < zz.Length; j++)
+                            for (int j = 0; j < campos_notas.Length; j++)
                             {
-                                if (zz[j] != "")
+                                if (campos_notas[j] != "")
                                 {
-                                    // Each piece needs a ':'. Without one, par[1] throws and the
+                                    // Each piece needs a ':'. Without one, par_nota[1] throws and the
                                     // whole method fails. Only the first ':' splits the piece.
-                                    string[] par = zz[j].Split(new[] { ':' }, 2);
-                                    linea = "'" + par[0] + "':'" + par[1] + "'";
+                                    string[] par_nota = campos_notas[j].Split(new[] { ':' }, 2);
+                                    linea = "'" + par_nota[0] + "':'" + par_nota[1] + "'";
                                     linea1 = linea1 + linea + ",";
                                 }
                                 else
@@ -1361,17 +1361,17 @@ namespace belritro
                         vppost.nota_credito[0].encabezado.nota[0] = "";
                     }
                     // Header pairs must end with '|', because the last piece is skipped.
-                    string[] yy = encabezado.Split('|');
-                    for (int i = 0; i < yy.Length - 1; i++)
+                    string[] lineas_encabezado = encabezado.Split('|');
+                    for (int i = 0; i < lineas_encabezado.Length - 1; i++)
                     {
-                        string[] zz = yy[i].Split('=');
-                        if (zz[0] == "id_nota_credito")
+                        string[] par_encabezado = lineas_encabezado[i].Split('=');
+                        if (par_encabezado[0] == "id_nota_credito")
                         {
-                            if (zz[1] != "N/A")
+                            if (par_encabezado[1] != "N/A")
                             {
                                 try
                                 {
-                                    vppost.nota_credito[0].encabezado.id_nota_credito = zz[1];
+                                    vppost.nota_credito[0].encabezado.id_nota_credito = par_encabezado[1];
                                 }
                                 catch (Exception ex)
                                 {
@@ -1388,13 +1388,13 @@ namespace belritro
                         }
                         else
                         {
-                            if (zz[0] == "fecha")
+                            if (par_encabezado[0] == "fecha")
                             {
-                                if (zz[1] != "N/A")
+                                if (par_encabezado[1] != "N/A")
                                 {
                                     try
                                     {
-                                        vppost.nota_credito[0].encabezado.fecha = zz[1];
+                                        vppost.nota_credito[0].encabezado.fecha = par_encabezado[1];
                                     }
                                     catch (Exception ex)
                                     {
@@ -1411,13 +1411,13 @@ namespace belritro
                             }
                             else
                             {
-                                if (zz[0] == "hora")
+                                if (par_encabezado[0] == "hora")
                                 {
-                                    if (zz[1] != "N/A")
+                                    if (par_encabezado[1] != "N/A")
                                     {
                                         try
                                         {
-                                            vppost.nota_credito[0].encabezado.hora = zz[1];
+                                            vppost.nota_credito[0].encabezado.hora = par_encabezado[1];
                                         }
                                         catch (Exception ex)
                                         {
@@ -1434,13 +1434,13 @@ namespace belritro
                                 }
                                 else
                                 {
-                                    if (zz[0] == "moneda")
+                                    if (par_encabezado[0] == "moneda")
                                     {
-                                        if (zz[1] != "N/A")
+                                        if (par_encabezado[1] != "N/A")
                                         {
                                             try
                                             {
-                                                vppost.nota_credito[0].encabezado.moneda = zz[1];
+                                                vppost.nota_credito[0].encabezado.moneda = par_encabezado[1];
                                             }
                                             catch (Exception ex)
                                             {
@@ -1457,15 +1457,15 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        if (zz[0] == "tipo_nota_credito")
+                                        if (par_encabezado[0] == "tipo_nota_credito")
                                         {
-                                            if (zz[1] != "N/A")
+                                            if (par_encabezado[1] != "N/A")
                                             {
                                                 try
                                                 {
                                                     // A non-numeric tipo_nota_credito is logged and left
                                                     // unset. "N/A" defaults it to 2.
-                                                    vppost.nota_credito[0].encabezado.tipo_nota_credito = Convert.ToInt32(zz[1]);
+                                                    vppost.nota_credito[0].encabezado.tipo_nota_credito = Convert.ToInt32(par_encabezado[1]);
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -1491,17 +1491,17 @@ namespace belritro
                 {
                     // The invoice reference loops over every piece, including the last, so a
                     // trailing '|' is optional here. The empty tail matches no key.
-                    string[] xx = informacion_factura.Split('|');
-                    for (int i = 0; i < xx.Length; i++)
+                    string[] campos_informacion_factura = informacion_factura.Split('|');
+                    for (int i = 0; i < campos_informacion_factura.Length; i++)
                     {
-                        string[] yy = xx[i].Split('=');
-                        if (yy[0] == "id_factura")
+                        string[] par_informacion_factura = campos_informacion_factura[i].Split('=');
+                        if (par_informacion_factura[0] == "id_factura")
                         {
-                            if (yy[1] != "N/A")
+                            if (par_informacion_factura[1] != "N/A")
                             {
                                 try
                                 {
-                                    vppost.nota_credito[0].informacion_factura.id_factura = yy[1];
+                                    vppost.nota_credito[0].informacion_factura.id_factura = par_informacion_factura[1];
                                 }
                                 catch (Exception ex)
                                 {
@@ -1518,13 +1518,13 @@ namespace belritro
                         }
                         else
                         {
-                            if (yy[0] == "codigo_unico_factura")
+                            if (par_informacion_factura[0] == "codigo_unico_factura")
                             {
-                                if (yy[1] != "N/A")
+                                if (par_informacion_factura[1] != "N/A")
                                 {
                                     try
                                     {
-                                        vppost.nota_credito[0].informacion_factura.codigo_unico_factura = yy[1];
+                                        vppost.nota_credito[0].informacion_factura.codigo_unico_factura = par_informacion_factura[1];
                                     }
                                     catch (Exception ex)
                                     {
@@ -1541,13 +1541,13 @@ namespace belritro
                             }
                             else
                             {
-                                if (yy[0] == "fecha")
+                                if (par_informacion_factura[0] == "fecha")
                                 {
-                                    if (yy[1] != "N/A")
+                                    if (par_informacion_factura[1] != "N/A")
                                     {
                                         try
                                         {
-                                            vppost.nota_credito[0].informacion_factura.fecha = yy[1];
+                                            vppost.nota_credito[0].informacion_factura.fecha = par_informacion_factura[1];
                                         }
                                         catch (Exception ex)
                                         {
@@ -1564,13 +1564,13 @@ namespace belritro
                                 }
                                 else
                                 {
-                                    if (yy[0] == "hora")
+                                    if (par_informacion_factura[0] == "hora")
                                     {
-                                        if (yy[1] != "N/A")
+                                        if (par_informacion_factura[1] != "N/A")
                                         {
                                             try
                                             {
-                                                vppost.nota_credito[0].informacion_factura.hora = yy[1];
+                                                vppost.nota_credito[0].informacion_factura.hora = par_informacion_factura[1];
                                             }
                                             catch (Exception ex)
                                             {
@@ -1599,18 +1599,18 @@ namespace belritro
                     if (nombre != "N/A")
                     {
                         vppost.nota_credito[0].informacion_adquiriente.nombre = new Nombre();
-                        string[] yy = nombre.Split('|');
+                        string[] campos_nombre = nombre.Split('|');
                         // Name pairs are read to the end, so no trailing '|' is needed.
-                        for (int i = 0; i < yy.Length; i++)
+                        for (int i = 0; i < campos_nombre.Length; i++)
                         {
-                            string[] zz = yy[i].Split('=');
-                            if (zz[0] == "razon_social")
+                            string[] par_nombre = campos_nombre[i].Split('=');
+                            if (par_nombre[0] == "razon_social")
                             {
-                                if (zz[1] != "N/A")
+                                if (par_nombre[1] != "N/A")
                                 {
                                     try
                                     {
-                                        vppost.nota_credito[0].informacion_adquiriente.nombre.razon_social = zz[1];
+                                        vppost.nota_credito[0].informacion_adquiriente.nombre.razon_social = par_nombre[1];
                                     }
                                     catch (Exception ex)
                                     {
@@ -1627,13 +1627,13 @@ namespace belritro
                             }
                             else
                             {
-                                if (zz[0] == "primer_nombre")
+                                if (par_nombre[0] == "primer_nombre")
                                 {
-                                    if (zz[1] != "N/A")
+                                    if (par_nombre[1] != "N/A")
                                     {
                                         try
                                         {
-                                            vppost.nota_credito[0].informacion_adquiriente.nombre.primer_nombre = zz[1];
+                                            vppost.nota_credito[0].informacion_adquiriente.nombre.primer_nombre = par_nombre[1];
                                         }
                                         catch (Exception ex)
                                         {
@@ -1650,13 +1650,13 @@ namespace belritro
                                 }
                                 else
                                 {
-                                    if (zz[0] == "segundo_nombre")
+                                    if (par_nombre[0] == "segundo_nombre")
                                     {
-                                        if (zz[1] != "N/A")
+                                        if (par_nombre[1] != "N/A")
                                         {
                                             try
                                             {
-                                                vppost.nota_credito[0].informacion_adquiriente.nombre.segundo_nombre = zz[1];
+                                                vppost.nota_credito[0].informacion_adquiriente.nombre.segundo_nombre = par_nombre[1];
                                             }
                                             catch (Exception ex)
                                             {
@@ -1673,13 +1673,13 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        if (zz[0] == "apellido")
+                                        if (par_nombre[0] == "apellido")
                                         {
-                                            if (zz[1] != "N/A")
+                                            if (par_nombre[1] != "N/A")
                                             {
                                                 try
                                                 {
-                                                    vppost.nota_credito[0].informacion_adquiriente.nombre.apellido = zz[1];
+                                                    vppost.nota_credito[0].informacion_adquiriente.nombre.apellido = par_nombre[1];
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -1701,21 +1701,21 @@ namespace belritro
                         }
                     }
                 
-                    string[] xx = informacion_adquiriente.Split('|');
+                    string[] campos_informacion_adquiriente = informacion_adquiriente.Split('|');
                     // Buyer pairs must end with '|', because the last piece is skipped.
-                    for (int i = 0; i < xx.Length - 1; i++)
+                    for (int i = 0; i < campos_informacion_adquiriente.Length - 1; i++)
                     {
-                        string[] yy = xx[i].Split('=');
-                        if (yy[0] == "tipo_contribuyente")
+                        string[] par_informacion_adquiriente = campos_informacion_adquiriente[i].Split('=');
+                        if (par_informacion_adquiriente[0] == "tipo_contribuyente")
                         {
-                            if (yy[1] != "N/A")
+                            if (par_informacion_adquiriente[1] != "N/A")
                             {
                                 try
                                 {
                                     // For tipo_contribuyente, tipo_regimen and
                                     // tipo_identificacion, bad numbers are logged and left at
                                     // their defaults, while "N/A" sets them to 0.
-                                    vppost.nota_credito[0].informacion_adquiriente.tipo_contribuyente = Convert.ToInt32(yy[1]);
+                                    vppost.nota_credito[0].informacion_adquiriente.tipo_contribuyente = Convert.ToInt32(par_informacion_adquiriente[1]);
                                 }
                                 catch (Exception ex)
                                 {
@@ -1732,13 +1732,13 @@ namespace belritro
                         }
                         else
                         {
-                            if (yy[0] == "tipo_regimen")
+                            if (par_informacion_adquiriente[0] == "tipo_regimen")
                             {
-                                if (yy[1] != "N/A")
+                                if (par_informacion_adquiriente[1] != "N/A")
                                 {
                                     try
                                     {
-                                        vppost.nota_credito[0].informacion_adquiriente.tipo_regimen = Convert.ToInt32(yy[1]);
+                                        vppost.nota_credito[0].informacion_adquiriente.tipo_regimen = Convert.ToInt32(par_informacion_adquiriente[1]);
                                     }
                                     catch (Exception ex)
                                     {
@@ -1755,13 +1755,13 @@ namespace belritro
                             }
                             else
                             {
-                                if (yy[0] == "tipo_identificacion")
+                                if (par_informacion_adquiriente[0] == "tipo_identificacion")
                                 {
-                                    if (yy[1] != "N/A")
+                                    if (par_informacion_adquiriente[1] != "N/A")
                                     {
                                         try
                                         {
-                                            vppost.nota_credito[0].informacion_adquiriente.tipo_identificacion = Convert.ToInt32(yy[1]);
+                                            vppost.nota_credito[0].informacion_adquiriente.tipo_identificacion = Convert.ToInt32(par_informacion_adquiriente[1]);
                                         }
                                         catch (Exception ex)
                                         {
@@ -1778,13 +1778,13 @@ namespace belritro
                                 }
                                 else
                                 {
-                                    if (yy[0] == "identificacion")
+                                    if (par_informacion_adquiriente[0] == "identificacion")
                                     {
-                                        if (yy[1] != "N/A")
+                                        if (par_informacion_adquiriente[1] != "N/A")
                                         {
                                             try
                                             {
-                                                vppost.nota_credito[0].informacion_adquiriente.identificacion = yy[1];
+                                                vppost.nota_credito[0].informacion_adquiriente.identificacion = par_informacion_adquiriente[1];
                                             }
                                             catch (Exception ex)
                                             {
@@ -1804,13 +1804,13 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        if (yy[0] == "correo_electronico")
+                                        if (par_informacion_adquiriente[0] == "correo_electronico")
                                         {
-                                            if (yy[1] != "N/A")
+                                            if (par_informacion_adquiriente[1] != "N/A")
                                             {
                                                 try
                                                 {
-                                                    vppost.nota_credito[0].informacion_adquiriente.correo_electronico = yy[1];
+                                                    vppost.nota_credito[0].informacion_adquiriente.correo_electronico = par_informacion_adquiriente[1];
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -1827,13 +1827,13 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            if (yy[0] == "numero_movil")
+                                            if (par_informacion_adquiriente[0] == "numero_movil")
                                             {
-                                                if (yy[1] != "N/A")
+                                                if (par_informacion_adquiriente[1] != "N/A")
                                                 {
                                                     try
                                                     {
-                                                        vppost.nota_credito[0].informacion_adquiriente.numero_movil = yy[1];
+                                                        vppost.nota_credito[0].informacion_adquiriente.numero_movil = par_informacion_adquiriente[1];
                                                     }
                                                     catch (Exception ex)
                                                     {
@@ -1850,13 +1850,13 @@ namespace belritro
                                             }
                                             else
                                             {
-                                                if (yy[0] == "nombre_pais")
+                                                if (par_informacion_adquiriente[0] == "nombre_pais")
                                                 {
-                                                    if (yy[1] != "N/A")
+                                                    if (par_informacion_adquiriente[1] != "N/A")
                                                     {
                                                         try
                                                         {
-                                                            vppost.nota_credito[0].informacion_adquiriente.nombre_pais = yy[1];
+                                                            vppost.nota_credito[0].informacion_adquiriente.nombre_pais = par_informacion_adquiriente[1];
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -1873,13 +1873,13 @@ namespace belritro
                                                 }
                                                 else
                                                 {
-                                                    if (yy[0] == "nombre_ciudad")
+                                                    if (par_informacion_adquiriente[0] == "nombre_ciudad")
                                                     {
-                                                        if (yy[1] != "N/A")
+                                                        if (par_informacion_adquiriente[1] != "N/A")
                                                         {
                                                             try
                                                             {
-                                                                vppost.nota_credito[0].informacion_adquiriente.nombre_ciudad = yy[1];
+                                                                vppost.nota_credito[0].informacion_adquiriente.nombre_ciudad = par_informacion_adquiriente[1];
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -1896,13 +1896,13 @@ namespace belritro
                                                     }
                                                     else
                                                     {
-                                                        if (yy[0] == "nombre_departamento")
+                                                        if (par_informacion_adquiriente[0] == "nombre_departamento")
                                                         {
-                                                            if (yy[1] != "N/A")
+                                                            if (par_informacion_adquiriente[1] != "N/A")
                                                             {
                                                                 try
                                                                 {
-                                                                    vppost.nota_credito[0].informacion_adquiriente.nombre_departamento = yy[1];
+                                                                    vppost.nota_credito[0].informacion_adquiriente.nombre_departamento = par_informacion_adquiriente[1];
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -1919,13 +1919,13 @@ namespace belritro
                                                         }
                                                         else
                                                         {
-                                                            if (yy[0] == "departamento")
+                                                            if (par_informacion_adquiriente[0] == "departamento")
                                                             {
-                                                                if (yy[1] != "N/A")
+                                                                if (par_informacion_adquiriente[1] != "N/A")
                                                                 {
                                                                     try
                                                                     {
-                                                                        vppost.nota_credito[0].informacion_adquiriente.departamento = yy[1];
+                                                                        vppost.nota_credito[0].informacion_adquiriente.departamento = par_informacion_adquiriente[1];
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -1942,13 +1942,13 @@ namespace belritro
                                                             }
                                                             else
                                                             {
-                                                                if (yy[0] == "zona")
+                                                                if (par_informacion_adquiriente[0] == "zona")
                                                                 {
-                                                                    if (yy[1] != "N/A")
+                                                                    if (par_informacion_adquiriente[1] != "N/A")
                                                                     {
                                                                         try
                                                                         {
-                                                                            vppost.nota_credito[0].informacion_adquiriente.zona = yy[1];
+                                                                            vppost.nota_credito[0].informacion_adquiriente.zona = par_informacion_adquiriente[1];
                                                                         }
                                                                         catch (Exception ex)
                                                                         {
@@ -1965,13 +1965,13 @@ namespace belritro
                                                                 }
                                                                 else
                                                                 {
-                                                                    if (yy[0] == "ciudad")
+                                                                    if (par_informacion_adquiriente[0] == "ciudad")
                                                                     {
-                                                                        if (yy[1] != "N/A")
+                                                                        if (par_informacion_adquiriente[1] != "N/A")
                                                                         {
                                                                             try
                                                                             {
-                                                                                vppost.nota_credito[0].informacion_adquiriente.ciudad = yy[1];
+                                                                                vppost.nota_credito[0].informacion_adquiriente.ciudad = par_informacion_adquiriente[1];
                                                                             }
                                                                             catch (Exception ex)
                                                                             {
@@ -1988,13 +1988,13 @@ namespace belritro
                                                                     }
                                                                     else
                                                                     {
-                                                                        if (yy[0] == "direccion")
+                                                                        if (par_informacion_adquiriente[0] == "direccion")
                                                                         {
-                                                                            if (yy[1] != "N/A")
+                                                                            if (par_informacion_adquiriente[1] != "N/A")
                                                                             {
                                                                                 try
                                                                                 {
-                                                                                    vppost.nota_credito[0].informacion_adquiriente.direccion = yy[1];
+                                                                                    vppost.nota_credito[0].informacion_adquiriente.direccion = par_informacion_adquiriente[1];
                                                                                 }
                                                                                 catch (Exception ex)
                                                                                 {
@@ -2011,13 +2011,13 @@ namespace belritro
                                                                         }
                                                                         else
                                                                         {
-                                                                            if (yy[0] == "pais")
+                                                                            if (par_informacion_adquiriente[0] == "pais")
                                                                             {
-                                                                                if (yy[1] != "N/A")
+                                                                                if (par_informacion_adquiriente[1] != "N/A")
                                                                                 {
                                                                                     try
                                                                                     {
-                                                                                        vppost.nota_credito[0].informacion_adquiriente.pais = yy[1];
+                                                                                        vppost.nota_credito[0].informacion_adquiriente.pais = par_informacion_adquiriente[1];
                                                                                     }
                                                                                     catch (Exception ex)
                                                                                     {
@@ -2050,13 +2050,13 @@ namespace belritro
                     {
                         // Each '|'-terminated piece becomes one list entry, as text, without '='
                         // parsing. For example, "A|B|" gives ["A","B"].
-                        string[] cc = resp_calidades_atributos.Split('|');
-                        vppost.nota_credito[0].informacion_adquiriente.RUT.resp_calidades_atributos = new string[cc.Length - 1];
-                        for (int i = 0; i < cc.Length - 1; i++)
+                        string[] campos_resp_calidades_atributos = resp_calidades_atributos.Split('|');
+                        vppost.nota_credito[0].informacion_adquiriente.RUT.resp_calidades_atributos = new string[campos_resp_calidades_atributos.Length - 1];
+                        for (int i = 0; i < campos_resp_calidades_atributos.Length - 1; i++)
                         {
                             try
                             {
-                                vppost.nota_credito[0].informacion_adquiriente.RUT.resp_calidades_atributos[i] = cc[i];
+                                vppost.nota_credito[0].informacion_adquiriente.RUT.resp_calidades_atributos[i] = campos_resp_calidades_atributos[i];
                             }
                             catch (Exception ex)
                             {
@@ -2071,13 +2071,13 @@ namespace belritro
                     {
                         // Same layout as resp_calidades_atributos: one entry per '|', and the
                         // trailing piece is dropped.
-                        string[] uu = usuario_aduanero.Split('|');
-                        vppost.nota_credito[0].informacion_adquiriente.RUT.usuario_aduanero = new string[uu.Length - 1];
-                        for (int i = 0; i < uu.Length - 1; i++)
+                        string[] campos_usuario_aduanero = usuario_aduanero.Split('|');
+                        vppost.nota_credito[0].informacion_adquiriente.RUT.usuario_aduanero = new string[campos_usuario_aduanero.Length - 1];
+                        for (int i = 0; i < campos_usuario_aduanero.Length - 1; i++)
                         {
                             try
                             {
-                                vppost.nota_credito[0].informacion_adquiriente.RUT.usuario_aduanero[i] = uu[i];
+                                vppost.nota_credito[0].informacion_adquiriente.RUT.usuario_aduanero[i] = campos_usuario_aduanero[i];
                             }
                             catch (Exception ex)
                             {
@@ -2116,17 +2116,17 @@ namespace belritro
                             for (int i = 0; i < cadenaitemdetalle.Length - 1; i++)
                             {
                                 vppost.nota_credito[0].detalle_factura[xx].retenciones_detalle[i] = new Retencion_Detalle();
-                                string[] aa = cadenaitemdetalle[i].Split('|');
-                                for (int j = 0; j < aa.Length; j++)
+                                string[] campos_retencion_detalle = cadenaitemdetalle[i].Split('|');
+                                for (int j = 0; j < campos_retencion_detalle.Length; j++)
                                 {
-                                    string[] dd = aa[j].Split('=');
-                                    if (dd[0] == "codigo")
+                                    string[] par_retencion_detalle = campos_retencion_detalle[j].Split('=');
+                                    if (par_retencion_detalle[0] == "codigo")
                                     {
-                                        if (dd[1] != "N/A")
+                                        if (par_retencion_detalle[1] != "N/A")
                                         {
                                             try
                                             {
-                                                vppost.nota_credito[0].detalle_factura[xx].retenciones_detalle[i].codigo = Convert.ToInt32(dd[1]);
+                                                vppost.nota_credito[0].detalle_factura[xx].retenciones_detalle[i].codigo = Convert.ToInt32(par_retencion_detalle[1]);
                                             }
                                             catch (Exception ex)
                                             {
@@ -2139,13 +2139,13 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        if (dd[0] == "porcentaje")
+                                        if (par_retencion_detalle[0] == "porcentaje")
                                         {
-                                            if (dd[1] != "N/A")
+                                            if (par_retencion_detalle[1] != "N/A")
                                             {
                                                 try 
                                                 {
-                                                    vppost.nota_credito[0].detalle_factura[xx].retenciones_detalle[i].porcentaje = dd[1];
+                                                    vppost.nota_credito[0].detalle_factura[xx].retenciones_detalle[i].porcentaje = par_retencion_detalle[1];
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -2159,13 +2159,13 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            if (dd[0] == "valor_base")
+                                            if (par_retencion_detalle[0] == "valor_base")
                                             {
-                                                if (dd[1] != "N/A")
+                                                if (par_retencion_detalle[1] != "N/A")
                                                 {
                                                     try
                                                     {
-                                                        vppost.nota_credito[0].detalle_factura[xx].retenciones_detalle[i].valor_base = dd[1];
+                                                        vppost.nota_credito[0].detalle_factura[xx].retenciones_detalle[i].valor_base = par_retencion_detalle[1];
                                                     }
                                                     catch (Exception ex)
                                                     {
@@ -2178,13 +2178,13 @@ namespace belritro
                                             }
                                             else
                                             {
-                                                if (dd[0] == "valor_retenido")
+                                                if (par_retencion_detalle[0] == "valor_retenido")
                                                 {
-                                                    if (dd[1] != "N/A")
+                                                    if (par_retencion_detalle[1] != "N/A")
                                                     {
                                                         try
                                                         {
-                                                            vppost.nota_credito[0].detalle_factura[xx].retenciones_detalle[i].valor_retenido = dd[1];
+                                                            vppost.nota_credito[0].detalle_factura[xx].retenciones_detalle[i].valor_retenido = par_retencion_detalle[1];
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -2221,14 +2221,14 @@ namespace belritro
                         // The line's tax pairs are read to the end, so a trailing '|' is optional.
                         for (int o = 0; o < cadenaitemimp.Length; o++)
                         {
-                            string[] w1 = cadenaitemimp[o].Split('=');
-                            if (w1[0] == "codigo_impuesto")
+                            string[] par_impuesto_detalle = cadenaitemimp[o].Split('=');
+                            if (par_impuesto_detalle[0] == "codigo_impuesto")
                             {
-                                if (w1[1] != "N/A")
+                                if (par_impuesto_detalle[1] != "N/A")
                                 {
                                     try
                                     {
-                                        vppost.nota_credito[0].detalle_factura[x].impuestos_detalle.codigo_impuesto = Convert.ToInt32(w1[1]);
+                                        vppost.nota_credito[0].detalle_factura[x].impuestos_detalle.codigo_impuesto = Convert.ToInt32(par_impuesto_detalle[1]);
                                     }
                                     catch (Exception ex)
                                     {
@@ -2246,13 +2246,13 @@ namespace belritro
                             }
                             else
                             {
-                                if (w1[0] == "porcentaje_impuesto")
+                                if (par_impuesto_detalle[0] == "porcentaje_impuesto")
                                 {
-                                    if (w1[1] != "N/A")
+                                    if (par_impuesto_detalle[1] != "N/A")
                                     {
                                         try
                                         {
-                                            vppost.nota_credito[0].detalle_factura[x].impuestos_detalle.porcentaje_impuesto = w1[1];
+                                            vppost.nota_credito[0].detalle_factura[x].impuestos_detalle.porcentaje_impuesto = par_impuesto_detalle[1];
                                         }
                                         catch (Exception ex)
                                         {
@@ -2269,13 +2269,13 @@ namespace belritro
                                 }
                                 else
                                 {
-                                    if (w1[0] == "valor_base_impuesto")
+                                    if (par_impuesto_detalle[0] == "valor_base_impuesto")
                                     {
-                                        if (w1[1] != "N/A")
+                                        if (par_impuesto_detalle[1] != "N/A")
                                         {
                                             try
                                             {
-                                                vppost.nota_credito[0].detalle_factura[x].impuestos_detalle.valor_base_impuesto = w1[1];
+                                                vppost.nota_credito[0].detalle_factura[x].impuestos_detalle.valor_base_impuesto = par_impuesto_detalle[1];
                                             }
                                             catch (Exception ex)
                                             {
@@ -2292,13 +2292,13 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        if (w1[0] == "valor_impuesto")
+                                        if (par_impuesto_detalle[0] == "valor_impuesto")
                                         {
-                                            if (w1[1] != "N/A")
+                                            if (par_impuesto_detalle[1] != "N/A")
                                             {
                                                 try
                                                 {
-                                                    vppost.nota_credito[0].detalle_factura[x].impuestos_detalle.valor_impuesto = w1[1];
+                                                    vppost.nota_credito[0].detalle_factura[x].impuestos_detalle.valor_impuesto = par_impuesto_detalle[1];
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -2322,15 +2322,15 @@ namespace belritro
                         string[] cadenaitem = vDetalle[x].Split('|');
                         for (int c = 0; c < cadenaitem.Length; c++)
                         {
-                            string[] w1 = cadenaitem[c].Split('=');
+                            string[] par_detalle = cadenaitem[c].Split('=');
 
-                            if (w1[0] == "marca")
+                            if (par_detalle[0] == "marca")
                             {
-                                if (w1[1] != "N/A")
+                                if (par_detalle[1] != "N/A")
                                 {
                                     try
                                     {
-                                        vppost.nota_credito[0].detalle_factura[x].marca = w1[1];
+                                        vppost.nota_credito[0].detalle_factura[x].marca = par_detalle[1];
                                     }
                                     catch (Exception ex)
                                     {
@@ -2347,13 +2347,13 @@ namespace belritro
                             }
                             else
                             {
-                                if (w1[0] == "modelo")
+                                if (par_detalle[0] == "modelo")
                                 {
-                                    if (w1[1] != "N/A")
+                                    if (par_detalle[1] != "N/A")
                                     {
                                         try
                                         {
-                                            vppost.nota_credito[0].detalle_factura[x].modelo = w1[1];
+                                            vppost.nota_credito[0].detalle_factura[x].modelo = par_detalle[1];
                                         }
                                         catch (Exception ex)
                                         {
@@ -2370,13 +2370,13 @@ namespace belritro
                                 }
                                 else
                                 {
-                                    if (w1[0] == "cod_grupo_bien_servicio")
+                                    if (par_detalle[0] == "cod_grupo_bien_servicio")
                                     {
-                                        if (w1[1] != "N/A")
+                                        if (par_detalle[1] != "N/A")
                                         {
                                             try
                                             {
-                                                vppost.nota_credito[0].detalle_factura[x].codificacion_estandar.cod_grupo_bien_servicio = Convert.ToInt32(w1[1]);
+                                                vppost.nota_credito[0].detalle_factura[x].codificacion_estandar.cod_grupo_bien_servicio = Convert.ToInt32(par_detalle[1]);
                                             }
                                             catch (Exception ex)
                                             {
@@ -2394,13 +2394,13 @@ namespace belritro
                                     }
                                     else
                                     {
-                                        if (w1[0] == "nombre_grupo_bien_servicio")
+                                        if (par_detalle[0] == "nombre_grupo_bien_servicio")
                                         {
-                                            if (w1[1] != "N/A")
+                                            if (par_detalle[1] != "N/A")
                                             {
                                                 try
                                                 {
-                                                    vppost.nota_credito[0].detalle_factura[x].codificacion_estandar.nombre_grupo_bien_servicio = w1[1];
+                                                    vppost.nota_credito[0].detalle_factura[x].codificacion_estandar.nombre_grupo_bien_servicio = par_detalle[1];
                                                 }
                                                 catch (Exception ex)
                                                 {
@@ -2417,13 +2417,13 @@ namespace belritro
                                         }
                                         else
                                         {
-                                            if (w1[0] == "cod_segmento_bien_servicio")
+                                            if (par_detalle[0] == "cod_segmento_bien_servicio")
                                             {
-                                                if (w1[1] != "N/A")
+                                                if (par_detalle[1] != "N/A")
                                                 {
                                                     try
                                                     {
-                                                        vppost.nota_credito[0].detalle_factura[x].codificacion_estandar.cod_segmento_bien_servicio = w1[1];
+                                                        vppost.nota_credito[0].detalle_factura[x].codificacion_estandar.cod_segmento_bien_servicio = par_detalle[1];
                                                     }
                                                     catch (Exception ex)
                                                     {
@@ -2440,13 +2440,13 @@ namespace belritro
                                             }
                                             else
                                             {
-                                                if (w1[0] == "cod_bien_servicio")
+                                                if (par_detalle[0] == "cod_bien_servicio")
                                                 {
-                                                    if (w1[1] != "N/A")
+                                                    if (par_detalle[1] != "N/A")
                                                     {
                                                         try
                                                         {
-                                                            vppost.nota_credito[0].detalle_factura[x].codificacion_estandar.cod_bien_servicio = w1[1];
+                                                            vppost.nota_credito[0].detalle_factura[x].codificacion_estandar.cod_bien_servicio = par_detalle[1];
                                                         }
                                                         catch (Exception ex)
                                                         {
@@ -2463,13 +2463,13 @@ namespace belritro
                                                 }
                                                 else
                                                 {
-                                                    if (w1[0] == "numero_linea")
+                                                    if (par_detalle[0] == "numero_linea")
                                                     {
-                                                        if (w1[1] != "N/A")
+                                                        if (par_detalle[1] != "N/A")
                                                         {
                                                             try
                                                             {
-                                                                vppost.nota_credito[0].detalle_factura[x].numero_linea = Convert.ToInt32(w1[1]);
+                                                                vppost.nota_credito[0].detalle_factura[x].numero_linea = Convert.ToInt32(par_detalle[1]);
                                                             }
                                                             catch (Exception ex)
                                                             {
@@ -2486,9 +2486,9 @@ namespace belritro
                                                     }
                                                     else
                                                     {
-                                                        if (w1[0] == "cantidad")
+                                                        if (par_detalle[0] == "cantidad")
                                                         {
-                                                            if (w1[1] != "N/A")
+                                                            if (par_detalle[1] != "N/A")
                                                             {
                                                                 try
                                                                 {
@@ -2498,7 +2498,7 @@ namespace belritro
                                                                     // the culture's decimal separator is a comma. A
                                                                     // failure is logged and cantidad stays at its
                                                                     // default.
-                                                                    vppost.nota_credito[0].detalle_factura[x].cantidad = decimal.Parse(w1[1].Replace(".", SeparadorDecimal));
+                                                                    vppost.nota_credito[0].detalle_factura[x].cantidad = decimal.Parse(par_detalle[1].Replace(".", SeparadorDecimal));
                                                                 }
                                                                 catch (Exception ex)
                                                                 {
@@ -2515,13 +2515,13 @@ namespace belritro
                                                         }
                                                         else
                                                         {
-                                                            if (w1[0] == "unidad_de_cantidad")
+                                                            if (par_detalle[0] == "unidad_de_cantidad")
                                                             {
-                                                                if (w1[1] != "N/A")
+                                                                if (par_detalle[1] != "N/A")
                                                                 {
                                                                     try
                                                                     {
-                                                                        vppost.nota_credito[0].detalle_factura[x].unidad_de_cantidad = w1[1];
+                                                                        vppost.nota_credito[0].detalle_factura[x].unidad_de_cantidad = par_detalle[1];
                                                                     }
                                                                     catch (Exception ex)
                                                                     {
@@ -2539,13 +2539,13 @@ namespace belritro
                                                             }
                                                             else
                                                             {
-                                                                if (w1[0] == "valor_unitario")
+                                                                if (par_detalle[0] == "valor_unitario")
                                                                 {
-                                                                    if (w1[1] != "N/A")
+                                                                    if (par_detalle[1] != "N/A")
                                                                     {
                                                                         try
                                                                         {
-                                                                            vppost.nota_credito[0].detalle_factura[x].valor_unitario = w1[1];
+                                                                            vppost.nota_credito[0].detalle_factura[x].valor_unitario = par_detalle[1];
                                                                         }
                                                                         catch (Exception ex)
                                                                         {
@@ -2562,14 +2562,14 @@ namespace belritro
                                                                 }
                                                                 else
                                                                 {
-                                                                    if (w1[0] == "descripcion")
+                                                                    if (par_detalle[0] == "descripcion")
                                                                     {
-                                                                        if (w1[1] != "N/A")
+                                                                        if (par_detalle[1] != "N/A")
                                                                         {
                                                                             try
                                                                             {
 
-                                                                                string caracter = w1[1];
+                                                                                string caracter = par_detalle[1];
                                                                                 // The placeholder tokens in the input are expanded
                                                                                 // into the "~|~" separators and line breaks that the
                                                                                 // description carries. "<salto>" becomes a CRLF
@@ -2592,13 +2592,13 @@ namespace belritro
                                                                     }
                                                                     else
                                                                     {
-                                                                        if (w1[0] == "valor_total_detalle_con_cargo_descuento")
+                                                                        if (par_detalle[0] == "valor_total_detalle_con_cargo_descuento")
                                                                         {
-                                                                            if (w1[1] != "N/A")
+                                                                            if (par_detalle[1] != "N/A")
                                                                             {
                                                                                 try
                                                                                 {
-                                                                                    vppost.nota_credito[0].detalle_factura[x].valor_total_detalle_con_cargo_descuento = w1[1];
+                                                                                    vppost.nota_credito[0].detalle_factura[x].valor_total_detalle_con_cargo_descuento = par_detalle[1];
                                                                                 }
                                                                                 catch (Exception ex)
                                                                                 {
@@ -2615,13 +2615,13 @@ namespace belritro
                                                                         }
                                                                         else
                                                                         {
-                                                                            if (w1[0] == "valor_total_detalle")
+                                                                            if (par_detalle[0] == "valor_total_detalle")
                                                                             {
-                                                                                if (w1[1] != "N/A")
+                                                                                if (par_detalle[1] != "N/A")
                                                                                 {
                                                                                     try
                                                                                     {
-                                                                                        vppost.nota_credito[0].detalle_factura[x].valor_total_detalle = w1[1];
+                                                                                        vppost.nota_credito[0].detalle_factura[x].valor_total_detalle = par_detalle[1];
                                                                                     }
                                                                                     catch (Exception ex)
                                                                                     {
@@ -2638,16 +2638,16 @@ namespace belritro
                                                                             }
                                                                             else
                                                                             {
-                                                                                if (w1[0] == "cargo_es_descuento")
+                                                                                if (par_detalle[0] == "cargo_es_descuento")
                                                                                 {
-                                                                                    if (w1[1] != "N/A")
+                                                                                    if (par_detalle[1] != "N/A")
                                                                                     {
                                                                                         try
                                                                                         {
                                                                                             // Convert.ToBoolean accepts "True" or "False" in any
                                                                                             // letter case. Anything else is logged, and
                                                                                             // es_descuento keeps its previous value.
-                                                                                            vppost.nota_credito[0].detalle_factura[x].cargo_descuento.es_descuento = Convert.ToBoolean(w1[1]);
+                                                                                            vppost.nota_credito[0].detalle_factura[x].cargo_descuento.es_descuento = Convert.ToBoolean(par_detalle[1]);
                                                                                         }
                                                                                         catch (Exception ex)
                                                                                         {
@@ -2665,13 +2665,13 @@ namespace belritro
                                                                                 }
                                                                                 else
                                                                                 {
-                                                                                    if (w1[0] == "cargo_porcentaje_cargo_descuento")
+                                                                                    if (par_detalle[0] == "cargo_porcentaje_cargo_descuento")
                                                                                     {
-                                                                                        if (w1[1] != "N/A")
+                                                                                        if (par_detalle[1] != "N/A")
                                                                                         {
                                                                                             try
                                                                                             {
-                                                                                                vppost.nota_credito[0].detalle_factura[x].cargo_descuento.porcentaje_cargo_descuento = w1[1];
+                                                                                                vppost.nota_credito[0].detalle_factura[x].cargo_descuento.porcentaje_cargo_descuento = par_detalle[1];
                                                                                             }
                                                                                             catch (Exception ex)
                                                                                             {
@@ -2688,13 +2688,13 @@ namespace belritro
                                                                                     }
                                                                                     else
                                                                                     {
-                                                                                        if (w1[0] == "cargo_valor_base_cargo_descuento")
+                                                                                        if (par_detalle[0] == "cargo_valor_base_cargo_descuento")
                                                                                         {
-                                                                                            if (w1[1] != "N/A")
+                                                                                            if (par_detalle[1] != "N/A")
                                                                                             {
                                                                                                 try
                                                                                                 {
-                                                                                                    vppost.nota_credito[0].detalle_factura[x].cargo_descuento.valor_base_cargo_descuento = w1[1];
+                                                                                                    vppost.nota_credito[0].detalle_factura[x].cargo_descuento.valor_base_cargo_descuento = par_detalle[1];
                                                                                                 }
                                                                                                 catch (Exception ex)
                                                                                                 {
@@ -2711,13 +2711,13 @@ namespace belritro
                                                                                         }
                                                                                         else
                                                                                         {
-                                                                                            if (w1[0] == "cargo_valor_cargo_descuento")
+                                                                                            if (par_detalle[0] == "cargo_valor_cargo_descuento")
                                                                                             {
-                                                                                                if (w1[1] != "N/A")
+                                                                                                if (par_detalle[1] != "N/A")
                                                                                                 {
                                                                                                     try
                                                                                                     {
-                                                                                                        vppost.nota_credito[0].detalle_factura[x].cargo_descuento.valor_cargo_descuento = w1[1];
+                                                                                                        vppost.nota_credito[0].detalle_factura[x].cargo_descuento.valor_cargo_descuento = par_detalle[1];
                                                                                                     }
                                                                                                     catch (Exception ex)
                                                                                                     {
@@ -2734,13 +2734,13 @@ namespace belritro
                                                                                             }
                                                                                             else
                                                                                             {
-                                                                                                if (w1[0] == "valores_unitarios_valor_impuesto_1")
+                                                                                                if (par_detalle[0] == "valores_unitarios_valor_impuesto_1")
                                                                                                 {
-                                                                                                    if (w1[1] != "N/A")
+                                                                                                    if (par_detalle[1] != "N/A")
                                                                                                     {
                                                                                                         try
                                                                                                         {
-                                                                                                            vppost.nota_credito[0].detalle_factura[x].valores_unitarios.valor_impuesto_1 = w1[1];
+                                                                                                            vppost.nota_credito[0].detalle_factura[x].valores_unitarios.valor_impuesto_1 = par_detalle[1];
                                                                                                         }
                                                                                                         catch (Exception ex)
                                                                                                         {
@@ -2757,13 +2757,13 @@ namespace belritro
                                                                                                 }
                                                                                                 else
                                                                                                 {
-                                                                                                    if (w1[0] == "valores_unitarios_valor_impuesto_2")
+                                                                                                    if (par_detalle[0] == "valores_unitarios_valor_impuesto_2")
                                                                                                     {
-                                                                                                        if (w1[1] != "N/A")
+                                                                                                        if (par_detalle[1] != "N/A")
                                                                                                         {
                                                                                                             try
                                                                                                             {
-                                                                                                                vppost.nota_credito[0].detalle_factura[x].valores_unitarios.valor_impuesto_2 = w1[1];
+                                                                                                                vppost.nota_credito[0].detalle_factura[x].valores_unitarios.valor_impuesto_2 = par_detalle[1];
                                                                                                             }
                                                                                                             catch (Exception ex)
                                                                                                             {
@@ -2780,13 +2780,13 @@ namespace belritro
                                                                                                     }
                                                                                                     else
                                                                                                     {
-                                                                                                        if (w1[0] == "valores_unitarios_valor_impuesto_3")
+                                                                                                        if (par_detalle[0] == "valores_unitarios_valor_impuesto_3")
                                                                                                         {
-                                                                                                            if (w1[1] != "N/A")
+                                                                                                            if (par_detalle[1] != "N/A")
                                                                                                             {
                                                                                                                 try
                                                                                                                 {
-                                                                                                                    vppost.nota_credito[0].detalle_factura[x].valores_unitarios.valor_impuesto_3 = w1[1];
+                                                                                                                    vppost.nota_credito[0].detalle_factura[x].valores_unitarios.valor_impuesto_3 = par_detalle[1];
                                                                                                                 }
                                                                                                                 catch (Exception ex)
                                                                                                                 {
@@ -2803,13 +2803,13 @@ namespace belritro
                                                                                                         }
                                                                                                         else
                                                                                                         {
-                                                                                                            if (w1[0] == "valores_unitarios_valor_impuesto_4")
+                                                                                                            if (par_detalle[0] == "valores_unitarios_valor_impuesto_4")
                                                                                                             {
-                                                                                                                if (w1[1] != "N/A")
+                                                                                                                if (par_detalle[1] != "N/A")
                                                                                                                 {
                                                                                                                     try
                                                                                                                     {
-                                                                                                                        vppost.nota_credito[0].detalle_factura[x].valores_unitarios.valor_impuesto_4 = w1[1];
+                                                                                                                        vppost.nota_credito[0].detalle_factura[x].valores_unitarios.valor_impuesto_4 = par_detalle[1];
                                                                                                                     }
                                                                                                                     catch (Exception ex)
                                                                                                                     {
@@ -2826,13 +2826,13 @@ namespace belritro
                                                                                                             }
                                                                                                             else
                                                                                                             {
-                                                                                                                if (w1[0] == "valor_a_pagar")
+                                                                                                                if (par_detalle[0] == "valor_a_pagar")
                                                                                                                 {
-                                                                                                                    if (w1[1] != "N/A")
+                                                                                                                    if (par_detalle[1] != "N/A")
                                                                                                                     {
                                                                                                                         try
                                                                                                                         {
-                                                                                                                            vppost.nota_credito[0].detalle_factura[x].valores_unitarios.valor_a_pagar = w1[1];
+                                                                                                                            vppost.nota_credito[0].detalle_factura[x].valores_unitarios.valor_a_pagar = par_detalle[1];
                                                                                                                         }
                                                                                                                         catch (Exception ex)
                                                                                                                         {
@@ -2849,13 +2849,13 @@ namespace belritro
                                                                                                                 }
                                                                                                                 else
                                                                                                                 {
-                                                                                                                    if (w1[0] == "nota_detalle")
+                                                                                                                    if (par_detalle[0] == "nota_detalle")
                                                                                                                     {
-                                                                                                                        if (w1[1] != "N/A")
+                                                                                                                        if (par_detalle[1] != "N/A")
                                                                                                                         {
                                                                                                                             try
                                                                                                                             {
-                                                                                                                                vppost.nota_credito[0].detalle_factura[x].nota_detalle = w1[1];
+                                                                                                                                vppost.nota_credito[0].detalle_factura[x].nota_detalle = par_detalle[1];
                                                                                                                             }
                                                                                                                             catch (Exception ex)
                                                                                                                             {
@@ -3016,8 +3016,8 @@ namespace belritro
                                     // is 2.
                                     string lines = System.IO.File.ReadAllText(direccion_consecutivoerror);
                                     string cadena1 = lines.Replace("\r\n", "").Replace("\n", "").Replace("\r", "");
-                                    string[] aa = cadena1.Split('|');
-                                    int longitud = aa.Length - 1;
+                                    string[] entradas_contador = cadena1.Split('|');
+                                    int longitud = entradas_contador.Length - 1;
                                     // The limit is passed on the sixth failure, when the file
                                     // holds six entries. The counter is then deleted, the 99
                                     // marker is written, and code 99 is returned from this call
