@@ -1239,7 +1239,7 @@ namespace belritro
                     documento_soporte.facturas[0].encabezado.nota = new string[1];
                     documento_soporte.facturas[0].encabezado.nota[0] = "";
 
-                    string variablesub3 = "";
+                    string cadena_a_concatenar = "";
                     for (int i = 0; i < partesnotas.Length - 1; i++)
                     {
    
@@ -1253,26 +1253,26 @@ namespace belritro
 
                         // One JSON-like pair per key and value; every note's pairs are
                         // gathered, so "a:1|b:2|;c:3|;" produces {'a':'1','b':'2','c':'3'}.
-                        string variablesub2 = "";
-                        string variablesub4 = "";
+                        string linea_auxiliar = "";
+                        string totalconcatenado = "";
 
                         for (int j = 0; j < subpartesnotas.Length-1; j++)
                         {
                             // Only the first ':' separates name from value.
                             string[] subsubpartesnotas = subpartesnotas[j].Split(new[] { ':' }, 2);
 
-                            variablesub2 = "'" + subsubpartesnotas[0] + "':'" + subsubpartesnotas[1] + "'";
+                            linea_auxiliar = "'" + subsubpartesnotas[0] + "':'" + subsubpartesnotas[1] + "'";
 
-                            variablesub3 = variablesub3 + variablesub2 + ",";
+                            cadena_a_concatenar = cadena_a_concatenar + linea_auxiliar + ",";
 
                         }
                         Cadena notaauxiliar3 = new Cadena();
                         // The trailing comma is removed before wrapping in braces. Notes with no
-                        // pairs so far leave variablesub3 empty, and give "{}".
-                        variablesub4 = "{" + variablesub3.TrimEnd(',') + "}";
+                        // pairs so far leave cadena_a_concatenar empty, and give "{}".
+                        totalconcatenado = "{" + cadena_a_concatenar.TrimEnd(',') + "}";
                         // ';' is reserved as the note separator, so a literal semicolon travels as
                         // <puntoycoma> and is restored here.
-                        documento_soporte.facturas[0].encabezado.nota[0] = variablesub4.Replace("<puntoycoma>", ";");
+                        documento_soporte.facturas[0].encabezado.nota[0] = totalconcatenado.Replace("<puntoycoma>", ";");
 
                      
 

@@ -1142,7 +1142,7 @@ namespace belritro
                     // nota always has exactly one element. Every note's pairs are gathered into it.
                     datafco.facturas[0].encabezado.nota = new string[1];
                     datafco.facturas[0].encabezado.nota[0] = "";
-                    string nombre4 = "";
+                    string cadena_a_concatenar = "";
                     for (int base3 = 0; base3 < base2.Length - 1; base3++)
                     {
                         string[] nota_por_nota = base2[base3].Split('|');
@@ -1154,24 +1154,24 @@ namespace belritro
                         // Each pair is written from its name and value. For example, "a:1|b:2|"
                         // becomes "{'a':'1','b':'2'}". The result uses single quotes, not JSON
                         // double quotes.
-                        string nombre3 = "";
-                        string nombre5 = "";
-                        // nombre4 is declared outside the loop over notes and never cleared, so
+                        string linea_auxiliar = "";
+                        string totalconcatenado = "";
+                        // cadena_a_concatenar is declared outside the loop over notes and never cleared, so
                         // pairs from earlier notes carry into later ones. Notes with no complete
-                        // pair so far leave nombre4 empty, and give "{}".
+                        // pair so far leave cadena_a_concatenar empty, and give "{}".
                         for (int r = 0; r < nota_por_nota.Length - 1; r++)
                         {
                             // Only the first ':' separates name from value.
                             string[] nombre_o_valor = nota_por_nota[r].Split(new[] { ':' }, 2);
-                            nombre3 = "'" + nombre_o_valor[0] + "':'" + nombre_o_valor[1] + "'";
-                            nombre4 = nombre4 + nombre3 + ",";
+                            linea_auxiliar = "'" + nombre_o_valor[0] + "':'" + nombre_o_valor[1] + "'";
+                            cadena_a_concatenar = cadena_a_concatenar + linea_auxiliar + ",";
                         }
 
                         Cadena cade2 = new Cadena();
-                        nombre5 = "{" + nombre4.TrimEnd(',') + "}";
+                        totalconcatenado = "{" + cadena_a_concatenar.TrimEnd(',') + "}";
                         // ';' cannot appear inside a note because ';' separates notes. The caller
                         // writes "<puntoycoma>" instead, and it is turned back into ';' here.
-                        datafco.facturas[0].encabezado.nota[0] = nombre5.Replace("<puntoycoma>", ";");
+                        datafco.facturas[0].encabezado.nota[0] = totalconcatenado.Replace("<puntoycoma>", ";");
                     }
                 }
                 else

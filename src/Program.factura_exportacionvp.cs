@@ -1376,7 +1376,7 @@ namespace belritro
                             // nota[0].
                             factura.facturas[0].encabezado.nota = new string[1];
                             factura.facturas[0].encabezado.nota[0] = "";
-                            string cadenaTC = "";
+                            string cadena_a_concatenar = "";
                             for (int j = 0; j < arnotaC.Length - 1; j++)
                             {
 
@@ -1385,8 +1385,8 @@ namespace belritro
                                 cadenaMC.Relleno = "";
                                 factura.facturas[0].encabezado.nota[0] = cadenaMC.Relleno;
 
-                                string plantillafinalC = "";
-                                string mcadenaTC = "";
+                                string linea_auxiliar = "";
+                                string totalconcatenado = "";
                                 // Recorriendo las notas
                                 for (int ctm = 0; ctm < strennotaC1.Length - 1; ctm++)
                                 {
@@ -1394,21 +1394,21 @@ namespace belritro
                                     // contain ':'.
                                     string[] mCArrvalor1 = strennotaC1[ctm].Split(new[] { ':' }, 2);
 
-                                    plantillafinalC = "'" + mCArrvalor1[0] + "':'" + mCArrvalor1[1] + "'";
+                                    linea_auxiliar = "'" + mCArrvalor1[0] + "':'" + mCArrvalor1[1] + "'";
 
-                                    cadenaTC = cadenaTC + plantillafinalC + ",";
+                                    cadena_a_concatenar = cadena_a_concatenar + linea_auxiliar + ",";
                                 }
 
                                 Cadena envioModificador = new Cadena();
 
                                 // TrimEnd drops the trailing comma. If the notes so far have no
-                                // pairs, cadenaTC is empty and gives "{}".
-                                mcadenaTC = "{" + cadenaTC.TrimEnd(',') + "}";
+                                // pairs, cadena_a_concatenar is empty and gives "{}".
+                                totalconcatenado = "{" + cadena_a_concatenar.TrimEnd(',') + "}";
 
                                 // A literal ';' inside a note has to arrive as "<puntoycoma>"
                                 // because ';' separates the notes. The marker is turned back into
                                 // ';' only after splitting.
-                                factura.facturas[0].encabezado.nota[0] = mcadenaTC.Replace("<puntoycoma>", ";");
+                                factura.facturas[0].encabezado.nota[0] = totalconcatenado.Replace("<puntoycoma>", ";");
 
                             }
                         }

@@ -1777,11 +1777,11 @@ if (envio_bloqueado == 0)
             factura.facturas[0].encabezado.nota = new String[1];
             factura.facturas[0].encabezado.nota[0] = "";
             // One pair per name and value. For example, "a:1" becomes 'a':'1'.
-            string nombr2 = "";
-            string nombr3 = "";
+            string linea_auxiliar = "";
+            string cadena_a_concatenar = "";
 
-            string nom_final = "";
-            // The notes array always has one element. All groups build into nombr3 without
+            string totalconcatenado = "";
+            // The notes array always has one element. All groups build into cadena_a_concatenar without
             // clearing it between groups, so the final nota[0] holds every pair from every group
             // in a single brace pair.
             for (int j = 0; j < nota.Length - 1; j++)
@@ -1800,15 +1800,15 @@ if (envio_bloqueado == 0)
                     // Splits on the first ':' only, so a value may contain ':'.
                     string[] notas12 = notas1[i].Split(new[] { ':' }, 2);
 
-                    nombr2 = "'" + notas12[0] + "':'" + notas12[1] + "'";
-                    nombr3 = nombr3 + nombr2 + ",";
+                    linea_auxiliar = "'" + notas12[0] + "':'" + notas12[1] + "'";
+                    cadena_a_concatenar = cadena_a_concatenar + linea_auxiliar + ",";
                 }
 
                 // Removes the trailing comma; groups with no pair so far give "{}". When notas
                 // has no ';', the loop never runs and nota[0] stays empty.
-                nom_final = "{" + nombr3.TrimEnd(',') + "}";
+                totalconcatenado = "{" + cadena_a_concatenar.TrimEnd(',') + "}";
 
-                factura.facturas[0].encabezado.nota[0] = nom_final;
+                factura.facturas[0].encabezado.nota[0] = totalconcatenado;
 
                 // "<pyc>" stands in for ';' inside note values because ';' already separates note
                 // groups.

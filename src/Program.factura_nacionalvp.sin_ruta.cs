@@ -1189,7 +1189,7 @@ namespace belritro
                         factura.facturas[0].encabezado.nota[i] = "";
                     }
                     // A notes string with no ";" leaves nota[0] as "".
-                    string concatenar = "";
+                    string cadena_a_concatenar = "";
                     for (int i = 0; i < noteguard.Length - 1; i++)
                     {
                         string[] notesplit = noteguard[i].Split('|');                        
@@ -1198,8 +1198,8 @@ namespace belritro
                         factura.facturas[0].encabezado.nota[0] = notca.Relleno;
                         // Single quotes are used as written. The result is a string value that
                         // only looks like JSON, and the serializer escapes it as one string.
-                        string par = "";
-                        string concatenarOut = "";
+                        string linea_auxiliar = "";
+                        string totalconcatenado = "";
                         // Pairs are read up to Length-1, so each pair must end with "|"; text
                         // after the last "|" is ignored.
                         for (int ii = 0; ii < notesplit.Length-1; ii++)
@@ -1207,18 +1207,18 @@ namespace belritro
                             // Name and value are split on the first ":", so a value may hold ":";
                             // a pair with no ":" throws outside any try.
                             string[] notesplitvn = notesplit[ii].Split(new[] { ':' }, 2);
-                            par = "'" + notesplitvn[0] + "':'" + notesplitvn[1] + "'";
+                            linea_auxiliar = "'" + notesplitvn[0] + "':'" + notesplitvn[1] + "'";
 
-                            concatenar = concatenar + par + ",";
+                            cadena_a_concatenar = cadena_a_concatenar + linea_auxiliar + ",";
                         }
                         Cadena paracomparar14 = new Cadena();
                         // This drops the trailing comma. Groups that hold no "name:value|" pair so
-                        // far leave concatenar empty, and give "{}".
-                        concatenarOut = "{" + concatenar.TrimEnd(',') + "}";
+                        // far leave cadena_a_concatenar empty, and give "{}".
+                        totalconcatenado = "{" + cadena_a_concatenar.TrimEnd(',') + "}";
                         // "<puntoycoma>" stands in for ";" inside note text, because a raw ";"
                         // would already have split the groups. It is restored only after
                         // splitting.
-                        factura.facturas[0].encabezado.nota[0] = concatenarOut.Replace("<puntoycoma>", ";");
+                        factura.facturas[0].encabezado.nota[0] = totalconcatenado.Replace("<puntoycoma>", ";");
                     }
                 }
                 else

@@ -602,7 +602,7 @@ namespace belritro
                     // pairs gathered so far.
                     facturacion.nota_credito[0].encabezado.nota = new string[1];
                     facturacion.nota_credito[0].encabezado.nota[0] = "";
-                    string sn1 = "";
+                    string cadena_a_concatenar = "";
                     for (int i4 = 0; i4 < notas1.Length - 1; i4++)
                     {
                         string[] notas2 = notas1[i4].Split('|');
@@ -613,8 +613,8 @@ namespace belritro
                         // Each pair is rendered as 'name':'value' with single quotes. The result
                         // is a brace-wrapped string built by hand; it is not JSON produced by the
                         // serializer, and it is stored as a plain string value.
-                        string sn = "";
-                        string sn2 = "";
+                        string linea_auxiliar = "";
+                        string totalconcatenado = "";
                         for (int i5 = 0; i5 < notas2.Length; i5++)
                         {
                             // An empty segment ends the group early. This is what makes a trailing
@@ -627,8 +627,8 @@ namespace belritro
                                 string[] elem5 = notas2[i5].Split(new[] { ':' }, 2);
 
                                 // Quotes inside a name or value are not escaped.
-                                sn = "'" + elem5[0] + "':'" + elem5[1] + "'";
-                                sn1 = sn1 + sn + ",";
+                                linea_auxiliar = "'" + elem5[0] + "':'" + elem5[1] + "'";
+                                cadena_a_concatenar = cadena_a_concatenar + linea_auxiliar + ",";
                             }
                             else
                             {
@@ -637,13 +637,13 @@ namespace belritro
                         }
                         Cadena cad15 = new Cadena();
                         // The trailing comma is removed before the braces are added. If the groups
-                        // so far produced no pairs (their first segment is empty), sn1 is "" and
+                        // so far produced no pairs (their first segment is empty), cadena_a_concatenar is "" and
                         // gives "{}".
-                        sn2 = "{" + sn1.TrimEnd(',') + "}";
+                        totalconcatenado = "{" + cadena_a_concatenar.TrimEnd(',') + "}";
                         // The marker <puntoycoma> stands in for ';' inside note text, since a real
                         // ';' would end the group. It is turned back into ';' only after the group
                         // has been split.
-                        facturacion.nota_credito[0].encabezado.nota[0] = sn2.Replace("<puntoycoma>", ";");
+                        facturacion.nota_credito[0].encabezado.nota[0] = totalconcatenado.Replace("<puntoycoma>", ";");
                     }
                 }
                 else

@@ -1079,7 +1079,7 @@ namespace belritro
                             // always ends up holding a single string.
                             datitos.nota_credito[0].encabezado.nota = new string[1];
                             datitos.nota_credito[0].encabezado.nota[0] = "";
-                            string cadena_MAX = "";
+                            string cadena_a_concatenar = "";
                             for (int n = 0; n < notitas_all.Length-1 ; n++)
                             {
                                 string[] propiedadNotas = notitas_all[n].Split('|');
@@ -1087,8 +1087,8 @@ namespace belritro
                                 Cadena cadena = new Cadena();
                                 cadena.Relleno = "";
                                 datitos.nota_credito[0].encabezado.nota[0] = "";
-                                string cadena_MIN_MAX = "";
-                                string varia = "";
+                                string linea_auxiliar = "";
+                                string totalconcatenado = "";
                                 for (int l = 0; l < propiedadNotas.Length; l++)
                                 {
                                     if (propiedadNotas[l] != "")
@@ -1096,8 +1096,8 @@ namespace belritro
                                         // Pairs are split on their first ":", so a value may
                                         // contain ":".
                                         string[] propNotas = propiedadNotas[l].Split(new[] { ':' }, 2);
-                                        cadena_MIN_MAX = "'" + propNotas[0] + "':'" + propNotas[1] + "'";
-                                        cadena_MAX = cadena_MAX + cadena_MIN_MAX + ",";
+                                        linea_auxiliar = "'" + propNotas[0] + "':'" + propNotas[1] + "'";
+                                        cadena_a_concatenar = cadena_a_concatenar + linea_auxiliar + ",";
                                     }
                                     else
                                     {
@@ -1108,12 +1108,12 @@ namespace belritro
                                 }
                                 Cadena cadena_ = new Cadena();
                                 // The trailing comma is trimmed. Groups with no pairs so far
-                                // leave cadena_MAX empty, and give "{}".
-                                varia = "{" + cadena_MAX.TrimEnd(',') + "}";
+                                // leave cadena_a_concatenar empty, and give "{}".
+                                totalconcatenado = "{" + cadena_a_concatenar.TrimEnd(',') + "}";
                                 // "<puntoycoma>" is how a ";" is written inside a note, because a
                                 // literal ";" would split the note list. It is restored only after
                                 // the group has been assembled.
-                                datitos.nota_credito[0].encabezado.nota[0] = varia.Replace("<puntoycoma>", ";");
+                                datitos.nota_credito[0].encabezado.nota[0] = totalconcatenado.Replace("<puntoycoma>", ";");
                             }
                         }
                         else

@@ -1314,7 +1314,7 @@ namespace belritro
                         // into nota[0].
                         vppost.nota_credito[0].encabezado.nota = new string[1];
                         vppost.nota_credito[0].encabezado.nota[0] = "";
-                        string linea1 = "";
+                        string cadena_a_concatenar = "";
                         for (int i = 0; i < registros_notas.Length - 1; i++)
                         {
                             string[] campos_notas = registros_notas[i].Split('|');
@@ -1322,8 +1322,8 @@ namespace belritro
                             Cadena cadena = new Cadena();
                             cadena.Relleno = "";
                             vppost.nota_credito[0].encabezado.nota[0] = "";
-                            string linea = "";
-                            string linea3 = "";
+                            string linea_auxiliar = "";
+                            string totalconcatenado = "";
                             // Reading stops at the first empty piece, so the trailing '|' of a
                             // record ends it.
                             for (int j = 0; j < campos_notas.Length; j++)
@@ -1333,8 +1333,8 @@ namespace belritro
                                     // Each piece needs a ':'. Without one, par_nota[1] throws and the
                                     // whole method fails. Only the first ':' splits the piece.
                                     string[] par_nota = campos_notas[j].Split(new[] { ':' }, 2);
-                                    linea = "'" + par_nota[0] + "':'" + par_nota[1] + "'";
-                                    linea1 = linea1 + linea + ",";
+                                    linea_auxiliar = "'" + par_nota[0] + "':'" + par_nota[1] + "'";
+                                    cadena_a_concatenar = cadena_a_concatenar + linea_auxiliar + ",";
                                 }
                                 else
                                 {
@@ -1345,10 +1345,10 @@ namespace belritro
                             Cadena cadena1 = new Cadena();
                             // TrimEnd removes the comma added after the last pair before the
                             // braces are closed; records with no pair so far give "{}".
-                            linea3 = "{" + linea1.TrimEnd(',') + "}";
+                            totalconcatenado = "{" + cadena_a_concatenar.TrimEnd(',') + "}";
                             // ';' cannot appear inside a note because it ends a record, so
                             // "<puntoycoma>" is written instead and turned back into ';' here.
-                            vppost.nota_credito[0].encabezado.nota[0] = linea3.Replace("<puntoycoma>", ";");
+                            vppost.nota_credito[0].encabezado.nota[0] = totalconcatenado.Replace("<puntoycoma>", ";");
                         }
                     }
                     else

@@ -1279,7 +1279,7 @@ namespace belritro
                             // nota[0].
                             nota_debito.nota_debito[0].encabezado.nota = new string[1];
                             nota_debito.nota_debito[0].encabezado.nota[0] = "";
-                            string xnotisopcionalesnofacturelectronica = "";
+                            string cadena_a_concatenar = "";
                             // A note string with no ';' never enters this loop, and nota[0] stays
                             // "".
                             for (int i = 0; i < Registro_Notas.Length - 1; i++)
@@ -1290,8 +1290,8 @@ namespace belritro
                                 Cadena micadena = new Cadena();
                                 micadena.Relleno = "";
 
-                                string xcomponentenotasopcionales = "";
-                                string resultadofinal = "";
+                                string linea_auxiliar = "";
+                                string totalconcatenado = "";
                                 nota_debito.nota_debito[0].encabezado.nota[0] = "";
 
                                 for (int j = 0; j < Campos_Notas.Length; j++)
@@ -1303,16 +1303,16 @@ namespace belritro
                                     // Each pair becomes 'name':'value', and the pairs are joined
                                     // inside braces. For example, "a:1|b:2" gives
                                     // {'a':'1','b':'2'}.
-                                    xcomponentenotasopcionales = "'" + Pares_Notas[0] + "':'" + Pares_Notas[1] + "'";
-                                    xnotisopcionalesnofacturelectronica = xnotisopcionalesnofacturelectronica + xcomponentenotasopcionales + ",";
+                                    linea_auxiliar = "'" + Pares_Notas[0] + "':'" + Pares_Notas[1] + "'";
+                                    cadena_a_concatenar = cadena_a_concatenar + linea_auxiliar + ",";
                                 }
                                 Cadena cadena = new Cadena();
                                 // TrimEnd removes the trailing comma added after the last pair;
                                 // records with no pair so far give "{}".
-                                resultadofinal = "{" + xnotisopcionalesnofacturelectronica.TrimEnd(',') + "}";
+                                totalconcatenado = "{" + cadena_a_concatenar.TrimEnd(',') + "}";
                                 // A literal ';' would split a note record, so the caller writes it
                                 // as <puntoycoma> and it is restored here.
-                                nota_debito.nota_debito[0].encabezado.nota[0] = resultadofinal.Replace("<puntoycoma>", ";");
+                                nota_debito.nota_debito[0].encabezado.nota[0] = totalconcatenado.Replace("<puntoycoma>", ";");
                             }
                         }
                         else
