@@ -49,21 +49,21 @@ namespace belritro
                 for (int i = 0; i < generalidad.Length - 1; i++)
                 {
 
-                    // Only elem[0] and elem[1] are used. A value that itself holds '=' is cut at
-                    // its first '='. A segment with no '=' makes elem[1] throw IndexOutOfRange,
+                    // Only par_generalidades[0] and par_generalidades[1] are used. A value that itself holds '=' is cut at
+                    // its first '='. A segment with no '=' makes par_generalidades[1] throw IndexOutOfRange,
                     // and for keys outside a try block this aborts the whole method.
-                    string[] elem = generalidad[i].Split('=');
+                    string[] par_generalidades = generalidad[i].Split('=');
                     // Keys are compared case-sensitively and exactly. An unknown key is ignored
                     // silently, and a repeated key overwrites the earlier value.
-                    if (elem[0] == "version")
+                    if (par_generalidades[0] == "version")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             // A non-numeric version, or one outside the Int32 range, is logged and
                             // leaves version at its default, as "N/A" does.
                             try
                             {
-                                facturacion.generalidades.version = Convert.ToInt32(elem[1]);
+                                facturacion.generalidades.version = Convert.ToInt32(par_generalidades[1]);
                             }
                             catch (Exception xe)
                             {
@@ -74,13 +74,13 @@ namespace belritro
                             }
                         }
                     }
-                    else if (elem[0] == "identificador_transmision")
+                    else if (par_generalidades[0] == "identificador_transmision")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.generalidades.identificador_transmision = elem[1];
+                                facturacion.generalidades.identificador_transmision = par_generalidades[1];
                             }
                             catch (Exception xe)
                             {
@@ -94,13 +94,13 @@ namespace belritro
                             }
                         }
                     }
-                    else if (elem[0] == "rg_tipo")
+                    else if (par_generalidades[0] == "rg_tipo")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.generalidades.rg_tipo = elem[1];
+                                facturacion.generalidades.rg_tipo = par_generalidades[1];
                             }
                             catch (Exception xe)
                             {
@@ -112,16 +112,16 @@ namespace belritro
                         }
                         else { facturacion.generalidades.rg_tipo = ""; }
                     }
-                    else if (elem[0] == "rg_base_64")
+                    else if (par_generalidades[0] == "rg_base_64")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
                                 // The value is passed through base64(...) before it is stored. A
                                 // failure there is logged, and rg_base_64 keeps whatever it held
                                 // before.
-                                facturacion.generalidades.rg_base_64 = base64(elem[1]);
+                                facturacion.generalidades.rg_base_64 = base64(par_generalidades[1]);
                             }
                             catch (Exception xe)
                             {
@@ -134,16 +134,16 @@ namespace belritro
                         else
                             facturacion.generalidades.rg_base_64 = "";
                     }
-                    else if (elem[0] == "rg_px_qr_x")
+                    else if (par_generalidades[0] == "rg_px_qr_x")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
                                 // Coordinates and sizes for the QR and CUFE blocks are kept as the
                                 // raw strings received, with no numeric check. "N/A" leaves them
                                 // unset, which is unlike rg_tipo and rg_base_64.
-                                facturacion.generalidades.rg_px_qr.x = elem[1];
+                                facturacion.generalidades.rg_px_qr.x = par_generalidades[1];
                             }
                             catch (Exception xe)
                             {
@@ -154,13 +154,13 @@ namespace belritro
                             }
                         }
                     }
-                    else if (elem[0] == "rg_px_qr_y")
+                    else if (par_generalidades[0] == "rg_px_qr_y")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.generalidades.rg_px_qr.y = elem[1];
+                                facturacion.generalidades.rg_px_qr.y = par_generalidades[1];
                             }
                             catch (Exception xe)
                             {
@@ -171,13 +171,13 @@ namespace belritro
                             }
                         }
                     }
-                    else if (elem[0] == "rg_px_qr_size")
+                    else if (par_generalidades[0] == "rg_px_qr_size")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.generalidades.rg_px_qr.size = elem[1];
+                                facturacion.generalidades.rg_px_qr.size = par_generalidades[1];
                             }
                             catch (Exception xe)
                             {
@@ -189,13 +189,13 @@ namespace belritro
                         }
                     }
 
-                    else if (elem[0] == "rg_px_cufe_x")
+                    else if (par_generalidades[0] == "rg_px_cufe_x")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.generalidades.rg_px_cufe.x = elem[1];
+                                facturacion.generalidades.rg_px_cufe.x = par_generalidades[1];
                             }
                             catch (Exception xe)
                             {
@@ -206,13 +206,13 @@ namespace belritro
                             }
                         }
                     }
-                    else if (elem[0] == "rg_px_cufe_y")
+                    else if (par_generalidades[0] == "rg_px_cufe_y")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.generalidades.rg_px_cufe.y = elem[1];
+                                facturacion.generalidades.rg_px_cufe.y = par_generalidades[1];
                             }
                             catch (Exception xe)
                             {
@@ -223,13 +223,13 @@ namespace belritro
                             }
                         }
                     }
-                    else if (elem[0] == "rg_px_cufe_size")
+                    else if (par_generalidades[0] == "rg_px_cufe_size")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.generalidades.rg_px_cufe.size = elem[1];
+                                facturacion.generalidades.rg_px_cufe.size = par_generalidades[1];
                             }
                             catch (Exception xe)
                             {
@@ -243,16 +243,16 @@ namespace belritro
 
 
 
-                    else if (elem[0] == "notificacion_es_automatico")
+                    else if (par_generalidades[0] == "notificacion_es_automatico")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
                                 // es_automatico is copied as text and not parsed. Whatever the
                                 // service expects, for example a boolean form, must already be in
                                 // the input.
-                                facturacion.generalidades.notificacion.es_automatico = elem[1];
+                                facturacion.generalidades.notificacion.es_automatico = par_generalidades[1];
                             }
                             catch (Exception xe)
                             {
@@ -263,13 +263,13 @@ namespace belritro
                             }
                         }
                     }
-                    else if (elem[0] == "notificacion_correo_obligado")
+                    else if (par_generalidades[0] == "notificacion_correo_obligado")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.generalidades.notificacion.correo_obligado = elem[1];
+                                facturacion.generalidades.notificacion.correo_obligado = par_generalidades[1];
                             }
                             catch (Exception xe)
                             {
@@ -282,13 +282,13 @@ namespace belritro
                         else
                             facturacion.generalidades.notificacion.correo_obligado = "";
                     }
-                    else if (elem[0] == "asunto")
+                    else if (par_generalidades[0] == "asunto")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.generalidades.notificacion.asunto = elem[1];
+                                facturacion.generalidades.notificacion.asunto = par_generalidades[1];
                             }
                             catch (Exception xe)
                             {
@@ -299,13 +299,13 @@ namespace belritro
                             }
                         }
                     }
-                    else if (elem[0] == "con_copia")
+                    else if (par_generalidades[0] == "con_copia")
                     {
-                        if (elem[1] != "N/A")
+                        if (par_generalidades[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.generalidades.notificacion.con_copia = elem[1];
+                                facturacion.generalidades.notificacion.con_copia = par_generalidades[1];
                             }
                             catch (Exception xe)
                             {
@@ -332,14 +332,14 @@ namespace belritro
 
                 for (int i = 0; i < valores.Length - 1; i++)
                 {
-                    string[] elem2 = valores[i].Split('=');
-                    if (elem2[0] == "valor_base")
+                    string[] par_valnc = valores[i].Split('=');
+                    if (par_valnc[0] == "valor_base")
                     {
-                        if (elem2[1] != "N/A")
+                        if (par_valnc[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].valor_nota_credito.valor_base = elem2[1];
+                                facturacion.nota_credito[0].valor_nota_credito.valor_base = par_valnc[1];
                             }
                             catch (Exception xe)
                             {
@@ -351,13 +351,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].valor_nota_credito.valor_base = ""; }
                     }
-                    else if (elem2[0] == "valor_base_calculo_impuestos")
+                    else if (par_valnc[0] == "valor_base_calculo_impuestos")
                     {
-                        if (elem2[1] != "N/A")
+                        if (par_valnc[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].valor_nota_credito.valor_base_calculo_impuestos = elem2[1];
+                                facturacion.nota_credito[0].valor_nota_credito.valor_base_calculo_impuestos = par_valnc[1];
                             }
                             catch (Exception xe)
                             {
@@ -369,13 +369,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].valor_nota_credito.valor_base_calculo_impuestos = ""; }
                     }
-                    else if (elem2[0] == "valor_total_impuesto_1")
+                    else if (par_valnc[0] == "valor_total_impuesto_1")
                     {
-                        if (elem2[1] != "N/A")
+                        if (par_valnc[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].valor_nota_credito.valor_total_impuesto_1 = elem2[1];
+                                facturacion.nota_credito[0].valor_nota_credito.valor_total_impuesto_1 = par_valnc[1];
                             }
                             catch (Exception xe)
                             {
@@ -387,13 +387,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].valor_nota_credito.valor_total_impuesto_1 = ""; }
                     }
-                    else if (elem2[0] == "valor_total_impuesto_2")
+                    else if (par_valnc[0] == "valor_total_impuesto_2")
                     {
-                        if (elem2[1] != "N/A")
+                        if (par_valnc[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].valor_nota_credito.valor_total_impuesto_2 = elem2[1];
+                                facturacion.nota_credito[0].valor_nota_credito.valor_total_impuesto_2 = par_valnc[1];
                             }
                             catch (Exception xe)
                             {
@@ -405,13 +405,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].valor_nota_credito.valor_total_impuesto_2 = ""; }
                     }
-                    else if (elem2[0] == "valor_total_impuesto_3")
+                    else if (par_valnc[0] == "valor_total_impuesto_3")
                     {
-                        if (elem2[1] != "N/A")
+                        if (par_valnc[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].valor_nota_credito.valor_total_impuesto_3 = elem2[1];
+                                facturacion.nota_credito[0].valor_nota_credito.valor_total_impuesto_3 = par_valnc[1];
                             }
                             catch (Exception xe)
                             {
@@ -423,13 +423,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].valor_nota_credito.valor_total_impuesto_3 = ""; }
                     }
-                    else if (elem2[0] == "valor_total_impuesto_4")
+                    else if (par_valnc[0] == "valor_total_impuesto_4")
                     {
-                        if (elem2[1] != "N/A")
+                        if (par_valnc[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].valor_nota_credito.valor_total_impuesto_4 = elem2[1];
+                                facturacion.nota_credito[0].valor_nota_credito.valor_total_impuesto_4 = par_valnc[1];
                             }
                             catch (Exception xe)
                             {
@@ -441,13 +441,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].valor_nota_credito.valor_total_impuesto_4 = ""; }
                     }
-                    else if (elem2[0] == "total_nota_credito")
+                    else if (par_valnc[0] == "total_nota_credito")
                     {
-                        if (elem2[1] != "N/A")
+                        if (par_valnc[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].valor_nota_credito.total_nota_credito = elem2[1];
+                                facturacion.nota_credito[0].valor_nota_credito.total_nota_credito = par_valnc[1];
                             }
                             catch (Exception xe)
                             {
@@ -476,25 +476,25 @@ namespace belritro
                 for (int i = 0; i < Impuesto.Length - 1; i++)
                 {
                     facturacion.nota_credito[0].impuestos[i] = new Impuestos();
-                    string[] i2 = Impuesto[i].Split('|');
+                    string[] campos_impuestos = Impuesto[i].Split('|');
                     // Unlike the outer lists, this loop covers every '|' segment, so an entry
                     // needs no trailing '|'. A trailing '|' gives an empty last segment, and its
-                    // Split('=') has no elem3[1].
-                    for (int i3 = 0; i3 < i2.Length; i3++)
+                    // Split('=') has no par_impuesto[1].
+                    for (int i3 = 0; i3 < campos_impuestos.Length; i3++)
                     {
-                        string[] elem3 = i2[i3].Split('=');
-                        // Reading elem3[1] here is outside the try. A segment that lacks '='
+                        string[] par_impuesto = campos_impuestos[i3].Split('=');
+                        // Reading par_impuesto[1] here is outside the try. A segment that lacks '='
                         // throws out of the method instead of being logged.
-                        if (elem3[0] == "codigo_impuesto")
+                        if (par_impuesto[0] == "codigo_impuesto")
                         {
-                            if (elem3[1] != "N/A")
+                            if (par_impuesto[1] != "N/A")
                             {
                                 try
                                 {
                                     // A tax code that cannot be converted is logged and left at 0.
                                     // "N/A" also sets it to 0 explicitly, so in the output 0
                                     // stands for both a missing and an invalid code.
-                                    facturacion.nota_credito[0].impuestos[i].codigo_impuesto = Convert.ToInt32(elem3[1]);
+                                    facturacion.nota_credito[0].impuestos[i].codigo_impuesto = Convert.ToInt32(par_impuesto[1]);
                                 }
                                 catch (Exception xe)
                                 {
@@ -509,13 +509,13 @@ namespace belritro
                                 facturacion.nota_credito[0].impuestos[i].codigo_impuesto = 0;
                             }
                         }
-                        else if (elem3[0] == "porcentaje_impuesto")
+                        else if (par_impuesto[0] == "porcentaje_impuesto")
                         {
-                            if (elem3[1] != "N/A")
+                            if (par_impuesto[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].impuestos[i].porcentaje_impuesto = elem3[1];
+                                    facturacion.nota_credito[0].impuestos[i].porcentaje_impuesto = par_impuesto[1];
                                 }
                                 catch (Exception xe)
                                 {
@@ -530,13 +530,13 @@ namespace belritro
                                 facturacion.nota_credito[0].impuestos[i].porcentaje_impuesto = "";
                             }
                         }
-                        else if (elem3[0] == "valor_base_calculo_impuesto")
+                        else if (par_impuesto[0] == "valor_base_calculo_impuesto")
                         {
-                            if (elem3[1] != "N/A")
+                            if (par_impuesto[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].impuestos[i].valor_base_calculo_impuesto = elem3[1];
+                                    facturacion.nota_credito[0].impuestos[i].valor_base_calculo_impuesto = par_impuesto[1];
                                 }
                                 catch (Exception xe)
                                 {
@@ -551,13 +551,13 @@ namespace belritro
                                 facturacion.nota_credito[0].impuestos[i].valor_base_calculo_impuesto = "";
                             }
                         }
-                        else if (elem3[0] == "valor_total_impuesto")
+                        else if (par_impuesto[0] == "valor_total_impuesto")
                         {
-                            if (elem3[1] != "N/A")
+                            if (par_impuesto[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].impuestos[i].valor_total_impuesto = elem3[1];
+                                    facturacion.nota_credito[0].impuestos[i].valor_total_impuesto = par_impuesto[1];
                                 }
                                 catch (Exception xe)
                                 {
@@ -586,26 +586,26 @@ namespace belritro
                     // Notes arrive as ';'-terminated groups, and each group is
                     // "name:value|name:value|...". The loop reads groups 0 to Length - 2, so the
                     // trailing ';' is expected here too.
-                    string[] notas1 = notas.Split(';');
+                    string[] registros_notas = notas.Split(';');
                     // tam is computed here but never used afterwards. The array below is always
                     // sized 1.
                     int tam = 1;
-                    if (notas1.Length > 1)
+                    if (registros_notas.Length > 1)
                     {
-                        tam = notas1.Length - 1;
+                        tam = registros_notas.Length - 1;
                     }
                     else
                     {
-                        tam = notas1.Length;
+                        tam = registros_notas.Length;
                     }
                     // nota always holds a single string, rewritten whole with every group's
                     // pairs gathered so far.
                     facturacion.nota_credito[0].encabezado.nota = new string[1];
                     facturacion.nota_credito[0].encabezado.nota[0] = "";
                     string cadena_a_concatenar = "";
-                    for (int i4 = 0; i4 < notas1.Length - 1; i4++)
+                    for (int i4 = 0; i4 < registros_notas.Length - 1; i4++)
                     {
-                        string[] notas2 = notas1[i4].Split('|');
+                        string[] campos_notas = registros_notas[i4].Split('|');
 
                         Cadena cad = new Cadena();
                         cad.Relleno = "";
@@ -615,19 +615,19 @@ namespace belritro
                         // serializer, and it is stored as a plain string value.
                         string linea_auxiliar = "";
                         string totalconcatenado = "";
-                        for (int i5 = 0; i5 < notas2.Length; i5++)
+                        for (int i5 = 0; i5 < campos_notas.Length; i5++)
                         {
                             // An empty segment ends the group early. This is what makes a trailing
                             // '|' inside a group harmless.
-                            if (notas2[i5] != "")
+                            if (campos_notas[i5] != "")
                             {
                                 // A pair is split on its first ':', so a value may hold ':' (a
                                 // time, for example). A segment with no ':' throws, and this is
                                 // not caught.
-                                string[] elem5 = notas2[i5].Split(new[] { ':' }, 2);
+                                string[] par_nota = campos_notas[i5].Split(new[] { ':' }, 2);
 
                                 // Quotes inside a name or value are not escaped.
-                                linea_auxiliar = "'" + elem5[0] + "':'" + elem5[1] + "'";
+                                linea_auxiliar = "'" + par_nota[0] + "':'" + par_nota[1] + "'";
                                 cadena_a_concatenar = cadena_a_concatenar + linea_auxiliar + ",";
                             }
                             else
@@ -656,18 +656,18 @@ namespace belritro
                     facturacion.nota_credito[0].encabezado.nota[0] = "";
                 }
 
-                string[] elem4 = encabezado.Split('|');
+                string[] campos_encabezado = encabezado.Split('|');
                 // Header fields follow the "key=value|...|" format with a required trailing '|'.
-                for (int i2 = 0; i2 < elem4.Length - 1; i2++)
+                for (int i2 = 0; i2 < campos_encabezado.Length - 1; i2++)
                 {
-                    string[] elem5 = elem4[i2].Split('=');
-                    if (elem5[0] == "id_nota_credito")
+                    string[] par_encabezado = campos_encabezado[i2].Split('=');
+                    if (par_encabezado[0] == "id_nota_credito")
                     {
-                        if (elem5[1] != "N/A")
+                        if (par_encabezado[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].encabezado.id_nota_credito = elem5[1];
+                                facturacion.nota_credito[0].encabezado.id_nota_credito = par_encabezado[1];
                             }
                             catch (Exception xe)
                             {
@@ -682,13 +682,13 @@ namespace belritro
                             facturacion.nota_credito[0].encabezado.id_nota_credito = "";
                         }
                     }
-                    else if (elem5[0] == "fecha")
+                    else if (par_encabezado[0] == "fecha")
                     {
-                        if (elem5[1] != "N/A")
+                        if (par_encabezado[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].encabezado.fecha = elem5[1];
+                                facturacion.nota_credito[0].encabezado.fecha = par_encabezado[1];
                             }
                             catch (Exception xe)
                             {
@@ -703,13 +703,13 @@ namespace belritro
                             facturacion.nota_credito[0].encabezado.fecha = "";
                         }
                     }
-                    else if (elem5[0] == "hora")
+                    else if (par_encabezado[0] == "hora")
                     {
-                        if (elem5[1] != "N/A")
+                        if (par_encabezado[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].encabezado.hora = elem5[1];
+                                facturacion.nota_credito[0].encabezado.hora = par_encabezado[1];
                             }
                             catch (Exception xe)
                             {
@@ -724,13 +724,13 @@ namespace belritro
                             facturacion.nota_credito[0].encabezado.hora = "";
                         }
                     }
-                    else if (elem5[0] == "moneda")
+                    else if (par_encabezado[0] == "moneda")
                     {
-                        if (elem5[1] != "N/A")
+                        if (par_encabezado[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].encabezado.moneda = elem5[1];
+                                facturacion.nota_credito[0].encabezado.moneda = par_encabezado[1];
                             }
                             catch (Exception xe)
                             {
@@ -745,13 +745,13 @@ namespace belritro
                             facturacion.nota_credito[0].encabezado.moneda = "";
                         }
                     }
-                    else if (elem5[0] == "tipo_nota_credito")
+                    else if (par_encabezado[0] == "tipo_nota_credito")
                     {
-                        if (elem5[1] != "N/A")
+                        if (par_encabezado[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].encabezado.tipo_nota_credito = Convert.ToInt32(elem5[1]);
+                                facturacion.nota_credito[0].encabezado.tipo_nota_credito = Convert.ToInt32(par_encabezado[1]);
                             }
                             catch (Exception xe)
                             {
@@ -779,18 +779,18 @@ namespace belritro
             // empty segment, whose Split has no [1] to read.
             if (informacion_factura != "N/A")
             {
-                string[] Inffact = informacion_factura.Split('|');
+                string[] campos_informacion_factura = informacion_factura.Split('|');
 
-                for (int i = 0; i < Inffact.Length; i++)
+                for (int i = 0; i < campos_informacion_factura.Length; i++)
                 {
-                    string[] elem3 = Inffact[i].Split('=');
-                    if (elem3[0] == "id_factura")
+                    string[] par_informacion_factura = campos_informacion_factura[i].Split('=');
+                    if (par_informacion_factura[0] == "id_factura")
                     {
-                        if (elem3[1] != "N/A")
+                        if (par_informacion_factura[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_factura.id_factura = elem3[1];
+                                facturacion.nota_credito[0].informacion_factura.id_factura = par_informacion_factura[1];
                             }
                             catch (Exception xe)
                             {
@@ -805,13 +805,13 @@ namespace belritro
                             facturacion.nota_credito[0].informacion_factura.id_factura = "";
                         }
                     }
-                    else if (elem3[0] == "codigo_unico_factura")
+                    else if (par_informacion_factura[0] == "codigo_unico_factura")
                     {
-                        if (elem3[1] != "N/A")
+                        if (par_informacion_factura[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_factura.codigo_unico_factura = elem3[1];
+                                facturacion.nota_credito[0].informacion_factura.codigo_unico_factura = par_informacion_factura[1];
                             }
                             catch (Exception xe)
                             {
@@ -826,13 +826,13 @@ namespace belritro
                             facturacion.nota_credito[0].informacion_factura.codigo_unico_factura = "";
                         }
                     }
-                    else if (elem3[0] == "fecha")
+                    else if (par_informacion_factura[0] == "fecha")
                     {
-                        if (elem3[1] != "N/A")
+                        if (par_informacion_factura[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_factura.fecha = elem3[1];
+                                facturacion.nota_credito[0].informacion_factura.fecha = par_informacion_factura[1];
                             }
                             catch (Exception xe)
                             {
@@ -847,13 +847,13 @@ namespace belritro
                             facturacion.nota_credito[0].informacion_factura.fecha = "";
                         }
                     }
-                    else if (elem3[0] == "hora")
+                    else if (par_informacion_factura[0] == "hora")
                     {
-                        if (elem3[1] != "N/A")
+                        if (par_informacion_factura[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_factura.hora = elem3[1];
+                                facturacion.nota_credito[0].informacion_factura.hora = par_informacion_factura[1];
                             }
                             catch (Exception xe)
                             {
@@ -881,19 +881,19 @@ namespace belritro
                     // nombre is created only when a name string is given. With nombre as "N/A" the
                     // object stays null and is serialized that way.
                     facturacion.nota_credito[0].informacion_adquiriente.nombre = new Nombre();
-                    string[] n = nombre.Split('|');
+                    string[] campos_nombre = nombre.Split('|');
                     // Every name segment is read, so no trailing '|' is needed; an empty last
                     // segment throws, as described above.
-                    for (int i = 0; i < n.Length; i++)
+                    for (int i = 0; i < campos_nombre.Length; i++)
                     {
-                        string[] nom = n[i].Split('=');
-                        if (nom[0] == "razon_social")
+                        string[] par_nombre = campos_nombre[i].Split('=');
+                        if (par_nombre[0] == "razon_social")
                         {
-                            if (nom[1] != "N/A")
+                            if (par_nombre[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].informacion_adquiriente.nombre.razon_social = nom[1];
+                                    facturacion.nota_credito[0].informacion_adquiriente.nombre.razon_social = par_nombre[1];
                                 }
                                 catch (Exception xe)
                                 {
@@ -908,13 +908,13 @@ namespace belritro
                                 facturacion.nota_credito[0].informacion_adquiriente.nombre.razon_social = "";
                             }
                         }
-                        else if (nom[0] == "primer_nombre")
+                        else if (par_nombre[0] == "primer_nombre")
                         {
-                            if (nom[1] != "N/A")
+                            if (par_nombre[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].informacion_adquiriente.nombre.primer_nombre = nom[1];
+                                    facturacion.nota_credito[0].informacion_adquiriente.nombre.primer_nombre = par_nombre[1];
                                 }
                                 catch (Exception xe)
                                 {
@@ -929,13 +929,13 @@ namespace belritro
                                 facturacion.nota_credito[0].informacion_adquiriente.nombre.primer_nombre = "";
                             }
                         }
-                        else if (nom[0] == "segundo_nombre")
+                        else if (par_nombre[0] == "segundo_nombre")
                         {
-                            if (nom[1] != "N/A")
+                            if (par_nombre[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].informacion_adquiriente.nombre.segundo_nombre = nom[1];
+                                    facturacion.nota_credito[0].informacion_adquiriente.nombre.segundo_nombre = par_nombre[1];
                                 }
                                 catch (Exception xe)
                                 {
@@ -947,13 +947,13 @@ namespace belritro
                             }
                             else { facturacion.nota_credito[0].informacion_adquiriente.nombre.segundo_nombre = ""; }
                         }
-                        else if (nom[0] == "apellido")
+                        else if (par_nombre[0] == "apellido")
                         {
-                            if (nom[1] != "N/A")
+                            if (par_nombre[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].informacion_adquiriente.nombre.apellido = nom[1];
+                                    facturacion.nota_credito[0].informacion_adquiriente.nombre.apellido = par_nombre[1];
                                 }
                                 catch (Exception xe)
                                 {
@@ -968,22 +968,22 @@ namespace belritro
                     }
                 }
 
-                string[] ia = informacion_adquiriente.Split('|');
+                string[] campos_informacion_adquiriente = informacion_adquiriente.Split('|');
                 // The buyer fields, by contrast, drop the text after the last '|' and so need a
                 // trailing '|'.
-                for (int i = 0; i < ia.Length - 1; i++)
+                for (int i = 0; i < campos_informacion_adquiriente.Length - 1; i++)
                 {
-                    string[] elem4 = ia[i].Split('=');
-                    if (elem4[0] == "tipo_contribuyente")
+                    string[] par_informacion_adquiriente = campos_informacion_adquiriente[i].Split('=');
+                    if (par_informacion_adquiriente[0] == "tipo_contribuyente")
                     {
-                        if (elem4[1] != "N/A")
+                        if (par_informacion_adquiriente[1] != "N/A")
                         {
                             try
                             {
                                 // The three type codes are parsed as Int32. "N/A" sets them to 0.
                                 // A conversion failure is logged and leaves the previous value,
                                 // which is also 0 unless the key appeared twice.
-                                facturacion.nota_credito[0].informacion_adquiriente.tipo_contribuyente = Convert.ToInt32(elem4[1]);
+                                facturacion.nota_credito[0].informacion_adquiriente.tipo_contribuyente = Convert.ToInt32(par_informacion_adquiriente[1]);
                             }
                             catch (Exception xe)
                             {
@@ -998,13 +998,13 @@ namespace belritro
                             facturacion.nota_credito[0].informacion_adquiriente.tipo_contribuyente = 0;
                         }
                     }
-                    else if (elem4[0] == "tipo_regimen")
+                    else if (par_informacion_adquiriente[0] == "tipo_regimen")
                     {
-                        if (elem4[1] != "N/A")
+                        if (par_informacion_adquiriente[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_adquiriente.tipo_regimen = Convert.ToInt32(elem4[1]);
+                                facturacion.nota_credito[0].informacion_adquiriente.tipo_regimen = Convert.ToInt32(par_informacion_adquiriente[1]);
                             }
                             catch (Exception xe)
                             {
@@ -1019,13 +1019,13 @@ namespace belritro
                             facturacion.nota_credito[0].informacion_adquiriente.tipo_regimen = 0;
                         }
                     }
-                    else if (elem4[0] == "tipo_identificacion")
+                    else if (par_informacion_adquiriente[0] == "tipo_identificacion")
                     {
-                        if (elem4[1] != "N/A")
+                        if (par_informacion_adquiriente[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_adquiriente.tipo_identificacion = Convert.ToInt32(elem4[1]);
+                                facturacion.nota_credito[0].informacion_adquiriente.tipo_identificacion = Convert.ToInt32(par_informacion_adquiriente[1]);
                             }
                             catch (Exception xe)
                             {
@@ -1040,9 +1040,9 @@ namespace belritro
                             facturacion.nota_credito[0].informacion_adquiriente.tipo_identificacion = 0;
                         }
                     }
-                    else if (elem4[0] == "identificacion")
+                    else if (par_informacion_adquiriente[0] == "identificacion")
                     {
-                        if (elem4[1] != "N/A")
+                        if (par_informacion_adquiriente[1] != "N/A")
                         {
                             try
                             {
@@ -1050,7 +1050,7 @@ namespace belritro
                                 // fit in a long are accepted. Leading zeros are lost, and a value
                                 // with a check-digit separator or other letters fails and is
                                 // logged.
-                                facturacion.nota_credito[0].informacion_adquiriente.identificacion = Convert.ToInt64(elem4[1]);
+                                facturacion.nota_credito[0].informacion_adquiriente.identificacion = Convert.ToInt64(par_informacion_adquiriente[1]);
                             }
                             catch (Exception xe)
                             {
@@ -1062,13 +1062,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].informacion_adquiriente.identificacion = 0; }
                     }
-                    else if (elem4[0] == "correo_electronico")
+                    else if (par_informacion_adquiriente[0] == "correo_electronico")
                     {
-                        if (elem4[1] != "N/A")
+                        if (par_informacion_adquiriente[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_adquiriente.correo_electronico = elem4[1];
+                                facturacion.nota_credito[0].informacion_adquiriente.correo_electronico = par_informacion_adquiriente[1];
                             }
                             catch (Exception xe)
                             {
@@ -1080,13 +1080,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].informacion_adquiriente.correo_electronico = ""; }
                     }
-                    else if (elem4[0] == "numero_movil")
+                    else if (par_informacion_adquiriente[0] == "numero_movil")
                     {
-                        if (elem4[1] != "N/A")
+                        if (par_informacion_adquiriente[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_adquiriente.numero_movil = elem4[1];
+                                facturacion.nota_credito[0].informacion_adquiriente.numero_movil = par_informacion_adquiriente[1];
                             }
                             catch (Exception xe)
                             {
@@ -1098,13 +1098,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].informacion_adquiriente.numero_movil = ""; }
                     }
-                    else if (elem4[0] == "departamento")
+                    else if (par_informacion_adquiriente[0] == "departamento")
                     {
-                        if (elem4[1] != "N/A")
+                        if (par_informacion_adquiriente[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_adquiriente.departamento = elem4[1];
+                                facturacion.nota_credito[0].informacion_adquiriente.departamento = par_informacion_adquiriente[1];
                             }
                             catch (Exception xe)
                             {
@@ -1116,13 +1116,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].informacion_adquiriente.departamento = ""; }
                     }
-                    else if (elem4[0] == "zona")
+                    else if (par_informacion_adquiriente[0] == "zona")
                     {
-                        if (elem4[1] != "N/A")
+                        if (par_informacion_adquiriente[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_adquiriente.zona = elem4[1];
+                                facturacion.nota_credito[0].informacion_adquiriente.zona = par_informacion_adquiriente[1];
                             }
                             catch (Exception xe)
                             {
@@ -1134,13 +1134,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].informacion_adquiriente.zona = ""; }
                     }
-                    else if (elem4[0] == "ciudad")
+                    else if (par_informacion_adquiriente[0] == "ciudad")
                     {
-                        if (elem4[1] != "N/A")
+                        if (par_informacion_adquiriente[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_adquiriente.ciudad = elem4[1];
+                                facturacion.nota_credito[0].informacion_adquiriente.ciudad = par_informacion_adquiriente[1];
                             }
                             catch (Exception xe)
                             {
@@ -1152,13 +1152,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].informacion_adquiriente.ciudad = ""; }
                     }
-                    else if (elem4[0] == "direccion")
+                    else if (par_informacion_adquiriente[0] == "direccion")
                     {
-                        if (elem4[1] != "N/A")
+                        if (par_informacion_adquiriente[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_adquiriente.direccion = elem4[1];
+                                facturacion.nota_credito[0].informacion_adquiriente.direccion = par_informacion_adquiriente[1];
                             }
                             catch (Exception xe)
                             {
@@ -1170,13 +1170,13 @@ namespace belritro
                         }
                         else { facturacion.nota_credito[0].informacion_adquiriente.direccion = ""; }
                     }
-                    else if (elem4[0] == "pais")
+                    else if (par_informacion_adquiriente[0] == "pais")
                     {
-                        if (elem4[1] != "N/A")
+                        if (par_informacion_adquiriente[1] != "N/A")
                         {
                             try
                             {
-                                facturacion.nota_credito[0].informacion_adquiriente.pais = elem4[1];
+                                facturacion.nota_credito[0].informacion_adquiriente.pais = par_informacion_adquiriente[1];
                             }
                             catch (Exception xe)
                             {
@@ -1194,15 +1194,15 @@ namespace belritro
                 // dropped, and a single code with no '|' gives an empty array.
                 if (resp_calidades_atributos != "N/A")
                 {
-                    string[] elem5 = resp_calidades_atributos.Split('|');
-                    facturacion.nota_credito[0].informacion_adquiriente.RUT.resp_calidades_atributos = new string[elem5.Length - 1];
-                    for (int i = 0; i < elem5.Length - 1; i++)
+                    string[] campos_resp_calidades_atributos = resp_calidades_atributos.Split('|');
+                    facturacion.nota_credito[0].informacion_adquiriente.RUT.resp_calidades_atributos = new string[campos_resp_calidades_atributos.Length - 1];
+                    for (int i = 0; i < campos_resp_calidades_atributos.Length - 1; i++)
                     {
                         try
                         {
                             // The assignment cannot go out of range, because the array and the
                             // loop share the same bound. The try only guards the copy.
-                            facturacion.nota_credito[0].informacion_adquiriente.RUT.resp_calidades_atributos[i] = elem5[i];
+                            facturacion.nota_credito[0].informacion_adquiriente.RUT.resp_calidades_atributos[i] = campos_resp_calidades_atributos[i];
                         }
                         catch (Exception xe)
                         {
@@ -1217,13 +1217,13 @@ namespace belritro
                 // needs a trailing '|', and items are copied verbatim.
                 if (usuario_aduanero != "N/A")
                 {
-                    string[] elem5 = usuario_aduanero.Split('|');
-                    facturacion.nota_credito[0].informacion_adquiriente.RUT.usuario_aduanero = new string[elem5.Length - 1];
-                    for (int i = 0; i < elem5.Length - 1; i++)
+                    string[] campos_usuario_aduanero = usuario_aduanero.Split('|');
+                    facturacion.nota_credito[0].informacion_adquiriente.RUT.usuario_aduanero = new string[campos_usuario_aduanero.Length - 1];
+                    for (int i = 0; i < campos_usuario_aduanero.Length - 1; i++)
                     {
                         try
                         {
-                            facturacion.nota_credito[0].informacion_adquiriente.RUT.usuario_aduanero[i] = elem5[i];
+                            facturacion.nota_credito[0].informacion_adquiriente.RUT.usuario_aduanero[i] = campos_usuario_aduanero[i];
                         }
                         catch (Exception xe)
                         {
@@ -1242,32 +1242,32 @@ namespace belritro
             // fewer groups than items) gets an empty tax block.
             if (detalle_factura != "N/A")
             {
-                string[] detf = detalle_factura.Split(';');
-                string[] impt = impuestos_detalle.Split(';');
+                string[] registros_detalle_factura = detalle_factura.Split(';');
+                string[] registros_impuestos_detalle = impuestos_detalle.Split(';');
                 // The count comes from detalle_factura alone, so "x;y;" gives two lines. Extra tax
                 // groups beyond that count are ignored.
-                facturacion.nota_credito[0].detalle_factura = new Detalle_FacturaNC[detf.Length - 1];
-                for (int d = 0; d < detf.Length - 1; d++)
+                facturacion.nota_credito[0].detalle_factura = new Detalle_FacturaNC[registros_detalle_factura.Length - 1];
+                for (int d = 0; d < registros_detalle_factura.Length - 1; d++)
                 {
                     #region 
                     facturacion.nota_credito[0].detalle_factura[d] = new Detalle_FacturaNC();
                     // Each line carries exactly one tax block, built before its fields are parsed.
                     facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle = new Impuestos_Detalle();
-                    string[] ip = (d < impt.Length ? impt[d] : "").Split('|');
+                    string[] campos_impuesto_detalle = (d < registros_impuestos_detalle.Length ? registros_impuestos_detalle[d] : "").Split('|');
                     // The tax fields and the item fields read every '|' segment, so neither may
                     // end with '|'. An empty segment has no [1] to read, and this is not caught.
-                    for (int i = 0; i < ip.Length; i++)
+                    for (int i = 0; i < campos_impuesto_detalle.Length; i++)
                     {
-                        string[] e = ip[i].Split('=');
-                        if (e[0] == "codigo_impuesto")
+                        string[] par_impuesto_detalle = campos_impuesto_detalle[i].Split('=');
+                        if (par_impuesto_detalle[0] == "codigo_impuesto")
                         {
-                            if (e[1] != "N/A")
+                            if (par_impuesto_detalle[1] != "N/A")
                             {
                                 try
                                 {
                                     // A tax code that is invalid or given as "N/A" ends up as 0,
                                     // the same rule as the document-level taxes.
-                                    facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle.codigo_impuesto = Convert.ToInt32(e[1]);
+                                    facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle.codigo_impuesto = Convert.ToInt32(par_impuesto_detalle[1]);
                                 }
                                 catch (Exception xe)
                                 {
@@ -1280,13 +1280,13 @@ namespace belritro
                             else { facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle.codigo_impuesto = 0; }
 
                         }
-                        else if (e[0] == "porcentaje_impuesto")
+                        else if (par_impuesto_detalle[0] == "porcentaje_impuesto")
                         {
-                            if (e[1] != "N/A")
+                            if (par_impuesto_detalle[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle.porcentaje_impuesto = e[1];
+                                    facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle.porcentaje_impuesto = par_impuesto_detalle[1];
                                 }
                                 catch (Exception xe)
                                 {
@@ -1299,13 +1299,13 @@ namespace belritro
                             else { facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle.porcentaje_impuesto = ""; }
 
                         }
-                        else if (e[0] == "valor_base_impuesto")
+                        else if (par_impuesto_detalle[0] == "valor_base_impuesto")
                         {
-                            if (e[1] != "N/A")
+                            if (par_impuesto_detalle[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle.valor_base_impuesto = e[1];
+                                    facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle.valor_base_impuesto = par_impuesto_detalle[1];
                                 }
                                 catch (Exception xe)
                                 {
@@ -1317,13 +1317,13 @@ namespace belritro
                             }
                             else { facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle.valor_base_impuesto = ""; }
                         }
-                        else if (e[0] == "valor_impuesto")
+                        else if (par_impuesto_detalle[0] == "valor_impuesto")
                         {
-                            if (e[1] != "N/A")
+                            if (par_impuesto_detalle[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle.valor_impuesto = e[1];
+                                    facturacion.nota_credito[0].detalle_factura[d].impuestos_detalle.valor_impuesto = par_impuesto_detalle[1];
                                 }
                                 catch (Exception xe)
                                 {
@@ -1339,22 +1339,22 @@ namespace belritro
                     }
                     // The item's own fields are parsed after its tax block. The two are
                     // independent, so the order matters only for which error is logged first.
-                    string[] d2 = detf[d].Split('|');
+                    string[] campos_detalle = registros_detalle_factura[d].Split('|');
                     #region elementos detalle factura 
 
                     
 
 
-                    for (int i = 0; i < d2.Length; i++)
+                    for (int i = 0; i < campos_detalle.Length; i++)
                     {
-                        string[] elem5 = d2[i].Split('=');
-                        if (elem5[0] == "numero_linea")
+                        string[] par_detalle = campos_detalle[i].Split('=');
+                        if (par_detalle[0] == "numero_linea")
                         {
-                            if (elem5[1] != "N/A")
+                            if (par_detalle[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].detalle_factura[d].numero_linea = Convert.ToInt32(elem5[1]);
+                                    facturacion.nota_credito[0].detalle_factura[d].numero_linea = Convert.ToInt32(par_detalle[1]);
                                 }
                                 catch (Exception xe)
                                 {
@@ -1366,15 +1366,15 @@ namespace belritro
                             }
                             else { facturacion.nota_credito[0].detalle_factura[d].numero_linea = 0; }
                         }
-                        else if (elem5[0] == "cantidad")
+                        else if (par_detalle[0] == "cantidad")
                         {
-                            if (elem5[1] != "N/A")
+                            if (par_detalle[1] != "N/A")
                             {
                                 try
                                 {
                                     // The quantity is parsed as Int32, so fractional amounts such
                                     // as "1.5" fail, are logged, and leave cantidad at 0.
-                                    facturacion.nota_credito[0].detalle_factura[d].cantidad = Convert.ToInt32(elem5[1]);
+                                    facturacion.nota_credito[0].detalle_factura[d].cantidad = Convert.ToInt32(par_detalle[1]);
                                 }
                                 catch (Exception xe)
                                 {
@@ -1386,13 +1386,13 @@ namespace belritro
                             }
                             else { facturacion.nota_credito[0].detalle_factura[d].cantidad = 0; }
                         }
-                        else if (elem5[0] == "valor_unitario")
+                        else if (par_detalle[0] == "valor_unitario")
                         {
-                            if (elem5[1] != "N/A")
+                            if (par_detalle[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].detalle_factura[d].valor_unitario = elem5[1];
+                                    facturacion.nota_credito[0].detalle_factura[d].valor_unitario = par_detalle[1];
                                 }
                                 catch (Exception xe)
                                 {
@@ -1404,9 +1404,9 @@ namespace belritro
                             }
                             else { facturacion.nota_credito[0].detalle_factura[d].valor_unitario = ""; }
                         }
-                        else if (elem5[0] == "descripcion")
+                        else if (par_detalle[0] == "descripcion")
                         {
-                            if (elem5[1] != "N/A")
+                            if (par_detalle[1] != "N/A")
                             {
                                 try
                                 {
@@ -1414,7 +1414,7 @@ namespace belritro
                                     // description must carry them through these markers rather
                                     // than literally. A literal '=' would already have been cut
                                     // off by the Split.
-                                    string descrip = elem5[1];
+                                    string descrip = par_detalle[1];
                                     // Descripcion markers are expanded in this order: <inicio>,
                                     // then <intercalado>, then <salto> as CRLF, then ~*~. Each of
                                     // them turns into a spaced " ~|~ " separator or a line break,
@@ -1432,13 +1432,13 @@ namespace belritro
                             }
                             else { facturacion.nota_credito[0].detalle_factura[d].descripcion = ""; }
                         }
-                        else if (elem5[0] == "valor_total_detalle")
+                        else if (par_detalle[0] == "valor_total_detalle")
                         {
-                            if (elem5[1] != "N/A")
+                            if (par_detalle[1] != "N/A")
                             {
                                 try
                                 {
-                                    facturacion.nota_credito[0].detalle_factura[d].valor_total_detalle = elem5[1];
+                                    facturacion.nota_credito[0].detalle_factura[d].valor_total_detalle = par_detalle[1];
                                 }
                                 catch (Exception xe)
                                 {
